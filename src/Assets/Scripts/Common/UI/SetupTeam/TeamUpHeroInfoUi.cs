@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Common.UI.SetupTeam
+{
+    public class TeamUpHeroInfoUi : MonoBehaviour
+    {
+    }
+}

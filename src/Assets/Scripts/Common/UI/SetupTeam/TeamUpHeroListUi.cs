@@ -1,0 +1,11 @@
+using Database.CategoriesData.VisualCategory;
+using Hero.Config;
+using Hero.Models;
+using UnityEngine;
+
+namespace Assets.Scripts.Common.UI.SetupTeam
+{
+    public class TeamUpHeroListUi : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,48 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using CreepSystem.Models;
+using UnityEngine;
+
+namespace Common.Utilities
+{
+    public class FileHelper
+    {
+        /// <summary>
+        /// Save data to file
+        /// Data prepared to save must serializable
+        /// </summary>
+        /// <param name="saveClassData"></param>
+        /// <param name="storageFile"></param>
+        public static void SaveDataToFile(SaveableClass saveClassData, string storageFile)
+        {
+            FileStream file;
+            BinaryFormatter bf = new BinaryFormatter();
+            if (File.Exists(Application.persistentDataPath + storageFile))
+            {
+                file = File.Open(Application.persistentDataPath + storageFile, FileMode.Open);
+            }
+            else
+            {
+                file = File.Open(Application.persistentDataPath + storageFile, FileMode.OpenOrCreate);
+            }
+
+            bf.Serialize(file, saveClassData);
+            file.Close();
+        }
+
+        public static T LoadPlayerResourceFromFile<T>(string storageFile) where T : SaveableClass
+        {
+            if (File.Exists(Application.persistentDataPath + storageFile))
+            {
+                T data;
+                BinaryFormatter bf = new BinaryFormatter();
+                FileStream file = File.Open(Application.persistentDataPath + storageFile, FileMode.Open);
+                data = bf.Deserialize(file) as T;
+                file.Close();
+
+                return data;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Common.Utilities
+{
+    public class LogExtend
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+namespace Common.Utilities
+{
+    public static class MethodExtensionForMonoBehaviourTransform
+    {
+        public static T GetOrAddComponent<T>(this Component child) where T : Component
+        {
+            T result = child.GetComponent<T>();
+            if (result == null)
+            {
+                result = child.gameObject.AddComponent<T>();
+            }
+            return result;
+        }
+    }
+}

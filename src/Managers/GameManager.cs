@@ -1,0 +1,55 @@
+using Common.Utilities;
+using Hero.Manager;
+using Managers.Inventory;
+using PlayerData;
+using UnityEngine;
+
+namespace Managers
+{
+    public class GameManager : MonoBehaviour
+    {
+        private static GameManager _instance;
+
+        public static GameManager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    GameObject singleton = new GameObject();
+                    _instance = singleton.AddComponent<GameManager>();
+                    singleton.name = "Singleton - GameManager";
+                    Debug.Log("New instance GameManager");
+                }
+
+                return _instance;
+            }
+        }
+
+        private void Awake()
+        {
+            if (_instance != null && _instance.GetInstanceID() != this.GetInstanceID())
+            {
+                Destroy(this.gameObject);
+                return;
+            }
+            else
+            {
+                _instance = this;
+            }
+
+            Singleton<GameEvent.EventDispatcher>.Instance.WarmUp();
+            Singleton<InventoryManager>.Instance.WarmUp();
+            Singleton<PlayerManager>.Instance.WarmUp();
+            Singleton<HeroManager>.Instance.Warmup();
+        }
+
+        private void OnDestroy()
+        {
+            if (_instance == this)
+            {
+                _instance = null;
+            }
+        }
+    }
+}
