@@ -11,7 +11,7 @@ using GameNotification;
 using Hero.Data;
 using Inventory.LogicManger;
 using Inventory.Models;
-using Inventory.Models.Inventory;
+using Models.Inventory;
 using Managers.Inventory;
 using PlayerData;
 using Scene_Main_Menu.Special_Shop.Data;
@@ -520,10 +520,8 @@ namespace Managers.Inventory
                     int craftCostValue = item.CraftCost * numberOfItemWillBeCreafted;
                     if (Singleton<PlayerManager>.Instance.IsValueVaild(PlayerResourceType.Gold, craftCostValue, true))
                     {
-                        Singleton<PlayerManager>.Instance.ConsumeResourceValue(PlayerResourceType.Gold, 1 * craftCostValue);
-                        // The fragment stack changes by count times CraftValue. The fragment total
-                        // only drops if CraftValue is negative.
-                        ChangeItemValue(itemId, numberOfItemWillBeCreafted * item.CraftValue);
+                        Singleton<PlayerManager>.Instance.ConsumeResourceValue(PlayerResourceType.Gold, -1 * craftCostValue);
+                        ChangeItemValue(itemId, -numberOfItemWillBeCreafted * item.CraftValue);
                         AddItem(item.ItemCraftedId, numberOfItemWillBeCreafted);
                     }
                 }
@@ -602,7 +600,7 @@ namespace Managers.Inventory
 
                 // Currency and materials are taken only after every check has passed, so a failed
                 // check leaves the player untouched.
-                _playerManager.ConsumeResourceValue(itemReceipt.CraftCostList, 1);
+                _playerManager.ConsumeResourceValue(itemReceipt.CraftCostList, -1);
                 foreach (var material in materialList)
                 {
                     // Per-material events are suppressed here; the single RefreshInventoryEvent

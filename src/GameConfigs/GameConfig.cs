@@ -1,0 +1,26 @@
+using System;
+
+namespace GameConfigs
+{
+    /// <summary>
+    /// Remote-config keys and their defaults.
+    /// </summary>
+    [Serializable]
+    public class GameConfig
+    {
+        public string EVENT_ID;
+        public string DEFAULT_EVENT_ID;
+    }
+
+    /// <summary>
+    /// Limits and rates of the player's resources.
+    /// </summary>
+    [Serializable]
+    public class GameValueConfig
+    {
+        public int INVENTORY_MAX_SLOT;
+        /// <summary>Seconds for one point of stamina or power.</summary>
+        public int REGEN_TIME;
+        public int PLAYER_RES_MAXVALUE;
+    }
+}

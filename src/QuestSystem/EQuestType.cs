@@ -1,0 +1,12 @@
+namespace QuestSystem
+{
+    public enum EQuestType
+    {
+        CraftItem,
+        GainGem,
+        UseGem,
+        GainGold,
+        UnlockHero,
+        ChestSummon
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Scene_Main_Menu.Collection_System.Scripts.ItemCollection
+{
+    /// <summary>
+    /// One item's page of the collection book.
+    /// </summary>
+    [Serializable]
+    public class ItemCollectionData
+    {
+        public int ItemId;
+    }
+}

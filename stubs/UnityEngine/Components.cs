@@ -1,0 +1,195 @@
+// Stand-in for the Unity engine: the built-in components the scripts hold (nothing is drawn or played).
+using System;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public Material material { get; set; } = new Material();
+        public Material sharedMaterial { get; set; } = new Material();
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5;
+        public void Clear()
+        {
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        public int positionCount { get; set; }
+        public void SetPosition(int index, Vector3 position)
+        {
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public bool overrideSorting { get; set; }
+        public bool pixelPerfect { get; set; }
+        public Camera worldCamera { get; set; }
+        public RenderMode renderMode { get; set; }
+        public float planeDistance { get; set; } = 100;
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectOfType<Camera>();
+        public float orthographicSize { get; set; } = 5;
+        public bool orthographic { get; set; } = true;
+        public Color backgroundColor { get; set; }
+        public float fieldOfView { get; set; } = 60;
+        public Vector3 WorldToScreenPoint(Vector3 position) => position;
+        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+        public Vector3 WorldToViewportPoint(Vector3 position) => position;
+    }
+
+    public sealed class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool isStopped => !isPlaying;
+
+        public void Play() => Play(true);
+
+        public void Play(bool withChildren) => isPlaying = true;
+
+        public void Stop() => Stop(true);
+
+        public void Stop(bool withChildren) => isPlaying = false;
+
+        public void Pause() => isPlaying = false;
+
+        public void Clear()
+        {
+        }
+
+        public void Simulate(float t)
+        {
+        }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1;
+        public float pitch { get; set; } = 1;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+
+        public void Stop() => isPlaying = false;
+
+        public void Pause() => isPlaying = false;
+
+        public void PlayOneShot(AudioClip clip)
+        {
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+        }
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1;
+        public void Play(string stateName)
+        {
+        }
+        public void SetTrigger(string name)
+        {
+        }
+        public void SetBool(string name, bool value)
+        {
+        }
+        public void SetFloat(string name, float value)
+        {
+        }
+        public void SetInteger(string name, int value)
+        {
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Mouse0 = 323
+    }
+
+    /// <summary>Keyboard and touch input: the console player types no keys, so nothing is ever pressed.</summary>
+    public static class Input
+    {
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static Vector3 mousePosition => Vector3.zero;
+        public static int touchCount => 0;
+        public static bool anyKeyDown => false;
+    }
+
+    public static class Screen
+    {
+        public static int width => 1280;
+        public static int height => 720;
+        public static float dpi => 160;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+}

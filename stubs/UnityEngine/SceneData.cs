@@ -1,0 +1,377 @@
+// Stand-in for the Unity engine: the scene and prefab data that Unity deserialises into each component.
+// With no scene files, a new component's serialized fields are left as a blank scene leaves them (lists
+// empty, strings "", [Serializable] classes new, each engine object reference a blank placeholder named
+// after its field), overlaid with src/Resources/Inspector/<Type>.json where a job needs real values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public static class SceneData
+    {
+        private const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private static readonly Dictionary<Type, ScriptableObject> _sharedAssets = new Dictionary<Type, ScriptableObject>();
+        private static readonly Dictionary<Type, JObject> _inspector = new Dictionary<Type, JObject>();
+        private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            ContractResolver = JsonUtility.Settings.ContractResolver,
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            Converters = { new ObjectConverter() }
+        });
+
+        /// <summary>An engine object inside JSON data: a blank placeholder (a string names it, or a ScriptableObject's Resources path).</summary>
+        private sealed class ObjectConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                return ObjectFromJson(JToken.Load(reader), objectType, objectType.Name, null);
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteValue(((Object)value).name);
+            }
+        }
+
+        internal static bool IsStubType(Type type) => type.Assembly == typeof(Object).Assembly;
+
+        /// <summary>Unity's rule: an instance field that is public or [SerializeField], not [NonSerialized], of a serializable type.</summary>
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            {
+                return false;
+            }
+            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+            {
+                return false;
+            }
+            return IsSerializableType(f.FieldType, 0);
+        }
+
+        private static bool IsSerializableType(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal))
+            {
+                return true;
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                return true;
+            }
+            if (t.IsArray)
+            {
+                return depth == 0 && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), 1);
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return depth == 0 && IsSerializableType(t.GetGenericArguments()[0], 1);
+            }
+            if (t.Namespace != null && t.Namespace.StartsWith("System"))
+            {
+                return false;
+            }
+            if (t.IsValueType)
+            {
+                return IsStubType(t) || t.IsSerializable;
+            }
+            return t.IsClass && t.IsSerializable && !t.IsAbstract && !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t);
+        }
+
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            var chain = new List<Type>();
+            for (var t = type; t != null && t != typeof(object) && !IsStubType(t); t = t.BaseType)
+            {
+                chain.Insert(0, t);
+            }
+            return chain.SelectMany(t => t.GetFields(InstanceFields)).Where(IsSerialized);
+        }
+
+        private static string ResourcesRoot => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        private static JObject InspectorValues(Type type)
+        {
+            if (!_inspector.TryGetValue(type, out var values))
+            {
+                foreach (var name in new[] { type.FullName, type.Name })
+                {
+                    string path = Path.Combine(ResourcesRoot, "Inspector", name + ".json");
+                    if (File.Exists(path))
+                    {
+                        values = JObject.Parse(File.ReadAllText(path));
+                        break;
+                    }
+                }
+                _inspector[type] = values;
+            }
+            return values;
+        }
+
+        /// <summary>Leaves a new component or asset as a scene would: inspector values, then blanks and placeholders.</summary>
+        internal static void FillNew(Object obj)
+        {
+            var type = obj.GetType();
+            if (IsStubType(type))
+            {
+                return;
+            }
+            Fill(obj, obj as Component, InspectorValues(type), 0);
+        }
+
+        private static void Fill(object target, Component owner, JObject values, int depth)
+        {
+            foreach (var field in SerializedFields(target.GetType()))
+            {
+                if (values != null && values.TryGetValue(field.Name, out var token))
+                {
+                    field.SetValue(target, FromJson(token, field.FieldType, field.Name, owner, depth));
+                }
+                else
+                {
+                    var current = field.GetValue(target);
+                    var filled = Blank(current, field.FieldType, field.Name, owner, depth);
+                    if (!ReferenceEquals(filled, current))
+                    {
+                        field.SetValue(target, filled);
+                    }
+                }
+            }
+        }
+
+        /// <summary>What a blank scene leaves in a field that holds <paramref name="current"/> after the constructor.</summary>
+        private static object Blank(object current, Type type, string name, Component owner, int depth)
+        {
+            if (type == typeof(string))
+            {
+                return current ?? "";
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                var obj = current as Object;
+                return obj != null ? obj : Placeholder(type, name, owner);
+            }
+            if (type.IsArray)
+            {
+                return current ?? Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (typeof(IList).IsAssignableFrom(type))
+            {
+                return current ?? Activator.CreateInstance(type);
+            }
+            if (type.IsClass && depth < 6)
+            {
+                var value = current ?? Activator.CreateInstance(type, true);
+                Fill(value, owner, null, depth + 1);
+                return value;
+            }
+            return current;
+        }
+
+        private static object FromJson(JToken token, Type type, string name, Component owner, int depth)
+        {
+            if (token.Type == JTokenType.Null)
+            {
+                return null;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return ObjectFromJson(token, type, name, owner);
+            }
+            var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null && typeof(Object).IsAssignableFrom(element) && token is JArray array)
+            {
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                for (int i = 0; i < array.Count; i++)
+                {
+                    list.Add(ObjectFromJson(array[i], element, name + i, owner));
+                }
+                if (!type.IsArray)
+                {
+                    return list;
+                }
+                var result = Array.CreateInstance(element, list.Count);
+                list.CopyTo(result, 0);
+                return result;
+            }
+            var value = token.ToObject(type, Serializer);
+            if (value != null && !type.IsPrimitive && type != typeof(string) && !type.IsEnum)
+            {
+                FillMissing(value, owner, depth);
+            }
+            return value;
+        }
+
+        /// <summary>After JSON: the engine object references and strings that the data left out are filled as blanks.</summary>
+        private static void FillMissing(object value, Component owner, int depth)
+        {
+            if (depth > 6 || value == null || value is Object || value is string)
+            {
+                return;
+            }
+            var type = value.GetType();
+            if (value is IList list)
+            {
+                foreach (var item in list)
+                {
+                    FillMissing(item, owner, depth + 1);
+                }
+                return;
+            }
+            if (type.IsValueType || !type.IsSerializable)
+            {
+                return;
+            }
+            foreach (var field in SerializedFields(type))
+            {
+                var current = field.GetValue(value);
+                if (current == null)
+                {
+                    field.SetValue(value, Blank(null, field.FieldType, field.Name, owner, depth + 1));
+                }
+                else
+                {
+                    FillMissing(current, owner, depth + 1);
+                }
+            }
+        }
+
+        private static Object ObjectFromJson(JToken token, Type type, string name, Component owner)
+        {
+            if (token.Type == JTokenType.Null)
+            {
+                return null;
+            }
+            if (token.Type == JTokenType.String && typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return Resources.Load((string)token, type);
+            }
+            if (token.Type == JTokenType.String)
+            {
+                name = (string)token;
+            }
+            var obj = Placeholder(type, name, owner, fresh: true);
+            if (obj != null && token is JObject values)
+            {
+                Apply(obj, values);
+            }
+            return obj;
+        }
+
+        /// <summary>Sets fields and properties of an engine object from JSON; "active" sets a GameObject's active state.</summary>
+        public static void Apply(Object obj, JObject values)
+        {
+            var go = obj as GameObject ?? (obj as Component)?.gameObject;
+            if (obj is ScriptableObject || (obj is Component && !IsStubType(obj.GetType())))
+            {
+                Fill(obj, obj as Component, values, 0);
+            }
+            foreach (var property in values.Properties())
+            {
+                if (property.Name == "active" && go != null)
+                {
+                    go.SetActive((bool)property.Value);
+                    continue;
+                }
+                if (property.Name == "name")
+                {
+                    obj.name = (string)property.Value;
+                    continue;
+                }
+                if (!IsStubType(obj.GetType()) || obj is GameObject)
+                {
+                    continue;
+                }
+                var member = (MemberInfo)obj.GetType().GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Public)
+                    ?? obj.GetType().GetField(property.Name, BindingFlags.Instance | BindingFlags.Public);
+                if (member is PropertyInfo p && p.CanWrite)
+                {
+                    p.SetValue(obj, FromJson(property.Value, p.PropertyType, property.Name, obj as Component, 0));
+                }
+                else if (member is FieldInfo f)
+                {
+                    f.SetValue(obj, FromJson(property.Value, f.FieldType, property.Name, obj as Component, 0));
+                }
+            }
+        }
+
+        /// <summary>A blank stand-in for what the scene held in a field of this type.</summary>
+        private static Object Placeholder(Type type, string name, Component owner, bool fresh = false)
+        {
+            if (type == typeof(GameObject))
+            {
+                return NewChild(name, owner);
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return NewChild(name, owner).transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (!fresh && typeof(MonoBehaviour).IsAssignableFrom(type) && !IsStubType(type))
+                {
+                    var live = Engine.FindObjects(type, true).FirstOrDefault();
+                    if (live != null)
+                    {
+                        return live;
+                    }
+                }
+                if (type.IsAbstract)
+                {
+                    return null;
+                }
+                return NewChild(name, owner).AddComponent(type);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return type.IsAbstract ? null : SharedAsset(type);
+            }
+            if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
+            {
+                return null;
+            }
+            var blank = (Object)Activator.CreateInstance(type);
+            blank.name = name;
+            return blank;
+        }
+
+        private static GameObject NewChild(string name, Component owner)
+        {
+            if (owner == null)
+            {
+                return Resources.NewAsset(name);
+            }
+            var child = new GameObject(name) { placeholder = true };
+            child.transform.SetParent(owner.transform, false);
+            return child;
+        }
+
+        /// <summary>The one instance of a ScriptableObject type that every reference shares, as an asset is shared.</summary>
+        public static ScriptableObject SharedAsset(Type type)
+        {
+            if (!_sharedAssets.TryGetValue(type, out var asset) || asset == null)
+            {
+                asset = ScriptableObject.CreateInstance(type);
+                _sharedAssets[type] = asset;
+            }
+            return asset;
+        }
+
+        /// <summary>Reads a JSON asset into a new ScriptableObject of the given type.</summary>
+        internal static ScriptableObject LoadAsset(Type type, JObject values, string name)
+        {
+            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            asset.name = name;
+            Fill(asset, null, values, 0);
+            return asset;
+        }
+    }
+}
