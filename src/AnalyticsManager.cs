@@ -1,5 +1,10 @@
 using UnityEngine;
 
+public enum ButtonName
+{
+    Arena
+}
+
 /// <summary>
 /// Analytics: no service is reached; each event is a log line.
 /// </summary>
@@ -8,5 +13,20 @@ public static class AnalyticsManager
     public static void LogEquipItemsEvent(string heroId, int itemId)
     {
         Debug.Log("Analytics: equip_item hero=" + heroId + " item=" + itemId);
+    }
+
+    public static void LogBeginCheckOutIAPEvent(string productId, string currency, decimal price)
+    {
+        Debug.Log("Analytics: begin_checkout " + productId + " " + price + " " + currency);
+    }
+
+    public static void LogIAPEvent(string packKey)
+    {
+        Debug.Log("Analytics: iap " + packKey);
+    }
+
+    public static void LogButtonClick(ButtonName buttonName)
+    {
+        Debug.Log("Analytics: button_click " + buttonName);
     }
 }

@@ -1,4 +1,8 @@
 using Common.Utilities;
+using Database.Socket;
+using MainMenu;
+using Platforms.Publish.Notification;
+using Services;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +11,28 @@ using UnityEngine;
 public class GameSingleton : Singleton<GameSingleton>
 {
     [SerializeField] private bool enableTestTools;
+    [SerializeField] private ItemFxTimeAnchor itemFxTimeAnchor;
+    [SerializeField] private AvatarCollection avatarCollection;
+    [SerializeField] private GiftCodeManager giftCodeManager;
+    [SerializeField] private InappPurchaseManager inappPurchaseManager;
+
+    private readonly CloudDataManager _cloudDataManager = new CloudDataManager();
+    private readonly AuthenticationManager _authenticationManager = new AuthenticationManager();
+    private readonly BaseNotificationManager _baseNotificationManager = new BaseNotificationManager();
 
     public bool EnableTestTools => enableTestTools;
+
+    public ItemFxTimeAnchor ItemFxTimeAnchor => itemFxTimeAnchor;
+
+    public AvatarCollection AvatarCollection => avatarCollection;
+
+    public GiftCodeManager GiftCodeManager => giftCodeManager;
+
+    public InappPurchaseManager InappPurchaseManager => inappPurchaseManager;
+
+    public CloudDataManager CloudDataManager => _cloudDataManager;
+
+    public AuthenticationManager AuthenticationManager => _authenticationManager;
+
+    public BaseNotificationManager BaseNotificationManager => _baseNotificationManager;
 }

@@ -26,3 +26,83 @@ namespace GameSetting
 namespace LTSEvent.Data
 {
 }
+
+namespace Gameplay.GoldRush
+{
+}
+
+namespace Scene_Main_Menu.Special_Shop.Bundle
+{
+}
+
+namespace Scene_Main_Menu.Special_Shop.Combo
+{
+}
+
+namespace Scene_Main_Menu.Special_Shop.Notification
+{
+}
+
+namespace Common.Analytics
+{
+}
+
+namespace Common.UI.BuffScrollView
+{
+}
+
+namespace Log.Local
+{
+}
+
+namespace UI.Main
+{
+}
+
+namespace UIControlder.Inventory.DailyTask
+{
+}
+
+namespace Assets.Scripts.GameEvent.Events.Common
+{
+}
+
+namespace Assets.Scripts.GameEvent.Events.Quest.LuckyBoxEvents
+{
+}
+
+namespace CraftSystem
+{
+}
+
+namespace Popup.GameTutorial
+{
+}
+
+namespace Popup.GameTutorial.Data
+{
+}
+
+namespace Scene_Main_Menu._Summon
+{
+}
+
+namespace Scene_Main_Menu.Tutorial
+{
+}
+
+namespace SiegeSystem.Services
+{
+}
+
+namespace UI.Newbie.Data
+{
+}
+
+namespace UI.Summon
+{
+}
+
+namespace Scene_Main_Menu.Timer_Event
+{
+}

@@ -1,5 +1,9 @@
 using Common.Utilities;
+using CraftSystem.Manager;
+using CreepSystem.Manager;
+using Hero.Manager;
 using Inventory.LogicManger;
+using MapSystem.LogicManager;
 using PlayerData;
 
 namespace Database
@@ -12,21 +16,38 @@ namespace Database
     {
         private ItemDatabaseManager _itemDatabaseManager;
         private PlayerDatabaseManager _playerDatabaseManager;
+        private HeroDatabaseManager _heroDatabaseManager;
+        private CreepDatabaseManager _creepDatabaseManager;
+        private MapDatabaseManager _mapDatabaseManager;
+        private CraftSystemDbManager _craftSystemDbManager;
 
         public ItemDatabaseManager ItemDatabaseManager => _itemDatabaseManager;
 
         public PlayerDatabaseManager PlayerDatabaseManager => _playerDatabaseManager;
 
+        public HeroDatabaseManager HeroDatabaseManager => _heroDatabaseManager;
+
+        public CreepDatabaseManager CreepDatabaseManager => _creepDatabaseManager;
+
+        public MapDatabaseManager MapDatabaseManager => _mapDatabaseManager;
+
+        public CraftSystemDbManager CraftSystemDbManager => _craftSystemDbManager;
+
         private void Awake()
         {
             _itemDatabaseManager = new ItemDatabaseManager();
             _playerDatabaseManager = new PlayerDatabaseManager();
+            _heroDatabaseManager = new HeroDatabaseManager();
+            _creepDatabaseManager = new CreepDatabaseManager();
+            _mapDatabaseManager = new MapDatabaseManager();
+            _craftSystemDbManager = new CraftSystemDbManager();
         }
 
         public void SaveData()
         {
             _itemDatabaseManager.SaveDataFile();
             _playerDatabaseManager.SaveData();
+            _mapDatabaseManager.SaveData();
         }
     }
 }

@@ -22,5 +22,9 @@ namespace GameConfigs
         /// <summary>Seconds for one point of stamina or power.</summary>
         public int REGEN_TIME;
         public int PLAYER_RES_MAXVALUE;
+        public int SLOT_EXPAND;
+        public int GEM_PER_SLOT;
+        /// <summary>Seconds between two free chests.</summary>
+        public int FREE_BOX_COOLDOWN;
     }
 }

@@ -1,4 +1,5 @@
 using Common.Utilities;
+using UnityEngine;
 
 namespace GameEvent
 {
@@ -10,6 +11,11 @@ namespace GameEvent
         public static void Dispatch<T>(T gameEvent)
         {
             Singleton<EventDispatcher>.Instance.Dispatch(gameEvent);
+        }
+
+        public static void ShowUIWithCoverEvent(RectTransform popupTransform, bool isShow, bool isStack = true, float alpha = 230f)
+        {
+            Dispatch(new global::ShowUIWithCoverEvent(popupTransform, isShow, isStack, alpha));
         }
     }
 }

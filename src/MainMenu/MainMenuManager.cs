@@ -14,7 +14,6 @@ using GameEvent.Events.Creep;
 using GameEvent.Events.Popup;
 using LuckySummon;
 using MainMenu;
-using MessageBroker;
 using Popup.GameTutorial;
 using Popup.GameTutorial.Data;
 using Scene_Main_Menu._Summon;

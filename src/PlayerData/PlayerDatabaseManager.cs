@@ -1,4 +1,6 @@
 using Common.Utilities;
+using Gameplay;
+using UnityEngine;
 
 namespace PlayerData
 {
@@ -15,10 +17,17 @@ namespace PlayerData
 
         public RewardData RewardData { get; private set; }
 
+        private readonly SpellDatabase _spellDatabase = Resources.Load<SpellDatabase>("Data/Spell/Spell Data");
+
         public PlayerDatabaseManager()
         {
             PlayerResources = FileHelper.LoadPlayerResourceFromFile<PlayerResources>(ResourceFile) ?? new PlayerResources();
             RewardData = FileHelper.LoadPlayerResourceFromFile<RewardData>(RewardFile) ?? new RewardData();
+        }
+
+        public SpeelDataItem GetSpellData(SpellType spellType)
+        {
+            return _spellDatabase.Spells.Find(spell => spell.spellType == spellType);
         }
 
         public void SaveData()

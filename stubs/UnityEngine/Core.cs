@@ -116,6 +116,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
+        OSXPlayer = 1,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
@@ -165,7 +166,8 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = 30;
         public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        /// <summary>The game's servers are stand-ins on this machine, so the network counts as reachable.</summary>
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
@@ -298,7 +300,6 @@ namespace UnityEngine
         public static void ForceUpdate() => Updated?.Invoke();
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }

@@ -437,12 +437,8 @@ namespace UnityEngine
                         }
                         continue;
                     case CustomYieldInstruction custom:
-                        if (custom.keepWaiting)
-                        {
-                            co.waitingOn = custom;
-                            return;
-                        }
-                        continue;
+                        co.waitingOn = custom;
+                        return;
                     case IEnumerator nested:
                         co.stack.Push(nested);
                         continue;

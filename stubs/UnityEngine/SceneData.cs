@@ -258,8 +258,20 @@ namespace UnityEngine
             {
                 name = (string)token;
             }
-            var obj = Placeholder(type, name, owner, fresh: true);
-            if (obj != null && token is JObject values)
+            var values = token as JObject;
+            Object obj;
+            if (values != null && values.TryGetValue("active", out var active) && !(bool)active && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                // An object the scene leaves inactive: its components wake when it is first shown.
+                var child = NewChild(name, owner);
+                child.SetActive(false);
+                obj = typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
+            }
+            else
+            {
+                obj = Placeholder(type, name, owner, fresh: true);
+            }
+            if (obj != null && values != null)
             {
                 Apply(obj, values);
             }
@@ -284,6 +296,29 @@ namespace UnityEngine
                 if (property.Name == "name")
                 {
                     obj.name = (string)property.Value;
+                    continue;
+                }
+                if (property.Name == "components" && go != null)
+                {
+                    // Components the scene holds on this object: type names, or objects with "$type" and their values.
+                    foreach (var entry in (JArray)property.Value)
+                    {
+                        var typeName = entry.Type == JTokenType.String ? (string)entry : (string)entry["$type"];
+                        var component = go.GetComponent(Engine.FindType(typeName)) ?? go.AddComponent(Engine.FindType(typeName));
+                        if (entry is JObject componentValues)
+                        {
+                            Apply(component, componentValues);
+                        }
+                    }
+                    continue;
+                }
+                if (property.Name == "children" && go != null)
+                {
+                    foreach (var child in ((JObject)property.Value).Properties())
+                    {
+                        var childObject = go.transform.Find(child.Name)?.gameObject ?? NewChild(child.Name, go.transform);
+                        Apply(childObject, (JObject)child.Value);
+                    }
                     continue;
                 }
                 if (!IsStubType(obj.GetType()) || obj is GameObject)

@@ -397,3 +397,29 @@ namespace UnityEngine
         public int bottom { get; set; }
     }
 }
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>The scene's input system: while it is disabled, no touch reaches the UI.</summary>
+    public class EventSystem : UI.UIBehaviour
+    {
+        private static EventSystem _current;
+
+        /// <summary>The scene's event system (one is made when the scene has none).</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                if (_current == null)
+                {
+                    _current = Object.FindObjectOfType<EventSystem>() ?? new GameObject("EventSystem").AddComponent<EventSystem>();
+                }
+                return _current;
+            }
+            set => _current = value;
+        }
+
+        /// <summary>Whether a touch reaches the UI now: the event system is there and enabled.</summary>
+        public static bool AcceptsInput => _current == null || _current.isActiveAndEnabled;
+    }
+}

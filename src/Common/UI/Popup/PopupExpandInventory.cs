@@ -101,7 +101,7 @@ namespace Common.UI.Popup
                 {
                     // Gems are taken before slots are added; both calls pass true, the same flag
                     // used for slot gains elsewhere.
-                    playerManager.ConsumeResourceValue(PlayerResourceType.Gem, gemNeedCost, true);
+                    playerManager.ConsumeResourceValue(PlayerResourceType.Gem, -gemNeedCost, true);
                     playerManager.ConsumeResourceValue(PlayerResourceType.InventorySlot, numberExpanding, true);
                 }
             }
@@ -122,7 +122,7 @@ namespace Common.UI.Popup
                 var gemRequireToExpand = gameConfigManager.GetValue().GEM_PER_SLOT * slotCanBeExpand;
                 if (playerManager.IsValueVaild(PlayerResourceType.Gem, gemRequireToExpand, true))
                 {
-                    playerManager.ConsumeResourceValue(PlayerResourceType.Gem, gemRequireToExpand, true);
+                    playerManager.ConsumeResourceValue(PlayerResourceType.Gem, -gemRequireToExpand, true);
                     playerManager.ConsumeResourceValue(PlayerResourceType.InventorySlot, slotCanBeExpand, true);
                 }
             }

@@ -5,7 +5,24 @@ namespace GameEvent.Events.Notification
     public enum NotiCategory
     {
         Inventory,
-        FlashSale
+        FlashSale,
+        FreeChest,
+        Craft
+    }
+
+    /// <summary>
+    /// Sets the count shown on a menu button's badge.
+    /// </summary>
+    public class OnSetNotificationValueEvent
+    {
+        public NotiCategory Category;
+        public int Value;
+
+        public OnSetNotificationValueEvent(NotiCategory category, int value)
+        {
+            Category = category;
+            Value = value;
+        }
     }
 
     public class OnAddNotifiValue
@@ -26,6 +43,21 @@ namespace GameEvent.Events.Notification
 
         public FireLocalNotificationEvent(LocalNotificationData data)
         {
+            Data = data;
+        }
+    }
+}
+
+namespace GameEvent.Events.Notification
+{
+    public class OnGetFCMNotification
+    {
+        public NorificationId Type;
+        public FCMData Data;
+
+        public OnGetFCMNotification(NorificationId type, FCMData data)
+        {
+            Type = type;
             Data = data;
         }
     }

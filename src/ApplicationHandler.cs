@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The device's back key: each open screen adds what back does while it is shown; the last one added whose
+/// owner is still active handles the key.
+/// </summary>
+public static class ApplicationHandler
+{
+    private static readonly List<KeyValuePair<Action, GameObject>> BackListeners = new List<KeyValuePair<Action, GameObject>>();
+
+    public static void AddBackPressListenner(Action action, GameObject owner)
+    {
+        BackListeners.Add(new KeyValuePair<Action, GameObject>(action, owner));
+    }
+
+    public static void ClearStack()
+    {
+        BackListeners.Clear();
+    }
+}

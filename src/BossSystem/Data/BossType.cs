@@ -1,0 +1,8 @@
+namespace BossSystem.Data
+{
+    public enum BossType
+    {
+        DailyBoss,
+        WorldBoss
+    }
+}

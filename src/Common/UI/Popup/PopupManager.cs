@@ -1,0 +1,96 @@
+using Common.Utilities;
+using GameEvent;
+using GameEvent.Events;
+using GameEvent.Events.Common;
+using GameEvent.Events.LuckySummonBox;
+using GameEvent.Events.Popup;
+using Popup;
+using UniRx;
+using UnityEngine;
+
+namespace Common.UI.Popup
+{
+    /// <summary>
+    /// Opens the menu's shared popups when their events arrive, on either event bus: out of resource, message,
+    /// expand the inventory, the won items and the several rewards revealed one by one.
+    /// </summary>
+    public class PopupManager : MonoBehaviour
+    {
+        [SerializeField] private PopupOutOfResource popupOutOfResource;
+        [SerializeField] private MessagePopup messagePopup;
+        [SerializeField] private PopupExpandInventory popupExpandInventory;
+        [SerializeField] private PopupShowItemV1 popupShowItem;
+        [SerializeField] private PopupShowMultilItem popupShowMultiItem;
+
+        private EventDispatcher _eventDispatcher;
+        private readonly CompositeDisposable _disposables = new CompositeDisposable();
+
+        private void Awake()
+        {
+            _eventDispatcher = Singleton<EventDispatcher>.Instance;
+            _eventDispatcher.AddListener<OpenPopupOutOfResource>(OnOutOfResource);
+            _eventDispatcher.AddListener<OpenMessagePopupEvent>(OnMessage);
+            _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
+            MessageBroker.Default.Receive<OpenPopupOutOfResource>().Subscribe(OnOutOfResource).AddTo(_disposables);
+            MessageBroker.Default.Receive<OpenMessagePopupEvent>().Subscribe(OnMessage).AddTo(_disposables);
+            MessageBroker.Default.Receive<OpenPopupShowRewardV1Event>().Subscribe(OnShowReward).AddTo(_disposables);
+            MessageBroker.Default.Receive<OpenPopupMultilItem>().Subscribe(OnShowMultiReward).AddTo(_disposables);
+        }
+
+        private void OnDestroy()
+        {
+            _disposables.Dispose();
+            if (_eventDispatcher != null)
+            {
+                _eventDispatcher.RemoveListener<OpenPopupOutOfResource>(OnOutOfResource);
+                _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
+                _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
+            }
+        }
+
+        private void OnOutOfResource(OpenPopupOutOfResource @event)
+        {
+            popupOutOfResource.SetType(@event.ResourceType);
+            popupOutOfResource.SetContent(string.Format(GameSettingManager.GetString("TextNotEnoughResource"), @event.ResourceType));
+            popupOutOfResource.BtnConfirm.gameObject.SetActive(true);
+            switch (@event.ResourceType)
+            {
+                case PlayerResourceType.Gold:
+                case PlayerResourceType.Gem:
+                case PlayerResourceType.Stamina:
+                case PlayerResourceType.Power:
+                    break;
+                default:
+                    popupOutOfResource.ExceptionResourceType();
+                    break;
+            }
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupOutOfResource.transform.rectTransform(), true);
+        }
+
+        private void OnMessage(OpenMessagePopupEvent @event)
+        {
+            messagePopup.gameObject.SetActive(true);
+            messagePopup.TextContent = @event.Message;
+        }
+
+        private void OnExpandSlot(OpenPopupExpandSlotEvent @event)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupExpandInventory.transform.rectTransform(), true);
+        }
+
+        private void OnShowReward(OpenPopupShowRewardV1Event @event)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupShowItem.transform.rectTransform(), true);
+            popupShowItem.ItemIdList = @event.Items;
+            popupShowItem.Refresh(@event.IsDoubleReward);
+        }
+
+        private void OnShowMultiReward(OpenPopupMultilItem @event)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupShowMultiItem.transform.rectTransform(), true);
+            popupShowMultiItem.RewardItemList = @event.ItemList;
+            popupShowMultiItem.HideItems();
+            popupShowMultiItem.ShowNextItem();
+        }
+    }
+}

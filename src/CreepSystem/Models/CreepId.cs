@@ -1,0 +1,11 @@
+namespace CreepSystem.Models
+{
+    public enum CreepId
+    {
+        None = 0,
+        Goblin,
+        Wolf,
+        Golem,
+        Dragon
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Hero.Models;
+using UnityEngine;
+
+namespace Database.CategoriesData.VisualCategory
+{
+    /// <summary>
+    /// The heroes' menu art: each hero's visual and the frames of each star.
+    /// </summary>
+    [CreateAssetMenu(fileName = "Hero Visuals", menuName = "Data/Hero Visuals")]
+    public class HeroVisualCategory : ScriptableObject
+    {
+        public List<HeroVisual> HeroVisuals;
+        public Sprite[] HeroIconBgSprites;
+        public Sprite[] LevelBorderSprites;
+    }
+}

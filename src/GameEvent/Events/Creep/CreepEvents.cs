@@ -1,0 +1,6 @@
+namespace GameEvent.Events.Creep
+{
+    public class CheckCreepLevelup
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace GameEvent.Events.LuckySummonBox
+{
+    public class ClosePopupShowRewardEvent
+    {
+    }
+}

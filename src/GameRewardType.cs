@@ -1,0 +1,11 @@
+/// <summary>
+/// What a reward id names.
+/// </summary>
+public enum GameRewardType
+{
+    None,
+    Item,
+    Hero,
+    Creep,
+    Spell
+}
