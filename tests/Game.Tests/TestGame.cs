@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Common.Utilities;
 using Database;
 using Managers;
@@ -36,6 +37,48 @@ namespace Game.Tests
                 return;
             }
             Reload();
+        }
+
+        /// <summary>The main menu scene as the player starts it: its roots are made once and shared.</summary>
+        public static MainMenu.MainMenuManager Menu()
+        {
+            Boot();
+            var menu = UnityEngine.Object.FindObjectOfType<MainMenu.MainMenuManager>();
+            if (menu == null)
+            {
+                menu = new GameObject("MainMenuManager").AddComponent<MainMenu.MainMenuManager>();
+                new GameObject("ScreenCoverManager").AddComponent<ScreenCoverManager>();
+                new GameObject("LoadingScreen").AddComponent<Common.UI.LoadingScreen>();
+                new GameObject("PopupManager").AddComponent<Common.UI.Popup.PopupManager>();
+            }
+            Engine.Wait(0.2f);
+            return menu;
+        }
+
+        /// <summary>An object of the scene by its path from a root.</summary>
+        public static GameObject Find(string path)
+        {
+            var names = path.Split('/');
+            var current = Engine.Roots().First(root => root.name == names[0]).transform;
+            foreach (var name in names.Skip(1))
+            {
+                current = Enumerable.Range(0, current.childCount).Select(current.GetChild).First(child => child.name == name);
+            }
+            return current.gameObject;
+        }
+
+        public static T Find<T>(string path)
+        {
+            return Find(path).GetComponent<T>();
+        }
+
+        /// <summary>A click as a touch makes it: only on an active, interactable button while input is on.</summary>
+        public static void Click(string path)
+        {
+            var button = Find<UnityEngine.UI.Button>(path);
+            Assert.True(button.gameObject.activeInHierarchy && button.interactable && UnityEngine.EventSystems.EventSystem.AcceptsInput, path + " cannot be clicked");
+            button.onClick.Invoke();
+            Engine.Frame();
         }
 
         /// <summary>Reads the save folder again, as a new start of the game would.</summary>
