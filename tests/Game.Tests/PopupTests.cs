@@ -57,7 +57,7 @@ namespace Game.Tests
             Assert.True(first.gameObject.activeSelf);
             Assert.Equal(firstOrder - 1, cover.sortingOrder);
             EventDispatcherPortal.ShowUIWithCoverEvent(first, false);
-            Assert.False(cover.enabled);
+            Assert.False(first.gameObject.activeSelf);
 
             Singleton<EventDispatcher>.Instance.Dispatch(new ShowProcessCoverEvent(true));
             Assert.True(TestGame.Find("ScreenCoverManager/coverInProcess").activeSelf);

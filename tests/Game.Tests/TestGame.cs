@@ -10,11 +10,29 @@ using PlayerData;
 using UniRx;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Game.Tests.ByName", "Game.Tests")]
+[assembly: TestCaseOrderer("Game.Tests.ByName", "Game.Tests")]
 
 namespace Game.Tests
 {
+    /// <summary>Runs the test classes and their tests in name order, so the shared scene sees the same order each run.</summary>
+    public class ByName : ITestCollectionOrderer, ITestCaseOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+        {
+            return testCollections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
+        }
+
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(c => c.TestMethod.TestClass.Class.Name + "." + c.TestMethod.Method.Name, StringComparer.Ordinal);
+        }
+    }
+
     /// <summary>
     /// Boots the game once as the player does (a GameManager in the scene, one frame), and gives each test a
     /// fresh save folder: the data managers are created again from it, while the singletons stay live.
