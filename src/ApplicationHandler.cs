@@ -19,4 +19,20 @@ public static class ApplicationHandler
     {
         BackListeners.Clear();
     }
+
+    /// <summary>
+    /// The back key: the last listener whose owner is shown handles it.
+    /// </summary>
+    public static void OnBackPressed()
+    {
+        BackListeners.RemoveAll(listener => listener.Value == null);
+        for (int i = BackListeners.Count - 1; i >= 0; i--)
+        {
+            if (BackListeners[i].Value.activeInHierarchy)
+            {
+                BackListeners[i].Key();
+                return;
+            }
+        }
+    }
 }

@@ -106,3 +106,19 @@ namespace UI.Summon
 namespace Scene_Main_Menu.Timer_Event
 {
 }
+
+namespace ItemSystem.ScriptableObjects
+{
+}
+
+namespace UI.Main.Storage
+{
+}
+
+namespace UI.Popup
+{
+}
+
+namespace Controlers.PopupControler
+{
+}

@@ -12,4 +12,17 @@ public static class SoundManager
             audioSource.Play();
         }
     }
+
+    private static AudioSource _oneShotSource;
+
+    public static void PlaySound(AudioClip audioClip)
+    {
+        if (_oneShotSource == null)
+        {
+            var player = new GameObject("SoundManager");
+            Object.DontDestroyOnLoad(player);
+            _oneShotSource = player.AddComponent<AudioSource>();
+        }
+        _oneShotSource.PlayOneShot(audioClip);
+    }
 }

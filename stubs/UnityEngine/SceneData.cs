@@ -117,6 +117,9 @@ namespace UnityEngine
         }
 
         /// <summary>Leaves a new component or asset as a scene would: inspector values, then blanks and placeholders.</summary>
+        /// <summary>The objects being filled, innermost last, with the "@field" references to set once each is done.</summary>
+        private static readonly Stack<KeyValuePair<Object, List<Action>>> Filling = new Stack<KeyValuePair<Object, List<Action>>>();
+
         internal static void FillNew(Object obj)
         {
             var type = obj.GetType();
@@ -124,7 +127,30 @@ namespace UnityEngine
             {
                 return;
             }
-            Fill(obj, obj as Component, InspectorValues(type), 0);
+            var frame = new KeyValuePair<Object, List<Action>>(obj, new List<Action>());
+            Filling.Push(frame);
+            try
+            {
+                Fill(obj, obj as Component, InspectorValues(type), 0);
+            }
+            finally
+            {
+                Filling.Pop();
+                frame.Value.ForEach(resolve => resolve());
+            }
+        }
+
+        /// <summary>A value "@name" for an engine object of a placeholder: the object in the field "name" of the component being filled.</summary>
+        private static bool Refers(JToken token, Type type, Action<object> set)
+        {
+            if (token.Type != JTokenType.String || !((string)token).StartsWith("@") || !typeof(Object).IsAssignableFrom(type) || Filling.Count == 0)
+            {
+                return false;
+            }
+            var context = Filling.Peek().Key;
+            var field = SerializedFields(context.GetType()).First(f => f.Name == ((string)token).Substring(1));
+            Filling.Peek().Value.Add(() => set(field.GetValue(context)));
+            return true;
         }
 
         private static void Fill(object target, Component owner, JObject values, int depth)
@@ -329,11 +355,17 @@ namespace UnityEngine
                     ?? obj.GetType().GetField(property.Name, BindingFlags.Instance | BindingFlags.Public);
                 if (member is PropertyInfo p && p.CanWrite)
                 {
-                    p.SetValue(obj, FromJson(property.Value, p.PropertyType, property.Name, obj as Component, 0));
+                    if (!Refers(property.Value, p.PropertyType, value => p.SetValue(obj, value)))
+                    {
+                        p.SetValue(obj, FromJson(property.Value, p.PropertyType, property.Name, obj as Component, 0));
+                    }
                 }
                 else if (member is FieldInfo f)
                 {
-                    f.SetValue(obj, FromJson(property.Value, f.FieldType, property.Name, obj as Component, 0));
+                    if (!Refers(property.Value, f.FieldType, value => f.SetValue(obj, value)))
+                    {
+                        f.SetValue(obj, FromJson(property.Value, f.FieldType, property.Name, obj as Component, 0));
+                    }
                 }
             }
         }

@@ -24,13 +24,12 @@ namespace Game.Tests
         public MainMenuTests()
         {
             _menu = TestGame.Menu();
-            _menu.LoadScreenVillage();
-            Engine.Wait(0.2f);
-            while (MainMenuManager.currentScreen != ScreenMainMenu.Village)
+            for (int i = 0; i < 30; i++)
             {
                 _menu.BackToLastScreen();
-                Engine.Wait(0.2f);
             }
+            _menu.LoadScreenVillage();
+            Engine.Wait(0.2f);
         }
 
         private bool Shown(string canvas) => TestGame.Find("MainMenuManager/" + canvas).activeSelf;

@@ -94,7 +94,7 @@ namespace Game.Tests
         public static void Click(string path)
         {
             var button = Find<UnityEngine.UI.Button>(path);
-            Assert.True(button.gameObject.activeInHierarchy && button.interactable && UnityEngine.EventSystems.EventSystem.AcceptsInput, path + " cannot be clicked");
+            Assert.True(button.gameObject.activeInHierarchy && button.interactable && UnityEngine.EventSystems.EventSystem.AcceptsInput, path + " cannot be clicked: active " + button.gameObject.activeInHierarchy + ", interactable " + button.interactable + ", input " + UnityEngine.EventSystems.EventSystem.AcceptsInput);
             button.onClick.Invoke();
             Engine.Frame();
         }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Common.Utilities;
 using CraftSystem.Models;
+using Database;
 using Hero.Data;
 using UnityEngine;
 
@@ -15,11 +17,26 @@ namespace CraftSystem.Manager
 
         public Dictionary<HeroId, HeroReceipt> HeroReceipts { get; }
 
+        /// <summary>
+        /// The item recipes by the star of the item they make (1 to 6), after PrepareItemreceiptByStar.
+        /// </summary>
+        public Dictionary<int, List<ItemReceipt>> ReceiptFilterByStar { get; } = new Dictionary<int, List<ItemReceipt>>();
+
         public CraftSystemDbManager()
         {
             var database = Resources.Load<ReceiptDatabase>("Data/Craft/Receipt Data");
             ItemReceipts = database.ItemReceipts.ToDictionary(receipt => receipt.ItemId, receipt => receipt);
             HeroReceipts = database.HeroReceipts.ToDictionary(receipt => receipt.heroCraftId, receipt => receipt);
+        }
+
+        public void PrepareItemreceiptByStar()
+        {
+            var items = Singleton<DatabaseManager>.Instance.ItemDatabaseManager;
+            ReceiptFilterByStar.Clear();
+            for (int star = 1; star <= 6; star++)
+            {
+                ReceiptFilterByStar[star] = ItemReceipts.Values.Where(receipt => items.GetStar(receipt.ItemId) == star).ToList();
+            }
         }
     }
 }

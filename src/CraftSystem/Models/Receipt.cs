@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using GameEvent.Events;
 using Hero.Data;
 
 namespace CraftSystem.Models
@@ -25,13 +27,32 @@ namespace CraftSystem.Models
     }
 
     /// <summary>
-    /// A hero recipe: the hero fragments that summon a hero.
+    /// A hero recipe: the hero fragments and the money that summon a hero.
     /// </summary>
     [Serializable]
     public class HeroReceipt : Receipt
     {
         public HeroId heroCraftId;
+        public PlayerResourceType craftMoneyType;
+        public int CraftCost;
+        public int FragmentId;
         public List<ItemMaterial> MaterialList = new List<ItemMaterial>();
+
+        /// <summary>
+        /// The item id of this hero's own fragment.
+        /// </summary>
+        public int GetFragmentId()
+        {
+            return FragmentId;
+        }
+
+        /// <summary>
+        /// How many hero fragments (item 6011 and the heroes' own, 6000 to 7000) the recipe takes.
+        /// </summary>
+        public int GetFragmentNeeded()
+        {
+            return MaterialList.FindAll(material => material.MaterialId >= 6000 && material.MaterialId <= 7000).Sum(material => material.MaterialValue);
+        }
     }
 
     [Serializable]

@@ -13,13 +13,28 @@ namespace Hero.Manager
     public class HeroDatabaseManager
     {
         private readonly HeroVisualCategory _visualCategory;
+        private readonly Dictionary<HeroId, BaseHero> _heroes;
 
         public Dictionary<HeroId, HeroVisual> HeroVisualsDataBase { get; }
+
+        public HeroVisualCategory VisualCategory => _visualCategory;
 
         public HeroDatabaseManager()
         {
             _visualCategory = Resources.Load<HeroVisualCategory>("Data/Hero/Hero Visuals");
             HeroVisualsDataBase = _visualCategory.HeroVisuals.ToDictionary(visual => visual.HeroId, visual => visual);
+            _heroes = Resources.Load<HeroDatabase>("Data/Hero/Hero Data").Heroes.ToDictionary(hero => hero.HeroId, hero => hero);
+        }
+
+        /// <summary>
+        /// A new hero of the game's data, at the given stars and level.
+        /// </summary>
+        public BaseHero GetHero(HeroId heroId, int star = 1, int level = 1, object skillLevels = null, object items = null)
+        {
+            var hero = _heroes[heroId].GetCopy();
+            hero.HeroStar = star;
+            hero.HeroLevel = level;
+            return hero;
         }
 
         public HeroVisual GetHeroVisual(HeroId heroId)

@@ -4,6 +4,9 @@ using GameEvent.Events;
 using GameEvent.Events.Common;
 using GameEvent.Events.LuckySummonBox;
 using GameEvent.Events.Popup;
+using GameEvent.Events.Reward;
+using Database;
+using LuckySummon.Ui;
 using Popup;
 using UniRx;
 using UnityEngine;
@@ -12,7 +15,7 @@ namespace Common.UI.Popup
 {
     /// <summary>
     /// Opens the menu's shared popups when their events arrive, on either event bus: out of resource, message,
-    /// expand the inventory, the won items and the several rewards revealed one by one.
+    /// expand the inventory, the won items, the several rewards revealed one by one and a hero that joined.
     /// </summary>
     public class PopupManager : MonoBehaviour
     {
@@ -21,6 +24,7 @@ namespace Common.UI.Popup
         [SerializeField] private PopupExpandInventory popupExpandInventory;
         [SerializeField] private PopupShowItemV1 popupShowItem;
         [SerializeField] private PopupShowMultilItem popupShowMultiItem;
+        [SerializeField] private PopupShowHero popupShowHero;
 
         private EventDispatcher _eventDispatcher;
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
@@ -31,6 +35,7 @@ namespace Common.UI.Popup
             _eventDispatcher.AddListener<OpenPopupOutOfResource>(OnOutOfResource);
             _eventDispatcher.AddListener<OpenMessagePopupEvent>(OnMessage);
             _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
+            _eventDispatcher.AddListener<ShowPopupHero>(OnShowHero);
             MessageBroker.Default.Receive<OpenPopupOutOfResource>().Subscribe(OnOutOfResource).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenMessagePopupEvent>().Subscribe(OnMessage).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenPopupShowRewardV1Event>().Subscribe(OnShowReward).AddTo(_disposables);
@@ -45,6 +50,7 @@ namespace Common.UI.Popup
                 _eventDispatcher.RemoveListener<OpenPopupOutOfResource>(OnOutOfResource);
                 _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
+                _eventDispatcher.RemoveListener<ShowPopupHero>(OnShowHero);
             }
         }
 
@@ -91,6 +97,13 @@ namespace Common.UI.Popup
             popupShowMultiItem.RewardItemList = @event.ItemList;
             popupShowMultiItem.HideItems();
             popupShowMultiItem.ShowNextItem();
+        }
+    
+        private void OnShowHero(ShowPopupHero @event)
+        {
+            popupShowHero.Hero = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(@event.HeroId, @event.Star, @event.Level);
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupShowHero.transform.rectTransform(), true);
+            popupShowHero.Refresh();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Hero.Data;
 using Hero.Models;
 using UnityEngine;
 
@@ -13,5 +15,7 @@ namespace Database.CategoriesData.VisualCategory
         public List<HeroVisual> HeroVisuals;
         public Sprite[] HeroIconBgSprites;
         public Sprite[] LevelBorderSprites;
+
+        public Dictionary<HeroId, Sprite> HeroIconList => HeroVisuals.ToDictionary(visual => visual.HeroId, visual => visual.HeroIcon);
     }
 }

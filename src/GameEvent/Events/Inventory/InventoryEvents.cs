@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using GameEvent.Events;
 using Hero.Data;
 using Inventory.Models;
+using Inventory.UIControler;
 
 namespace GameEvent.Events.Inventory
 {
@@ -96,5 +98,25 @@ namespace GameEvent.Events.Inventory
 
     public class RefreshHeroInventory
     {
+    }
+
+    public class RequestSellItemListEvent
+    {
+        public List<BaseItem> ItemList;
+
+        public RequestSellItemListEvent(List<BaseItem> itemList)
+        {
+            ItemList = itemList;
+        }
+    }
+
+    public class ChangeStorageStateEvent
+    {
+        public StorageState State;
+
+        public ChangeStorageStateEvent(StorageState state)
+        {
+            State = state;
+        }
     }
 }

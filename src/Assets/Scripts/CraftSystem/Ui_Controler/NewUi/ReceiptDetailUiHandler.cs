@@ -196,12 +196,11 @@ namespace Assets.Scripts.CraftSystem.Ui_Controler.NewUi
             }
             else if (receipt is HeroReceipt heroReceipt)
             {
-                // This early return happens after the effect has started and events have been
-                // disabled, so the timer below that would stop the effect and re-enable events is
-                // never scheduled.
                 if (Singleton<HeroManager>.Instance.IsContainHero(heroReceipt.heroCraftId))
                 {
                     MessageBroker.Default.Publish(new OpenMessagePopupEvent($"You owned this hero"));
+                    effectObj.SetActive(false);
+                    GameEventSystem.Enable = true;
                     return;
                 }
 

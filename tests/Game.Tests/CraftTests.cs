@@ -1,0 +1,137 @@
+using Common.Utilities;
+using CraftSystem.Models;
+using Database;
+using GameEvent.Events;
+using GameEvent.Events.Popup;
+using Hero.Data;
+using Hero.Manager;
+using Managers.Inventory;
+using PlayerData;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CraftTests
+    {
+        private const string Screen = "MainMenuManager/canvasCraft/";
+        private readonly InventoryManager _inventory;
+        private readonly PlayerManager _player;
+
+        public CraftTests()
+        {
+            var menu = TestGame.Menu();
+            _inventory = Singleton<InventoryManager>.Instance;
+            _player = Singleton<PlayerManager>.Instance;
+            _player.SetResourceValue(PlayerResourceType.Gold, 5000);
+            menu.LoadScreenCraft();
+            Engine.Wait(0.3f);
+        }
+
+        private static string Text(string path) => TestGame.Find<Text>(Screen + path).text;
+
+        private static bool Shown(string path) => TestGame.Find(Screen + path).activeSelf;
+
+        [Fact]
+        public void TheRecipeListPagesThroughHeroesAndItemsByStar()
+        {
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(0);
+            Engine.Wait(0.1f);
+            Assert.Equal("0/30", Text("receiptContaier/slot1/fragmentValueText"));
+            Assert.Equal("Juggernaut", Text("itemName"));
+            Assert.False(TestGame.Find<Button>(Screen + "prevButton").interactable);
+
+            TestGame.Click(Screen + "nextButton");
+            Engine.Wait(0.1f);
+            Assert.False(Shown("receiptContaier/slot1"));
+            Assert.Equal("Lina", Text("itemName"));
+            Assert.Equal("2,000", Text("goldText"));
+            TestGame.Click(Screen + "prevButton");
+            Assert.True(Shown("receiptContaier/slot1"));
+
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(1);
+            TestGame.Find<Common.UI.TabManager>(Screen + "starTab").SetTabActive(2);
+            Engine.Wait(0.1f);
+            Assert.Equal("Dragon Blade ", Text("itemName"));
+            Assert.Equal("icon_105", TestGame.Find<Image>(Screen + "mainItem/itemIcon").sprite.name);
+            Assert.Equal("0/2", Text("materialContainer/slot0/itemValueText"));
+            Assert.Equal(Color.red, TestGame.Find<Text>(Screen + "materialContainer/slot0/itemValueText").color);
+            Assert.Equal("300", Text("goldText"));
+        }
+
+        [Fact]
+        public void CraftingAnItemSpendsItsRecipeOnlyWhenThePlayerHasIt()
+        {
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(1);
+            TestGame.Find<Common.UI.TabManager>(Screen + "starTab").SetTabActive(2);
+            Engine.Wait(0.1f);
+            Assert.False(TestGame.Find<Button>(Screen + "btnCraft").interactable);
+
+            _inventory.AddItem(104, 3);
+            MessageBroker.Default.Publish(new Assets.Scripts.Inventory.UIControler.RefreshPageEvent());
+            Engine.Wait(0.1f);
+            TestGame.Click(Screen + "btnCraft");
+            Assert.Equal(4700, _player.GetValue(PlayerResourceType.Gold));
+            Assert.Equal(1, _inventory.GetItem(104).ItemValue);
+            Assert.Equal(1, _inventory.GetItem(105).ItemValue);
+            Engine.Wait(2.1f);
+            Assert.True(TestGame.Find("PopupManager/popupShowItem").activeSelf);
+            Assert.Equal("1/2", Text("materialContainer/slot0/itemValueText"));
+        }
+
+        [Fact]
+        public void AHeroIsSummonedFromItsRecipeOnceAndTheExchangePopupOpens()
+        {
+            var messages = TestGame.Received<OpenMessagePopupEvent>();
+            _inventory.AddItem(6011, 30);
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(0);
+            Engine.Wait(0.1f);
+            TestGame.Find<Assets.Scripts.CraftSystem.Ui_Controler.NewUi.ReceiptDetailUiHandler>("MainMenuManager/canvasCraft").OpenPopupExchange();
+            Assert.True(Shown("popupExchangeFragment"));
+
+            TestGame.Click(Screen + "btnCraft");
+            Assert.True(Singleton<HeroManager>.Instance.IsContainHero(HeroId.Jug));
+            Assert.Equal(4000, _player.GetValue(PlayerResourceType.Gold));
+            Engine.Wait(2.1f);
+            Assert.Equal("Juggernaut", TestGame.Find<Text>("PopupManager/popupShowHero/heroVisualUiManager/textHeroName").text);
+
+            var receipt = Singleton<DatabaseManager>.Instance.CraftSystemDbManager.HeroReceipts[HeroId.Jug];
+            var upgrade = new GameObject("HeroUpgrade").AddComponent<ReceiptHeroUpgradeUi>();
+            upgrade.Hero = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(HeroId.Jug);
+            upgrade.Receipt = receipt;
+            upgrade.RefreshUi();
+            Assert.Equal("Juggernaut", TestGame.Find<Text>("HeroUpgrade/_textHeroName").text);
+            Assert.False(TestGame.Find<Button>("HeroUpgrade/_btnUpgrade").interactable);
+
+            TestGame.Find<Button>(Screen + "btnCraft").onClick.Invoke();
+            Assert.True(Common.UI.Popup.PopupManager.FindObjectOfType<Common.UI.Popup.PopupManager>() != null);
+            Assert.True(GameEvent.GameEventSystem.Enable);
+            Assert.Contains(messages, m => m.Message == "You owned this hero");
+        }
+
+        [Fact]
+        public void ItemClicksOpenTheMaterialAndDetailPopupsAndBackClosesThem()
+        {
+            _inventory.AddItem(6011, 12);
+            var item = Singleton<DatabaseManager>.Instance.ItemDatabaseManager.GetItemById(103);
+            MessageBroker.Default.Publish(new Assets.Scripts.Inventory.UIControler.RefreshPageEvent());
+            Assert.Equal("12", Text("heroFragValue"));
+
+            MessageBroker.Default.Publish(new ItemClickEvent(ActionType.ShowPopupMaterial, item));
+            Engine.Frame();
+            Assert.True(Shown("popupMaterialDetail"));
+            Assert.Equal("Map 3", Text("popupItem/textDropFrom"));
+            ApplicationHandler.OnBackPressed();
+            Assert.False(Shown("popupMaterialDetail"));
+
+            MessageBroker.Default.Publish(new ItemClickEvent(ActionType.ShowPopupItemDetail, item));
+            Engine.Frame();
+            Assert.True(Shown("popupItemDetail"));
+            Assert.Equal("Iron Sword ", Text("popupItemDetail/textTitle"));
+            ApplicationHandler.OnBackPressed();
+            Assert.False(Shown("popupItemDetail"));
+        }
+    }
+}
