@@ -93,6 +93,7 @@ namespace Game.Tests
 
             TestGame.Click(Screen + "btnCraft");
             Assert.True(Singleton<HeroManager>.Instance.IsContainHero(HeroId.Jug));
+            Assert.Equal("0", Text("heroFragValue"));
             Assert.Equal(4000, _player.GetValue(PlayerResourceType.Gold));
             Engine.Wait(2.1f);
             Assert.Equal("Juggernaut", TestGame.Find<Text>("PopupManager/popupShowHero/heroVisualUiManager/textHeroName").text);

@@ -61,7 +61,7 @@ namespace Assets.Scripts.CraftSystem.Ui_Controler.NewUi
             var inventory = Singleton<InventoryManager>.Instance;
             // Formatted with N0, so the balance shows thousands separators and no decimals, e.g.
             // 12345 shows as "12,345".
-            heroFragValue.text = $"{inventory.GetItem(6011).ItemValue:N0}";
+            heroFragValue.text = $"{inventory.GetHeroFragementValue():N0}";
         }
 
 
