@@ -1,5 +1,6 @@
 using Common.Utilities;
 using Database.Socket;
+using Hero.Manager;
 using MainMenu;
 using Platforms.Publish.Notification;
 using Services;
@@ -19,6 +20,7 @@ public class GameSingleton : Singleton<GameSingleton>
     private readonly CloudDataManager _cloudDataManager = new CloudDataManager();
     private readonly AuthenticationManager _authenticationManager = new AuthenticationManager();
     private readonly BaseNotificationManager _baseNotificationManager = new BaseNotificationManager();
+    private readonly HeroSkillDatatbaseManager _heroSkillDatabaseManager = new HeroSkillDatatbaseManager();
 
     public bool EnableTestTools => enableTestTools;
 
@@ -35,4 +37,6 @@ public class GameSingleton : Singleton<GameSingleton>
     public AuthenticationManager AuthenticationManager => _authenticationManager;
 
     public BaseNotificationManager BaseNotificationManager => _baseNotificationManager;
+
+    public HeroSkillDatatbaseManager HeroSkillDatabaseManager => _heroSkillDatabaseManager;
 }

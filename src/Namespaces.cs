@@ -122,3 +122,19 @@ namespace UI.Popup
 namespace Controlers.PopupControler
 {
 }
+
+namespace GameEvent.Events.LoadScene
+{
+}
+
+namespace Spell
+{
+}
+
+namespace SkillSystem.ScriptableObjects
+{
+}
+
+namespace Assets.Scripts.Hero.Data
+{
+}

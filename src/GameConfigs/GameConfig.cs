@@ -26,5 +26,7 @@ namespace GameConfigs
         public int GEM_PER_SLOT;
         /// <summary>Seconds between two free chests.</summary>
         public int FREE_BOX_COOLDOWN;
+        public int HERO_LEVEL_MAX;
+        public int HERO_STAR_MAX;
     }
 }

@@ -27,7 +27,7 @@ namespace PlayerData
 
         public SpeelDataItem GetSpellData(SpellType spellType)
         {
-            return _spellDatabase.Spells.Find(spell => spell.spellType == spellType);
+            return _spellDatabase.Spells.Find(spell => spell.type == spellType);
         }
 
         public void SaveData()

@@ -91,9 +91,7 @@ namespace Popup {
 			// The affordability check opens the out-of-resource popup on failure; the panel closes
 			// either way.
 			if (PlayerManager.Instance.IsValueVaild (spellDataItem.unlockType, spellDataItem.unlockValue, true)) {
-				// The cost is passed as a positive value, and a positive value adds to the balance
-				// in ConsumeResourceValue rather than spending it.
-				PlayerManager.Instance.ConsumeResourceValue(spellDataItem.unlockType, spellDataItem.unlockValue, true);
+				PlayerManager.Instance.ConsumeResourceValue(spellDataItem.unlockType, -spellDataItem.unlockValue, true);
 				PlayerManager.Instance.UnlockSpell (spellDataItem.type);
 
                 EventDispatcherPortal.Dispatch(new UnlockSpellEvent(spellDataItem.type));

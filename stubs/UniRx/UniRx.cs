@@ -341,3 +341,20 @@ namespace UniRx
         }
     }
 }
+
+namespace UniRx
+{
+    public static class UnityUIComponentExtensions
+    {
+        /// <summary>Each click of the button, as long as the subscription lives.</summary>
+        public static IObservable<Unit> OnClickAsObservable(this UnityEngine.UI.Button button)
+        {
+            return Observable.Create<Unit>(observer =>
+            {
+                UnityEngine.Events.UnityAction click = () => observer.OnNext(Unit.Default);
+                button.onClick.AddListener(click);
+                return Disposable.Create(() => button.onClick.RemoveListener(click));
+            });
+        }
+    }
+}

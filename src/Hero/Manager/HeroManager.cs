@@ -2,8 +2,16 @@ using System;
 using System.Collections.Generic;
 using Common.Utilities;
 using CreepSystem.Models;
+using Database;
+using GameEvent;
+using GameEvent.Events;
+using GameEvent.Events.Hero;
 using Hero.Data;
 using Hero.Models;
+using Managers.Inventory;
+using PlayerData;
+using Scene_Main_Menu.Special_Shop.Data;
+using UnityEngine;
 
 namespace Hero.Manager
 {
@@ -35,6 +43,68 @@ namespace Hero.Manager
         public void AddHero(BaseHero hero)
         {
             Data.Heroes.Add(hero);
+            SaveData();
+        }
+
+        /// <summary>
+        /// Raises an owned hero's skill by one level for its gold; at the max level (stars x 30) or without the gold
+        /// nothing changes, and a shortage is reported.
+        /// </summary>
+        public void UpgradeSkill(HeroId heroId, int skillId)
+        {
+            var hero = GetHero(heroId);
+            int level = hero.SkillLevels[skillId];
+            if (level < hero.HeroStar * 30 - 1)
+            {
+                SetSkillLevel(hero, skillId, level + 1, Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetGoldForSkillUpgrade(level));
+            }
+        }
+
+        /// <summary>
+        /// Raises an owned hero's skill as far as the gold reaches, up to the max level.
+        /// </summary>
+        public void UpgradeSkillToMax(HeroId heroId, int skillId)
+        {
+            var hero = GetHero(heroId);
+            var heroDatabase = Singleton<DatabaseManager>.Instance.HeroDatabaseManager;
+            int level = hero.SkillLevels[skillId];
+            if (level >= hero.HeroStar * 30 - 1)
+            {
+                return;
+            }
+            int maxLevel = Mathf.Max(level + 1, heroDatabase.PredicLelvelSkillUpgradeable(level, hero.HeroStar * 30 - 1));
+            SetSkillLevel(hero, skillId, maxLevel, heroDatabase.GetGoldToUpgradeMaxSkill(level, maxLevel));
+        }
+
+        private void SetSkillLevel(BaseHero hero, int skillId, int level, int gold)
+        {
+            var player = Singleton<PlayerManager>.Instance;
+            if (!player.IsValueVaild(PlayerResourceType.Gold, gold, true))
+            {
+                return;
+            }
+            player.ConsumeResourceValue(PlayerResourceType.Gold, -gold);
+            hero.SkillLevels[skillId] = level;
+            SaveData();
+            Singleton<EventDispatcher>.Instance.Dispatch(new SkillUpgradeEvent(hero.HeroId, skillId));
+        }
+
+        /// <summary>
+        /// Gives an owned hero its next star: the costs and the hero fragments are spent, and the hero starts
+        /// the new star at level 1.
+        /// </summary>
+        public void UpgradeHero(HeroId heroId, HeroUpgradeData upgradeData)
+        {
+            var hero = GetHero(heroId);
+            Singleton<PlayerManager>.Instance.ConsumeResourceValue(upgradeData.UpgradeCostList, -1);
+            if (upgradeData.HeroFragmentValue != null && upgradeData.HeroFragmentValue.ItemValue > 0)
+            {
+                Singleton<InventoryManager>.Instance.ConsumeItems(new List<ItemIdWithvalue> { upgradeData.HeroFragmentValue });
+                Singleton<DatabaseManager>.Instance.ItemDatabaseManager.SaveDataFile();
+            }
+            hero.HeroStar++;
+            hero.HeroLevel = 1;
+            hero.HeroExp = 0;
             SaveData();
         }
 

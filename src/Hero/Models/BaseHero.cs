@@ -1,10 +1,11 @@
 using System;
+using System.Collections.Generic;
 using Hero.Data;
 
 namespace Hero.Models
 {
     /// <summary>
-    /// A hero: which one, its name, stars, level and exp.
+    /// A hero: which one, its name, stars, level, exp and the levels of its four skills (0 is the first).
     /// </summary>
     [Serializable]
     public class BaseHero
@@ -14,10 +15,13 @@ namespace Hero.Models
         public int HeroStar;
         public int HeroLevel;
         public int HeroExp;
+        public List<int> SkillLevels = new List<int> { 0, 0, 0, 0 };
 
         public BaseHero GetCopy()
         {
-            return (BaseHero)MemberwiseClone();
+            var copy = (BaseHero)MemberwiseClone();
+            copy.SkillLevels = new List<int>(SkillLevels);
+            return copy;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Hero.Data;
+using Spine.Unity;
 using UnityEngine;
 
 namespace Hero.Models
@@ -12,6 +13,20 @@ namespace Hero.Models
     {
         public HeroId HeroId;
         public Sprite HeroIcon;
+        public SkeletonDataAsset heroDataAsset;
+        public string initSkinName;
+        public string startAnimationName;
+        public Vector3 Scale = Vector3.one;
+    }
+
+    /// <summary>
+    /// The icons of one hero's four skills.
+    /// </summary>
+    [Serializable]
+    public class HeroSkillVisual
+    {
+        public HeroId HeroId;
+        public System.Collections.Generic.List<SkillSystem.Data.SkillVisualData> Skills;
     }
 
     /// <summary>

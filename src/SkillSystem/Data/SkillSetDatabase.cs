@@ -273,5 +273,10 @@ namespace SkillSystem.Data
             return _skillData[heroId].GetTextData(skillId);
         }
 
+        public bool IsPassive(HeroId heroId, int skillId)
+        {
+            return _skillData[heroId].IsPassive(skillId);
+        }
+
     }
 }

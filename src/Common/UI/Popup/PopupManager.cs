@@ -5,6 +5,7 @@ using GameEvent.Events.Common;
 using GameEvent.Events.LuckySummonBox;
 using GameEvent.Events.Popup;
 using GameEvent.Events.Reward;
+using GameEvent.Events.Hero;
 using Database;
 using LuckySummon.Ui;
 using Popup;
@@ -15,7 +16,8 @@ namespace Common.UI.Popup
 {
     /// <summary>
     /// Opens the menu's shared popups when their events arrive, on either event bus: out of resource, message,
-    /// expand the inventory, the won items, the several rewards revealed one by one and a hero that joined.
+    /// expand the inventory, the won items, the several rewards revealed one by one, a hero that joined and a
+    /// hero's skill.
     /// </summary>
     public class PopupManager : MonoBehaviour
     {
@@ -25,6 +27,7 @@ namespace Common.UI.Popup
         [SerializeField] private PopupShowItemV1 popupShowItem;
         [SerializeField] private PopupShowMultilItem popupShowMultiItem;
         [SerializeField] private PopupShowHero popupShowHero;
+        [SerializeField] private HeroSkillPopUp heroSkillPopup;
 
         private EventDispatcher _eventDispatcher;
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
@@ -40,6 +43,8 @@ namespace Common.UI.Popup
             MessageBroker.Default.Receive<OpenMessagePopupEvent>().Subscribe(OnMessage).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenPopupShowRewardV1Event>().Subscribe(OnShowReward).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenPopupMultilItem>().Subscribe(OnShowMultiReward).AddTo(_disposables);
+            MessageBroker.Default.Receive<SkillSelectEvent>().Subscribe(@event => ShowHeroSkill(@event.HeroId, @event.SkillId)).AddTo(_disposables);
+            _eventDispatcher.AddListener<SkillUpgradeEvent>(OnSkillUpgrade);
         }
 
         private void OnDestroy()
@@ -51,6 +56,7 @@ namespace Common.UI.Popup
                 _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
                 _eventDispatcher.RemoveListener<ShowPopupHero>(OnShowHero);
+                _eventDispatcher.RemoveListener<SkillUpgradeEvent>(OnSkillUpgrade);
             }
         }
 
@@ -99,6 +105,22 @@ namespace Common.UI.Popup
             popupShowMultiItem.ShowNextItem();
         }
     
+        /// <summary>
+        /// Shows a hero's skill at the level the player's hero has (the first level for a hero not owned).
+        /// </summary>
+        public void ShowHeroSkill(Hero.Data.HeroId heroId, int skillId)
+        {
+            var hero = Singleton<Hero.Manager.HeroManager>.Instance.GetHero(heroId);
+            EventDispatcherPortal.ShowUIWithCoverEvent(heroSkillPopup.transform.rectTransform(), true);
+            heroSkillPopup.Interactable = true;
+            heroSkillPopup.RefreshUi(heroId, skillId, hero == null ? 0 : hero.SkillLevels[skillId]);
+        }
+
+        private void OnSkillUpgrade(SkillUpgradeEvent @event)
+        {
+            ShowHeroSkill(@event.HeroId, @event.SkillId);
+        }
+
         private void OnShowHero(ShowPopupHero @event)
         {
             popupShowHero.Hero = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(@event.HeroId, @event.Star, @event.Level);

@@ -15,6 +15,9 @@ namespace Database.CategoriesData.VisualCategory
         public List<HeroVisual> HeroVisuals;
         public Sprite[] HeroIconBgSprites;
         public Sprite[] LevelBorderSprites;
+        /// <summary>The colour of a hero's name for each star.</summary>
+        public List<Color> HeroColors;
+        public List<HeroSkillVisual> HeroSkillVisuals;
 
         public Dictionary<HeroId, Sprite> HeroIconList => HeroVisuals.ToDictionary(visual => visual.HeroId, visual => visual.HeroIcon);
     }

@@ -103,7 +103,7 @@ namespace Assets.Scripts.Common.UI.SetupTeam
 
         public void SetActive(bool isActive)
         {
-
+            if (isActive) Refresh(); else gameObject.SetActive(false);
         }
     }
 }
