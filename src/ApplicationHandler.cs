@@ -10,6 +10,9 @@ public static class ApplicationHandler
 {
     private static readonly List<KeyValuePair<Action, GameObject>> BackListeners = new List<KeyValuePair<Action, GameObject>>();
 
+    /// <summary>While false, the back key does nothing (a screen is busy).</summary>
+    public static bool IsAllowBack { get; set; } = true;
+
     public static void AddBackPressListenner(Action action, GameObject owner)
     {
         BackListeners.Add(new KeyValuePair<Action, GameObject>(action, owner));
@@ -25,6 +28,10 @@ public static class ApplicationHandler
     /// </summary>
     public static void OnBackPressed()
     {
+        if (!IsAllowBack)
+        {
+            return;
+        }
         BackListeners.RemoveAll(listener => listener.Value == null);
         for (int i = BackListeners.Count - 1; i >= 0; i--)
         {

@@ -16,6 +16,8 @@ public class GameSingleton : Singleton<GameSingleton>
     [SerializeField] private AvatarCollection avatarCollection;
     [SerializeField] private GiftCodeManager giftCodeManager;
     [SerializeField] private InappPurchaseManager inappPurchaseManager;
+    [SerializeField] private Tutorial.TutorialManager tutorialManager;
+    [SerializeField] private ScreenCoverManager screenCoverManager;
 
     private readonly CloudDataManager _cloudDataManager = new CloudDataManager();
     private readonly AuthenticationManager _authenticationManager = new AuthenticationManager();
@@ -31,6 +33,10 @@ public class GameSingleton : Singleton<GameSingleton>
     public GiftCodeManager GiftCodeManager => giftCodeManager;
 
     public InappPurchaseManager InappPurchaseManager => inappPurchaseManager;
+
+    public Tutorial.TutorialManager TutorialManager => tutorialManager;
+
+    public ScreenCoverManager ScreenCoverManager => screenCoverManager;
 
     public CloudDataManager CloudDataManager => _cloudDataManager;
 

@@ -138,3 +138,55 @@ namespace SkillSystem.ScriptableObjects
 namespace Assets.Scripts.Hero.Data
 {
 }
+
+namespace MapSystem.Gameplay
+{
+}
+
+namespace Assets.Scripts.Common
+{
+}
+
+namespace Assets.Scripts.Gameplay.Factories
+{
+}
+
+namespace Assets.Scripts.Gameplay.GlobalManager
+{
+}
+
+namespace Assets.Scripts.Gameplay.Models
+{
+}
+
+namespace Gameplay.PveMap.Managers
+{
+}
+
+namespace GameEvent.Sound
+{
+}
+
+namespace GameEvent.Events.PopUp
+{
+}
+
+namespace GameEvent.UI.Events
+{
+}
+
+namespace Common.Services
+{
+}
+
+namespace ProjectConstant
+{
+}
+
+namespace Assets.Scripts.GameEvent.UI.Events
+{
+}
+
+namespace Assets.Scripts.GameEvent.Events.Map
+{
+}

@@ -20,6 +20,7 @@ namespace Database
         private CreepDatabaseManager _creepDatabaseManager;
         private MapDatabaseManager _mapDatabaseManager;
         private CraftSystemDbManager _craftSystemDbManager;
+        private BossSystem.Data.BossDatabaseManager _bossDatabaseManager;
 
         public ItemDatabaseManager ItemDatabaseManager => _itemDatabaseManager;
 
@@ -33,6 +34,8 @@ namespace Database
 
         public CraftSystemDbManager CraftSystemDbManager => _craftSystemDbManager;
 
+        public BossSystem.Data.BossDatabaseManager BossDatabaseManager => _bossDatabaseManager;
+
         private void Awake()
         {
             _itemDatabaseManager = new ItemDatabaseManager();
@@ -41,6 +44,7 @@ namespace Database
             _creepDatabaseManager = new CreepDatabaseManager();
             _mapDatabaseManager = new MapDatabaseManager();
             _craftSystemDbManager = new CraftSystemDbManager();
+            _bossDatabaseManager = new BossSystem.Data.BossDatabaseManager();
         }
 
         public void SaveData()

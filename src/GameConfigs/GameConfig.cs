@@ -28,5 +28,6 @@ namespace GameConfigs
         public int FREE_BOX_COOLDOWN;
         public int HERO_LEVEL_MAX;
         public int HERO_STAR_MAX;
+        public int TOTAL_STAGE;
     }
 }

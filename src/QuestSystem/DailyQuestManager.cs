@@ -1,3 +1,4 @@
+using Common.Utilities;
 using DailyQuest;
 using GameEvent;
 using System;

@@ -330,11 +330,15 @@ namespace UnityEngine
                     foreach (var entry in (JArray)property.Value)
                     {
                         var typeName = entry.Type == JTokenType.String ? (string)entry : (string)entry["$type"];
+                        // The scene's values are in place before the component wakes: it is added while its object is off.
+                        bool wasActive = go.activeSelf;
+                        go.SetActive(false);
                         var component = go.GetComponent(Engine.FindType(typeName)) ?? go.AddComponent(Engine.FindType(typeName));
                         if (entry is JObject componentValues)
                         {
                             Apply(component, componentValues);
                         }
+                        go.SetActive(wasActive);
                     }
                     continue;
                 }

@@ -82,20 +82,20 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            if (_parent == newParent || newParent == this)
+            if (ReferenceEquals(_parent, newParent) || ReferenceEquals(newParent, this))
             {
                 return;
             }
             var worldPosition = position;
             bool wasActive = gameObject.activeInHierarchy;
-            if (_parent != null)
+            if (!(_parent is null))
             {
                 _parent.children.Remove(this);
             }
-            _parent = newParent;
-            if (newParent != null)
+            _parent = newParent is null || newParent.destroyed ? null : newParent;
+            if (!(_parent is null))
             {
-                newParent.children.Add(this);
+                _parent.children.Add(this);
             }
             Engine.ParentChanged(gameObject);
             if (worldPositionStays)

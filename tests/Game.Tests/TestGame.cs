@@ -57,20 +57,28 @@ namespace Game.Tests
             Reload();
         }
 
-        /// <summary>The main menu scene as the player starts it: its roots are made once and shared.</summary>
+        private static readonly Type[] MenuRoots =
+        {
+            typeof(MainMenu.MainMenuManager), typeof(ScreenCoverManager), typeof(Common.UI.LoadingScreen),
+            typeof(Common.UI.Popup.PopupManager), typeof(QuestSystem.DailyQuestManager)
+        };
+
+        /// <summary>The main menu scene as the player starts it, made anew over a fresh save folder.</summary>
         public static MainMenu.MainMenuManager Menu()
         {
             Boot();
-            var menu = UnityEngine.Object.FindObjectOfType<MainMenu.MainMenuManager>();
-            if (menu == null)
+            MainMenu.MainMenuManager.currentScreen = ScreenMainMenu.Village;
+            foreach (var type in MenuRoots)
             {
-                menu = new GameObject("MainMenuManager").AddComponent<MainMenu.MainMenuManager>();
-                new GameObject("ScreenCoverManager").AddComponent<ScreenCoverManager>();
-                new GameObject("LoadingScreen").AddComponent<Common.UI.LoadingScreen>();
-                new GameObject("PopupManager").AddComponent<Common.UI.Popup.PopupManager>();
+                foreach (var old in UnityEngine.Object.FindObjectsOfType(type))
+                {
+                    UnityEngine.Object.DestroyImmediate(((Component)old).gameObject);
+                }
+                new GameObject(type.Name).AddComponent(type);
             }
+            GameEvent.GameEventSystem.Enable = true;
             Engine.Wait(0.2f);
-            return menu;
+            return UnityEngine.Object.FindObjectOfType<MainMenu.MainMenuManager>();
         }
 
         /// <summary>An object of the scene by its path from a root.</summary>

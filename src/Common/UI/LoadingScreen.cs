@@ -7,8 +7,7 @@ namespace Common.UI
 {
     /// <summary>
     /// The loading screen: it covers each screen switch that a LoadingScreenEvent asks for. It shows, waits the
-    /// hold time, runs the load action, hides, then runs the on-complete action. Touch input is off meanwhile.
-    /// It stays across scene loads.
+    /// hold time, runs the load action, hides, then runs the on-complete action. It stays across scene loads.
     /// </summary>
     public class LoadingScreen : MonoBehaviour
     {
@@ -45,7 +44,6 @@ namespace Common.UI
         private IEnumerator Load(LoadingScreenEvent @event)
         {
             loadingPanel.SetActive(true);
-            GameEventSystem.Enable = false;
             yield return null;
             if (@event.HoldOnLoad > 0)
             {
@@ -54,7 +52,6 @@ namespace Common.UI
             @event.OnLoad?.Invoke();
             yield return null;
             loadingPanel.SetActive(false);
-            GameEventSystem.Enable = true;
             @event.OnComplete?.Invoke();
         }
     }

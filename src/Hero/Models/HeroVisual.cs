@@ -13,6 +13,7 @@ namespace Hero.Models
     {
         public HeroId HeroId;
         public Sprite HeroIcon;
+        public GameObject heroPrefabPath;
         public SkeletonDataAsset heroDataAsset;
         public string initSkinName;
         public string startAnimationName;

@@ -2,17 +2,23 @@ using System;
 using System.Collections.Generic;
 using Common.Utilities;
 using CreepSystem.Models;
+using MapSystem.Model;
+using UnityEngine;
 
 namespace MapSystem.LogicManager
 {
     /// <summary>
-    /// The map progress of the player: the stars won on each map and the stage shown, kept in the save folder.
+    /// The maps of each stage, from the game data, and the player's progress on them (the stars won on each map
+    /// and the stage shown), kept in the save folder.
     /// </summary>
     public class MapDatabaseManager
     {
         private const string DataFile = "/map.dat";
+        private readonly MapDatabase _database = Resources.Load<MapDatabase>("Data/Map/Map Data");
 
         public MapPlayerData PlayerData { get; private set; }
+
+        public bool IsDataReady => _database != null;
 
         public MapDatabaseManager()
         {
@@ -22,6 +28,48 @@ namespace MapSystem.LogicManager
         public int GetStar(int mapId)
         {
             return PlayerData.MapStars.TryGetValue(mapId, out var star) ? star : 0;
+        }
+
+        public int GetCurrentStage()
+        {
+            return PlayerData.CurrentMapStage;
+        }
+
+        public List<MapItem> GetMapsOfStage(int stage)
+        {
+            return _database.Stages[stage].Maps;
+        }
+
+        public MapItem GetMapItem(int mapId)
+        {
+            return GetMapsOfStage(GetStageByMapId(mapId))[GetMapIdInStage(mapId)];
+        }
+
+        public int GetStageByMapId(int mapId)
+        {
+            return _database.Stages.FindIndex(stage => stage.Maps.Exists(map => map.MapId == mapId));
+        }
+
+        public int GetMapIdInStage(int mapId)
+        {
+            return GetMapsOfStage(GetStageByMapId(mapId)).FindIndex(map => map.MapId == mapId);
+        }
+
+        public bool IsLastMapOfStage(int mapId)
+        {
+            var maps = GetMapsOfStage(GetStageByMapId(mapId));
+            return maps[maps.Count - 1].MapId == mapId;
+        }
+
+        public int GetStarOfLastMap(int stage)
+        {
+            var maps = GetMapsOfStage(stage);
+            return GetStar(maps[maps.Count - 1].MapId);
+        }
+
+        public GameObject GetStagePrefab(string stageName)
+        {
+            return Resources.Load<GameObject>("Prefabs/Map/" + stageName);
         }
 
         public void SaveData()

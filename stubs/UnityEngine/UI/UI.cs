@@ -301,9 +301,25 @@ namespace UnityEngine.UI
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
+        private Vector2 _normalizedPosition;
+
         public Vector2 velocity { get; set; }
-        public Vector2 normalizedPosition { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+        /// <summary>Where the content is scrolled to (0 to 1, beyond when dragged past an edge); a change is told to the listeners.</summary>
+        public Vector2 normalizedPosition
+        {
+            get => _normalizedPosition;
+            set
+            {
+                if (_normalizedPosition == value)
+                {
+                    return;
+                }
+                _normalizedPosition = value;
+                onValueChanged.Invoke(value);
+            }
+        }
 
         public float horizontalNormalizedPosition
         {
