@@ -190,3 +190,11 @@ namespace Assets.Scripts.GameEvent.UI.Events
 namespace Assets.Scripts.GameEvent.Events.Map
 {
 }
+
+namespace Common.ApplicationData.Audio
+{
+}
+
+namespace Popups
+{
+}

@@ -13,6 +13,14 @@ public static class SoundManager
         }
     }
 
+    public static void StopSound(AudioSource audioSource)
+    {
+        if (audioSource != null)
+        {
+            audioSource.Stop();
+        }
+    }
+
     private static AudioSource _oneShotSource;
 
     public static void PlaySound(AudioClip audioClip)

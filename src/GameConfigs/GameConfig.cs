@@ -10,6 +10,8 @@ namespace GameConfigs
     {
         public string EVENT_ID;
         public string DEFAULT_EVENT_ID;
+        /// <summary>Hero fragments given for a hero drawn from a chest that the player has.</summary>
+        public int NUMBER_FRAG_PER_HERO;
     }
 
     /// <summary>
@@ -24,8 +26,8 @@ namespace GameConfigs
         public int PLAYER_RES_MAXVALUE;
         public int SLOT_EXPAND;
         public int GEM_PER_SLOT;
-        /// <summary>Seconds between two free chests.</summary>
-        public int FREE_BOX_COOLDOWN;
+        /// <summary>Ticks between two free chests.</summary>
+        public long FREE_BOX_COOLDOWN;
         public int HERO_LEVEL_MAX;
         public int HERO_STAR_MAX;
         public int TOTAL_STAGE;

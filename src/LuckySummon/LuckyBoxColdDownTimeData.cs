@@ -14,19 +14,22 @@ namespace LuckySummon
     public class LuckyBoxColdDownTimeData : Singleton<LuckyBoxColdDownTimeData>
     {
         private const string DataFile = "/luckybox.dat";
-        private FreeOpenTimes _data;
 
-        private FreeOpenTimes Data => _data ?? (_data = FileHelper.LoadPlayerResourceFromFile<FreeOpenTimes>(DataFile) ?? new FreeOpenTimes());
+        private static FreeOpenTimes Load()
+        {
+            return FileHelper.LoadPlayerResourceFromFile<FreeOpenTimes>(DataFile) ?? new FreeOpenTimes();
+        }
 
         public long GetLastTimeFreeOpenOfBox(LuckyBoxType boxType)
         {
-            return Data.LastFreeOpen.TryGetValue(boxType, out var ticks) ? ticks : 0;
+            return Load().LastFreeOpen.TryGetValue(boxType, out var ticks) ? ticks : 0;
         }
 
         public void UpdateLastTimeFreeOpenBox(LuckyBoxType boxType, long ticks)
         {
-            Data.LastFreeOpen[boxType] = ticks;
-            FileHelper.SaveDataToFile(Data, DataFile);
+            var data = Load();
+            data.LastFreeOpen[boxType] = ticks;
+            FileHelper.SaveDataToFile(data, DataFile);
         }
 
         /// <summary>
@@ -34,7 +37,7 @@ namespace LuckySummon
         /// </summary>
         public void CheckFreeChest()
         {
-            long coolDown = Singleton<GameConfigManager>.Instance.GetValue().FREE_BOX_COOLDOWN * TimeHelper.OneSecond;
+            long coolDown = Singleton<GameConfigManager>.Instance.GetValue().FREE_BOX_COOLDOWN;
             bool isReady = DateTime.Now.Ticks - GetLastTimeFreeOpenOfBox(LuckyBoxType.FreeBox) >= coolDown;
             MessageBroker.Default.Publish(new OnSetNotificationValueEvent(NotiCategory.FreeChest, isReady ? 1 : 0));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Hero.Data;
 
 namespace LuckySummon
@@ -20,5 +21,30 @@ namespace LuckySummon
         public int Value;
         public HeroId HeroId;
         public int HeroStar;
+    }
+
+    /// <summary>
+    /// A chest's loot: three tables drawn by their rates, the gem price, how many rewards it gives and the star
+    /// that one of them is sure to reach.
+    /// </summary>
+    [Serializable]
+    public class LuckySummonBoxData
+    {
+        public LuckySummonItemList NormalList;
+        public LuckySummonItemList RareList;
+        public LuckySummonItemList LegendList;
+        public int GemOpenBox;
+        public int TotalItemSummon;
+        public int StarGuarantee;
+    }
+
+    /// <summary>
+    /// One loot table: its chance in percent and its rewards.
+    /// </summary>
+    [Serializable]
+    public class LuckySummonItemList
+    {
+        public int Rate;
+        public List<LuckySummonItem> ItemList;
     }
 }

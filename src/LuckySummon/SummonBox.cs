@@ -177,6 +177,7 @@ namespace LuckySummon
                     // Fragment id 0 gives a single unit; any other fragment id gives the
                     // configured NUMBER_FRAG_PER_HERO.
                     item.Value = (fragId == 0) ? 1 : Common.Utilities.Singleton<GameConfigManager>.Instance.Config.NUMBER_FRAG_PER_HERO;
+                    CollectItem(item);
                 }
                 else
                 {
@@ -191,13 +192,11 @@ namespace LuckySummon
         {
             if (item.ItemId >= 0)
             {
-                // Mutates the database's item instance, then adds one count to the inventory
-                // regardless of item.Value.
                 BaseItem itemBase = itemDatabaseManager.GetItemById(item.ItemId);
                 itemBase.ResetItem();
                 itemBase.ItemValue = item.Value;
                 Common.Utilities.Singleton<Managers.Inventory.InventoryManager>.Instance
-                    .AddItem(item.ItemId, 1);
+                    .AddItem(item.ItemId, item.Value);
             }
             else
             {
@@ -219,7 +218,7 @@ namespace LuckySummon
             // paid box falls through to the buy confirmation.
             if (boxType == LuckyBoxType.FreeBox && IsFreeOpenAvaiable(true)
                 && ValidateItemSlot()
-                && !Common.Utilities.Singleton<Managers.Inventory.InventoryManager>.Instance.IsInventoryFull())
+                && !Common.Utilities.Singleton<Managers.Inventory.InventoryManager>.Instance.IsInventoryFull(1))
             {
                 List<LuckySummonItem> list = new List<LuckySummonItem>();
                 // The open time is stamped before the draw, so the cooldown starts even if GetItem

@@ -116,6 +116,8 @@ namespace Game.Tests
             inventory.SendMessage("OnDisable");
             inventory.SendMessage("Awake");
             inventory.Init();
+            typeof(Hero.Manager.HeroManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(Singleton<Hero.Manager.HeroManager>.Instance, null);
         }
 
         /// <summary>Collects what is published on the message broker while the test runs.</summary>

@@ -6,16 +6,24 @@ using UnityEngine;
 namespace CreepSystem.Manager
 {
     /// <summary>
-    /// The creeps' data: their visuals, read from the game data.
+    /// The creeps' data and visuals, read from the game data.
     /// </summary>
     public class CreepDatabaseManager
     {
+        private readonly List<CreepData> _creeps;
+
         public Dictionary<CreepId, CreepVisual> CreepVisualList { get; }
 
         public CreepDatabaseManager()
         {
             var category = Resources.Load<CreepVisualCategory>("Data/Creep/Creep Visuals");
             CreepVisualList = category.CreepVisuals.ToDictionary(visual => visual.CreepId, visual => visual);
+            _creeps = category.Creeps;
+        }
+
+        public CreepData GetCreep(CreepId creepId)
+        {
+            return _creeps.Find(creep => creep.CreepId == creepId);
         }
 
         public CreepVisual GetCreepVisual(CreepId creepId)

@@ -12,4 +12,14 @@ namespace CreepSystem.Models
         public CreepId CreepId;
         public Sprite Icon;
     }
+
+    /// <summary>
+    /// A creep of the game: its name.
+    /// </summary>
+    [Serializable]
+    public class CreepData
+    {
+        public CreepId CreepId;
+        public string Name;
+    }
 }

@@ -7,5 +7,6 @@ namespace CreepSystem.Models
     public class CreepVisualCategory : ScriptableObject
     {
         public List<CreepVisual> CreepVisuals;
+        public List<CreepData> Creeps;
     }
 }

@@ -40,6 +40,14 @@ namespace Hero.Manager
 
         public LevelFormula LevelFormula => _heroDatabase.LevelFormula;
 
+        /// <summary>
+        /// Writes the player's heroes to the save folder.
+        /// </summary>
+        public void SaveData()
+        {
+            Singleton<HeroManager>.Instance.SaveData();
+        }
+
         public Dictionary<HeroId, List<SkillVisualData>> HeroSkillVisualCategory { get; }
 
         public HeroUpgradeData GetupgradeData(int heroStar)

@@ -65,7 +65,7 @@ namespace LuckySummon.Ui
                 {
                     Common.Utilities.Singleton<PlayerManager>.Instance.ConsumeResourceValue(
                         GameEvent.Events.PlayerResourceType.Gem,
-                        _box.SummonBoxData.GemOpenBox);
+                        -_box.SummonBoxData.GemOpenBox);
                     _box.OpenBox();
                 }
             }

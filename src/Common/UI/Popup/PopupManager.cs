@@ -37,6 +37,7 @@ namespace Common.UI.Popup
             _eventDispatcher = Singleton<EventDispatcher>.Instance;
             _eventDispatcher.AddListener<OpenPopupOutOfResource>(OnOutOfResource);
             _eventDispatcher.AddListener<OpenMessagePopupEvent>(OnMessage);
+            _eventDispatcher.AddListener<ShowMessagePopup>(OnShowMessage);
             _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
             _eventDispatcher.AddListener<ShowPopupHero>(OnShowHero);
             MessageBroker.Default.Receive<OpenPopupOutOfResource>().Subscribe(OnOutOfResource).AddTo(_disposables);
@@ -54,6 +55,7 @@ namespace Common.UI.Popup
             {
                 _eventDispatcher.RemoveListener<OpenPopupOutOfResource>(OnOutOfResource);
                 _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
+                _eventDispatcher.RemoveListener<ShowMessagePopup>(OnShowMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
                 _eventDispatcher.RemoveListener<ShowPopupHero>(OnShowHero);
                 _eventDispatcher.RemoveListener<SkillUpgradeEvent>(OnSkillUpgrade);
@@ -83,6 +85,11 @@ namespace Common.UI.Popup
         {
             messagePopup.gameObject.SetActive(true);
             messagePopup.TextContent = @event.Message;
+        }
+
+        private void OnShowMessage(ShowMessagePopup @event)
+        {
+            OnMessage(new OpenMessagePopupEvent(@event.Message));
         }
 
         private void OnExpandSlot(OpenPopupExpandSlotEvent @event)
