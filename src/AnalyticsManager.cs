@@ -25,6 +25,16 @@ public static class AnalyticsManager
         Debug.Log("Analytics: iap " + packKey);
     }
 
+    public static void LogViewTabEvent(string tabName)
+    {
+        Debug.Log("Analytics: view_tab " + tabName);
+    }
+
+    public static void LogViewSpecialIAPPackage(string packName)
+    {
+        Debug.Log("Analytics: view_special_pack " + packName);
+    }
+
     public static void LogButtonClick(ButtonName buttonName)
     {
         Debug.Log("Analytics: button_click " + buttonName);

@@ -9,6 +9,14 @@ public class GameSettingManager
 {
     private static Dictionary<string, string> _texts;
 
+    /// <summary>
+    /// The sound of a button.
+    /// </summary>
+    public static void ButtonClicked()
+    {
+        SoundManager.PlaySound(Resources.Load<AudioClip>("Sounds/ButtonClick"));
+    }
+
     public static string GetString(string key)
     {
         if (_texts == null)

@@ -24,6 +24,11 @@ public class GameSingleton : Singleton<GameSingleton>
     private readonly BaseNotificationManager _baseNotificationManager = new BaseNotificationManager();
     private readonly HeroSkillDatatbaseManager _heroSkillDatabaseManager = new HeroSkillDatatbaseManager();
 
+    private void Start()
+    {
+        inappPurchaseManager.InitUnityIAP();
+    }
+
     public bool EnableTestTools => enableTestTools;
 
     public ItemFxTimeAnchor ItemFxTimeAnchor => itemFxTimeAnchor;

@@ -198,3 +198,11 @@ namespace Common.ApplicationData.Audio
 namespace Popups
 {
 }
+
+namespace Core
+{
+}
+
+namespace ModelView
+{
+}

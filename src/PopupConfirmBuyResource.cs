@@ -28,9 +28,9 @@ public class PopupConfirmBuyResource : BasePopupUi
                 PlayerResourceType vital = item.Type == PlayerResourceType.Stamina ? PlayerResourceType.Power : PlayerResourceType.Exp;
                 if (item.Type == PlayerResourceType.Stamina || item.Type == PlayerResourceType.Power)
                 {
-                    Singleton<PlayerManager>.Instance.ConsumeResourceValue(vital, 1, true);
+                    Singleton<PlayerManager>.Instance.ConsumeResourceValue(vital, -1, true);
                 }
-                Singleton<PlayerManager>.Instance.ConsumeResourceValue(PlayerResourceType.Gem, item.PayValue, true);
+                Singleton<PlayerManager>.Instance.ConsumeResourceValue(PlayerResourceType.Gem, -item.PayValue, true);
                 Singleton<PlayerManager>.Instance.ConsumeResourceValue(item.Type, item.Value, true);
             }
         });

@@ -1,3 +1,4 @@
+using Common.Utilities;
 using Database;
 using Inventory;
 using Inventory.LogicManger;

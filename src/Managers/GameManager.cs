@@ -42,6 +42,8 @@ namespace Managers
             Singleton<InventoryManager>.Instance.WarmUp();
             Singleton<PlayerManager>.Instance.WarmUp();
             Singleton<HeroManager>.Instance.Warmup();
+            Singleton<SaleSystem.SaleManager>.Instance.WarmUp();
+            Singleton<Subscription.Logic.SubscriptionManager>.Instance.WarmUp();
         }
 
         private void OnDestroy()

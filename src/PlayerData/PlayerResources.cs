@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CreepSystem.Models;
 using GameEvent.Events;
+using Scene_Main_Menu.Special_Shop.Data;
 
 namespace PlayerData
 {
@@ -21,6 +22,31 @@ namespace PlayerData
         public int playCount;
 
         public long LastTimeResetChanceBuyStamina { get; set; }
+
+        /// <summary>The days claimed of each subscription, and the day of the last claim.</summary>
+        public int subscription7Progress;
+        public int subscription30Progress;
+        public int subscriptionGold7Progress;
+        public int subscriptionGold30Progress;
+        public long lastTimeClaimRewardSub7;
+        public long lastTimeClaimRewardSub30;
+        public long lastTimeClaimGoldSub7;
+        public long lastTimeClaimGoldSub30;
+
+        /// <summary>One bit per subscription bought.</summary>
+        public int SubscriptionPurchaseStatus { get; set; }
+
+        private Dictionary<SpecialPackage, int> _specialPackBuyCount = new Dictionary<SpecialPackage, int>();
+
+        public int GetPackageBuyCount(SpecialPackage packId)
+        {
+            return _specialPackBuyCount.TryGetValue(packId, out var count) ? count : 0;
+        }
+
+        public void BuyOneMoreSpecialPack(SpecialPackage packId)
+        {
+            _specialPackBuyCount[packId] = GetPackageBuyCount(packId) + 1;
+        }
 
         public PlayerResources()
         {

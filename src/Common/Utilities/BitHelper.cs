@@ -14,5 +14,10 @@ namespace Common.Utilities
         {
             return value | (1 << bit);
         }
+
+        public static int TurnBitOff(this int value, int bit)
+        {
+            return value & ~(1 << bit);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
 
 namespace Common.Utilities
 {
@@ -17,6 +18,11 @@ namespace Common.Utilities
                 stream.Position = 0;
                 return formatter.Deserialize(stream);
             }
+        }
+
+        public static T LoadScriptableObject<T>(string path) where T : ScriptableObject
+        {
+            return Resources.Load<T>(path);
         }
     }
 }

@@ -40,6 +40,14 @@ namespace Hero.Manager
             return Data.Heroes.Find(hero => hero.HeroId == heroId);
         }
 
+        public void AddHero(MinimalHeroData heroData)
+        {
+            if (!IsContainHero(heroData.id))
+            {
+                AddHero(Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetBaseHeroForPreview(heroData));
+            }
+        }
+
         public void AddHero(BaseHero hero)
         {
             Data.Heroes.Add(hero);

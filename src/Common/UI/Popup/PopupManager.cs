@@ -16,8 +16,8 @@ namespace Common.UI.Popup
 {
     /// <summary>
     /// Opens the menu's shared popups when their events arrive, on either event bus: out of resource, message,
-    /// expand the inventory, the won items, the several rewards revealed one by one, a hero that joined and a
-    /// hero's skill.
+    /// expand the inventory, the won items, the several rewards revealed one by one, a hero that joined, a
+    /// hero's skill, the subscriptions and a special pack's contents.
     /// </summary>
     public class PopupManager : MonoBehaviour
     {
@@ -28,6 +28,8 @@ namespace Common.UI.Popup
         [SerializeField] private PopupShowMultilItem popupShowMultiItem;
         [SerializeField] private PopupShowHero popupShowHero;
         [SerializeField] private HeroSkillPopUp heroSkillPopup;
+        [SerializeField] private Subscription.Ui.SubscriptionPanelManager subscriptionPanel;
+        [SerializeField] private Scene_Main_Menu.Special_Shop.Special.SpecialItemDetailPanelUiHandler specialItemDetail;
 
         private EventDispatcher _eventDispatcher;
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
@@ -46,6 +48,9 @@ namespace Common.UI.Popup
             MessageBroker.Default.Receive<OpenPopupMultilItem>().Subscribe(OnShowMultiReward).AddTo(_disposables);
             MessageBroker.Default.Receive<SkillSelectEvent>().Subscribe(@event => ShowHeroSkill(@event.HeroId, @event.SkillId)).AddTo(_disposables);
             _eventDispatcher.AddListener<SkillUpgradeEvent>(OnSkillUpgrade);
+            MessageBroker.Default.Receive<Subscription.Logic.ShowSubscriptionPanelEvent>()
+                .Subscribe(@event => EventDispatcherPortal.ShowUIWithCoverEvent(subscriptionPanel.transform.rectTransform(), true)).AddTo(_disposables);
+            MessageBroker.Default.Receive<GameEvent.Events.HeroShop.ShowPanelDetailItemSpecialEvent>().Subscribe(OnShowSpecialPack).AddTo(_disposables);
         }
 
         private void OnDestroy()
@@ -126,6 +131,12 @@ namespace Common.UI.Popup
         private void OnSkillUpgrade(SkillUpgradeEvent @event)
         {
             ShowHeroSkill(@event.HeroId, @event.SkillId);
+        }
+
+        private void OnShowSpecialPack(GameEvent.Events.HeroShop.ShowPanelDetailItemSpecialEvent @event)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(specialItemDetail.transform.rectTransform(), true);
+            specialItemDetail.Refresh(@event.Pack);
         }
 
         private void OnShowHero(ShowPopupHero @event)

@@ -12,12 +12,14 @@ namespace Platforms.Publish.Notification
     {
         NotificationType,
         ItemId,
-        ItemValue
+        ItemValue,
+        SaleEvent
     }
 
     public enum NorificationId
     {
-        GiftCode
+        GiftCode,
+        SaleResource
     }
 
     /// <summary>
@@ -29,7 +31,7 @@ namespace Platforms.Publish.Notification
     }
 
     /// <summary>
-    /// Push messages: each is told to the listeners, and a gift gives its item to the player.
+    /// Push messages: each is told to the listeners; a gift gives its item to the player and a sale is stored.
     /// </summary>
     public class BaseNotificationManager
     {
@@ -37,7 +39,8 @@ namespace Platforms.Publish.Notification
         {
             { FCMKey.NotificationType, "type" },
             { FCMKey.ItemId, "item_id" },
-            { FCMKey.ItemValue, "value" }
+            { FCMKey.ItemValue, "value" },
+            { FCMKey.SaleEvent, "event" }
         };
 
         public void OnGetFCMMessage(OnGetFCMNotification notification)
@@ -51,6 +54,11 @@ namespace Platforms.Publish.Notification
                     ItemValue = int.Parse(notification.Data.Data[DataKeyDictionnary[FCMKey.ItemValue]])
                 };
                 Singleton<InventoryManager>.Instance.AddItemList(new List<ItemIdWithvalue> { gift }, true);
+            }
+            else if (notification.Type == NorificationId.SaleResource)
+            {
+                var saleEvent = UnityEngine.JsonUtility.FromJson<SaleSystem.ResourceSaleEvent>(notification.Data.Data[DataKeyDictionnary[FCMKey.SaleEvent]]);
+                Singleton<SaleSystem.SaleManager>.Instance.OnGetSaleResourceDataFromNotifi(saleEvent);
             }
         }
     }

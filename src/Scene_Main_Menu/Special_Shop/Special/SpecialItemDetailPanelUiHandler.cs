@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using Common.Utilities;
+using GameEvent;
 using GameEvent.Events;
 using GameEvent.Events.HeroShop;
 using GameEvent.Events.Popup;
