@@ -18,6 +18,7 @@ public class GameSingleton : Singleton<GameSingleton>
     [SerializeField] private InappPurchaseManager inappPurchaseManager;
     [SerializeField] private Tutorial.TutorialManager tutorialManager;
     [SerializeField] private ScreenCoverManager screenCoverManager;
+    [SerializeField] private UnityAdsManager unityAdsManager;
 
     private readonly CloudDataManager _cloudDataManager = new CloudDataManager();
     private readonly AuthenticationManager _authenticationManager = new AuthenticationManager();
@@ -42,6 +43,8 @@ public class GameSingleton : Singleton<GameSingleton>
     public Tutorial.TutorialManager TutorialManager => tutorialManager;
 
     public ScreenCoverManager ScreenCoverManager => screenCoverManager;
+
+    public UnityAdsManager UnityAdsManager => unityAdsManager;
 
     public CloudDataManager CloudDataManager => _cloudDataManager;
 

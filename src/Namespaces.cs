@@ -206,3 +206,39 @@ namespace Core
 namespace ModelView
 {
 }
+
+namespace Scene_StoryMode
+{
+}
+
+namespace CreepSystem.Data
+{
+}
+
+namespace Common.Managers.Inventory
+{
+}
+
+namespace TankHelper
+{
+}
+
+namespace CommonComponents.UIControler_V2
+{
+}
+
+namespace Assets.Tutorial.Manager
+{
+}
+
+namespace MH_UTILS
+{
+}
+
+namespace Enemy.UiComponent.QuestsPanel
+{
+}
+
+namespace MapSystem.Logic
+{
+}

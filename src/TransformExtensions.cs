@@ -2,8 +2,8 @@ using UnityEngine;
 
 public static class RectTransformExtensions
 {
-    public static RectTransform rectTransform(this Transform transform)
+    public static RectTransform rectTransform(this Component component)
     {
-        return transform as RectTransform;
+        return component.transform as RectTransform;
     }
 }

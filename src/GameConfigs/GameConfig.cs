@@ -12,6 +12,12 @@ namespace GameConfigs
         public string DEFAULT_EVENT_ID;
         /// <summary>Hero fragments given for a hero drawn from a chest that the player has.</summary>
         public int NUMBER_FRAG_PER_HERO;
+        /// <summary>God Tower: the gems of each extra reward pick, the last entry for the first pick bought.</summary>
+        public int[] tw_gemForClaim;
+        /// <summary>God Tower: the power a floor's battle or sweep costs, and the clear scrolls a sweep costs.</summary>
+        public int tw_Power;
+        public int tw_Scroll;
+        public int tw_ItemClearFloorId;
     }
 
     /// <summary>

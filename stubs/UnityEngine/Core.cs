@@ -402,3 +402,11 @@ namespace UnityEngine.Serialization
         }
     }
 }
+
+// The game imports this namespace and calls none of its members.
+namespace UnityEngine.Assertions
+{
+    internal static class Assert
+    {
+    }
+}

@@ -118,6 +118,10 @@ namespace Game.Tests
             inventory.Init();
             typeof(Hero.Manager.HeroManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .SetValue(Singleton<Hero.Manager.HeroManager>.Instance, null);
+            typeof(CongThanhChien.TowerSystem.CTManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(Singleton<CongThanhChien.TowerSystem.CTManager>.Instance, null);
+            typeof(Tower.Logic.TowerManager).GetField("_userData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(Tower.Logic.TowerManager.Instance, null);
         }
 
         /// <summary>Collects what is published on the message broker while the test runs.</summary>

@@ -26,6 +26,14 @@ namespace CreepSystem.Manager
             return _creeps.Find(creep => creep.CreepId == creepId);
         }
 
+        /// <summary>
+        /// The creeps of the ids, as a battle side takes them.
+        /// </summary>
+        public List<CreepData> GetCreepUnitList(List<CreepId> creepIds)
+        {
+            return creepIds.ConvertAll(GetCreep);
+        }
+
         public CreepVisual GetCreepVisual(CreepId creepId)
         {
             return CreepVisualList.TryGetValue(creepId, out var visual) ? visual : null;

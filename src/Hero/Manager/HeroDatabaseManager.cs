@@ -2,10 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Utilities;
 using Database.CategoriesData.VisualCategory;
+using GameEvent;
 using GameEvent.Events;
+using GameEvent.Events.Hero;
 using Hero.Config;
 using Hero.Data;
 using Hero.Models;
+using Inventory.Models;
 using PlayerData;
 using SkillSystem.Data;
 using UnityEngine;
@@ -100,12 +103,149 @@ namespace Hero.Manager
         /// <summary>
         /// A new hero of the game's data, at the given stars and level.
         /// </summary>
-        public BaseHero GetHero(HeroId heroId, int star = 1, int level = 1, object skillLevels = null, object items = null)
+        public BaseHero GetHero(HeroId heroId, int star = 1, int level = 1, List<BaseItem> items = null, List<int> skillLevels = null)
         {
             var hero = _heroes[heroId].GetCopy();
             hero.HeroStar = star;
             hero.HeroLevel = level;
+            hero.HeroItems = items;
+            if (skillLevels != null)
+            {
+                hero.SkillLevels = new List<int>(skillLevels);
+            }
             return hero;
+        }
+
+        /// <summary>
+        /// The player's own hero, or null when the player does not have it.
+        /// </summary>
+        public BaseHero GetHeroOwn(HeroId heroId)
+        {
+            return Singleton<HeroManager>.Instance.GetHero(heroId);
+        }
+
+        /// <summary>
+        /// The player's heroes, the strongest first when sorted.
+        /// </summary>
+        public List<BaseHero> GetAllHerOwn(bool isSorted = true)
+        {
+            var heroes = new List<BaseHero>(PlayerHeroData.Heroes);
+            if (isSorted)
+            {
+                heroes.Sort();
+            }
+            return heroes;
+        }
+
+        public HeroManager.PlayerHeroData PlayerHeroData => Singleton<HeroManager>.Instance.Data;
+
+        /// <summary>
+        /// A copy of the team's slots, HeroId.None where a slot is empty.
+        /// </summary>
+        public List<HeroId> GetTeam(TeamId teamId)
+        {
+            return new List<HeroId>(PlayerHeroData.GetTeam(teamId));
+        }
+
+        public void SetTeam(List<HeroId> team, TeamId teamId)
+        {
+            PlayerHeroData.Teams[teamId] = new List<HeroId>(team);
+            SaveData();
+            Singleton<EventDispatcher>.Instance.Dispatch(new TeamDataChangedEvent(teamId));
+        }
+
+        public bool IsEmptyTeam(List<HeroId> team)
+        {
+            return team.TrueForAll(heroId => heroId == HeroId.None);
+        }
+
+        public bool IsHeroInTeam(TeamId teamId, HeroId heroId)
+        {
+            return PlayerHeroData.GetTeam(teamId).Contains(heroId);
+        }
+
+        /// <summary>
+        /// Puts the hero in the team's first empty slot; a full team or a hero already in it is left as it is.
+        /// </summary>
+        public void SetHeroToBossTeam(TeamId teamId, HeroId heroId)
+        {
+            var team = PlayerHeroData.GetTeam(teamId);
+            int slot = team.IndexOf(HeroId.None);
+            if (slot < 0 || team.Contains(heroId))
+            {
+                return;
+            }
+            team[slot] = heroId;
+            SaveData();
+            Singleton<EventDispatcher>.Instance.Dispatch(new TeamDataChangedEvent(teamId));
+        }
+
+        /// <summary>
+        /// Empties the hero's slot in the team; the change is announced and saved when asked.
+        /// </summary>
+        public void RemoveHeroFromBossTeam(TeamId teamId, HeroId heroId, bool isDispatchEvent, bool isSave)
+        {
+            var team = PlayerHeroData.GetTeam(teamId);
+            int slot = team.IndexOf(heroId);
+            if (slot < 0)
+            {
+                return;
+            }
+            team[slot] = HeroId.None;
+            if (isSave)
+            {
+                SaveData();
+            }
+            if (isDispatchEvent)
+            {
+                Singleton<EventDispatcher>.Instance.Dispatch(new TeamDataChangedEvent(teamId));
+            }
+        }
+
+        /// <summary>
+        /// The team's own heroes as previews name them; empty slots are left out.
+        /// </summary>
+        public List<MinimalHeroData> GetMinimalHeroDatas(List<HeroId> team)
+        {
+            var heroes = new List<MinimalHeroData>();
+            foreach (var heroId in team)
+            {
+                var hero = heroId == HeroId.None ? null : GetHeroOwn(heroId);
+                if (hero != null)
+                {
+                    heroes.Add(new MinimalHeroData { id = hero.HeroId, star = hero.HeroStar, level = hero.HeroLevel });
+                }
+            }
+            return heroes;
+        }
+
+        public List<BaseHero> GetListBaseHero(List<MinimalHeroData> heroDatas)
+        {
+            return heroDatas.ConvertAll(GetBaseHeroForPreview);
+        }
+
+        public HeroUnitData GetHeroUnitData(MinimalHeroData heroData)
+        {
+            var hero = GetHeroOwn(heroData.id);
+            return ToHeroUnit(hero != null && hero.HeroStar == heroData.star && hero.HeroLevel == heroData.level
+                ? hero
+                : GetBaseHeroForPreview(heroData));
+        }
+
+        /// <summary>
+        /// The hero as a battle unit, its stats scaled by the factor.
+        /// </summary>
+        public HeroUnitData ToHeroUnit(BaseHero hero, float factor = 1)
+        {
+            return new HeroUnitData
+            {
+                HeroID = hero.HeroId,
+                Star = hero.HeroStar,
+                Level = hero.HeroLevel,
+                SkillLevels = new List<int>(hero.SkillLevels),
+                ItemIds = hero.HeroItems == null ? new List<int>() : hero.HeroItems.ConvertAll(item => item.ItemId),
+                Factor = factor
+            };
         }
 
         public HeroVisual GetHeroVisual(HeroId heroId)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.Utilities;
 using CreepSystem.Models;
 using Database;
@@ -24,7 +25,7 @@ namespace Hero.Manager
         private const string DataFile = "/heroes.dat";
         private PlayerHeroData _data;
 
-        private PlayerHeroData Data => _data ?? (_data = FileHelper.LoadPlayerResourceFromFile<PlayerHeroData>(DataFile) ?? new PlayerHeroData());
+        public PlayerHeroData Data => _data ?? (_data = FileHelper.LoadPlayerResourceFromFile<PlayerHeroData>(DataFile) ?? new PlayerHeroData());
 
         public void Warmup()
         {
@@ -121,10 +122,31 @@ namespace Hero.Manager
             FileHelper.SaveDataToFile(Data, DataFile);
         }
 
+        /// <summary>
+        /// The player's heroes and teams; a team is a list of slots, HeroId.None where a slot is empty.
+        /// </summary>
         [Serializable]
-        private class PlayerHeroData : SaveableClass
+        public class PlayerHeroData : SaveableClass
         {
+            public const int TeamSize = 5;
             public List<BaseHero> Heroes = new List<BaseHero>();
+            public Dictionary<TeamId, List<HeroId>> Teams = new Dictionary<TeamId, List<HeroId>>();
+
+            public List<HeroId> GetTeam(TeamId teamId)
+            {
+                if (!Teams.TryGetValue(teamId, out var team))
+                {
+                    team = Enumerable.Repeat(HeroId.None, TeamSize).ToList();
+                    Teams[teamId] = team;
+                }
+                return team;
+            }
         }
+    }
+
+    public enum TeamId
+    {
+        CongThanhChien,
+        Tower
     }
 }

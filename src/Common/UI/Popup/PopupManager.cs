@@ -42,6 +42,7 @@ namespace Common.UI.Popup
             _eventDispatcher.AddListener<ShowMessagePopup>(OnShowMessage);
             _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
             _eventDispatcher.AddListener<ShowPopupHero>(OnShowHero);
+            _eventDispatcher.AddListener<GameEvent.Events.Sidebar.IconHeroClickEvent>(OnIconHeroClick);
             MessageBroker.Default.Receive<OpenPopupOutOfResource>().Subscribe(OnOutOfResource).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenMessagePopupEvent>().Subscribe(OnMessage).AddTo(_disposables);
             MessageBroker.Default.Receive<OpenPopupShowRewardV1Event>().Subscribe(OnShowReward).AddTo(_disposables);
@@ -63,6 +64,7 @@ namespace Common.UI.Popup
                 _eventDispatcher.RemoveListener<ShowMessagePopup>(OnShowMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
                 _eventDispatcher.RemoveListener<ShowPopupHero>(OnShowHero);
+                _eventDispatcher.RemoveListener<GameEvent.Events.Sidebar.IconHeroClickEvent>(OnIconHeroClick);
                 _eventDispatcher.RemoveListener<SkillUpgradeEvent>(OnSkillUpgrade);
             }
         }
@@ -144,6 +146,14 @@ namespace Common.UI.Popup
             popupShowHero.Hero = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(@event.HeroId, @event.Star, @event.Level);
             EventDispatcherPortal.ShowUIWithCoverEvent(popupShowHero.transform.rectTransform(), true);
             popupShowHero.Refresh();
+        }
+
+        private void OnIconHeroClick(GameEvent.Events.Sidebar.IconHeroClickEvent @event)
+        {
+            if (@event.IsShowDetail)
+            {
+                OnShowHero(new ShowPopupHero(@event.Hero.HeroId, @event.Hero.HeroStar, @event.Hero.HeroLevel));
+            }
         }
     }
 }

@@ -110,7 +110,7 @@ namespace CongThanhChien.TowerSystem.UiControler
             
             // The entry cost is taken only after both checks pass and before the data is built, so
             // every later step in this method runs with the cost already paid.
-            Singleton<PlayerManager>.Instance.ConsumeResourceValue(ctManager.GetDatabase().ResourceToPlay);
+            Singleton<PlayerManager>.Instance.ConsumeResourceValue(ctManager.GetDatabase().ResourceToPlay.ResourceType, -ctManager.GetDatabase().ResourceToPlay.Value);
             
             var allyHeroMinimalDatas = heroDatabaseManager.GetMinimalHeroDatas(allyHeroList);
 

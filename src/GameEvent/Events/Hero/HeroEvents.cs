@@ -1,4 +1,5 @@
 using Hero.Data;
+using Hero.Manager;
 
 namespace GameEvent.Events.Hero
 {
@@ -24,6 +25,19 @@ namespace GameEvent.Events.Hero
         {
             HeroId = heroId;
             SkillId = skillId;
+        }
+    }
+
+    /// <summary>
+    /// A team's heroes have changed.
+    /// </summary>
+    public class TeamDataChangedEvent
+    {
+        public TeamId TeamId;
+
+        public TeamDataChangedEvent(TeamId teamId)
+        {
+            TeamId = teamId;
         }
     }
 }

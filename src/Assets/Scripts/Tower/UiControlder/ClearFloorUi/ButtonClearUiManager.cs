@@ -109,7 +109,7 @@ namespace Assets.Scripts.Tower.UiControlder.ClearFloorUi
 
             var powerNeedToPlay = GameConfigManager.Instance.Config.tw_Power;
 
-            if (PlayerData.PlayerManager.Instance.IsValueVaild(GameEvent.Events.PlayerResourceType.Power, powerNeedToPlay))
+            if (PlayerData.PlayerManager.Instance.IsValueVaild(global::GameEvent.Events.PlayerResourceType.Power, powerNeedToPlay))
             {
                 var heroDatabaseManager = Database.DatabaseManager.Instance.HeroDatabaseManager;
                 var towerHeroIds = Database.DatabaseManager.Instance.HeroDatabaseManager.PlayerHeroData.GetTeam(TeamId.Tower);
@@ -120,7 +120,7 @@ namespace Assets.Scripts.Tower.UiControlder.ClearFloorUi
                 }
 
                 // ConsumeResourceValue takes a signed delta, so the cost is passed negated.
-                PlayerData.PlayerManager.Instance.ConsumeResourceValue(GameEvent.Events.PlayerResourceType.Power, -powerNeedToPlay);
+                PlayerData.PlayerManager.Instance.ConsumeResourceValue(global::GameEvent.Events.PlayerResourceType.Power, -powerNeedToPlay);
 
                 TowerManager.Instance.DecreaseAttackChance(currentFloor);
                 var itemDatabaseManager = Database.DatabaseManager.Instance.ItemDatabaseManager;
@@ -154,7 +154,7 @@ namespace Assets.Scripts.Tower.UiControlder.ClearFloorUi
                 {
                     // Empty team slots are skipped, so the ally party can hold fewer heroes than
                     // the team has slots.
-                    if (heroId == HeroId.Empty)
+                    if (heroId == HeroId.None)
                         continue;
                     var listItem = inventoryManager.GetHeroItems(heroId).Values.ToList();
                     var heroInfomation = heroDatabaseManager.GetHeroOwn(heroId);

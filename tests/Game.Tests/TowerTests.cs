@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using Assets.Scripts.Tower.UiControlder.ClearFloorUi;
+using Common.Utilities;
+using Database;
+using GameEvent.Events;
+using GameEvent.Events.Popup;
+using Gameplay;
+using Hero.Data;
+using Hero.Manager;
+using Managers.Inventory;
+using PlayerData;
+using Tower.Logic;
+using Tower.UiControlder;
+using Tower.UiControlder.ClearFloorUi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TowerTests
+    {
+        private const string Screen = "MainMenuManager/canvasTower/";
+        private const string Main = Screen + "btnMain/";
+        private const string Result = Screen + "clearFloorUi/";
+        private readonly PlayerManager _player;
+        private readonly InventoryManager _inventory;
+        private readonly HeroDatabaseManager _heroes;
+
+        public TowerTests()
+        {
+            TestGame.Menu();
+            _player = Singleton<PlayerManager>.Instance;
+            _inventory = Singleton<InventoryManager>.Instance;
+            _heroes = Singleton<DatabaseManager>.Instance.HeroDatabaseManager;
+            TestGame.Find("MainMenuManager/canvasTower").SetActive(true);
+            Engine.Frame();
+        }
+
+        private static string Text(string path) => TestGame.Find<Text>(path).text;
+
+        private static void ChooseFloor(int floor)
+        {
+            TestGame.Find<TowerSceneControler>(Screen.TrimEnd('/')).OnFloorClicked(floor);
+            Engine.Wait(0.1f);
+        }
+
+        [Fact]
+        public void PlayingAFloorChecksChancesPowerAndTeamThenLoadsTheBattle()
+        {
+            var popups = TestGame.Received<OpenMessagePopupEvent>();
+            var shortages = TestGame.Received<OpenPopupOutOfResource>();
+            ChooseFloor(1);
+            Assert.True(TestGame.Find(Main.TrimEnd('/')).activeSelf);
+            Assert.Equal("5", Text(Main + "chanceText"));
+            Assert.Equal("6", Text(Screen + "powerValueToPlay"));
+            var play = TestGame.Find<ButtonClearUiManager>(Screen.TrimEnd('/'));
+
+            play.OnButtonPlayClicked();
+            Assert.Equal("Your team is empty, setup your team before enter tower!", Assert.Single(popups).Message);
+            _player.SetResourceValue(PlayerResourceType.Power, 3);
+            play.OnButtonPlayClicked();
+            Assert.Equal(PlayerResourceType.Power, Assert.Single(shortages).ResourceType);
+
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Axe, 2, 5));
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Axe);
+            _player.SetResourceValue(PlayerResourceType.Power, 60);
+            play.OnButtonPlayClicked();
+            Assert.Equal(54, _player.GetValue(PlayerResourceType.Power));
+            Assert.Equal(4, TowerManager.Instance.GetAtkChance(1));
+            Assert.Equal(1, TowerManager.Instance.currentFloorEnter);
+            var parameters = Resources.Load<GameplayParameters>("Data/Gameplay/Gameplay Parameters");
+            var enemy = Resources.Load<PartyDataGameplay>("Data/Gameplay/Enemy Party");
+            Assert.Equal(GameMode.DarkTower, parameters.GameMode);
+            Assert.Equal(150, parameters.ExpCampainBonus);
+            Assert.Single(parameters.ListWinReward);
+            Assert.Equal(HeroId.Axe, Assert.Single(Resources.Load<PartyDataGameplay>("Data/Gameplay/Ally Party").listHeroes).HeroID);
+            Assert.Equal(3, enemy.listHeroes.Count);
+            Assert.Equal(1.3f, enemy.listHeroes[0].Factor);
+            Engine.Wait(1f);
+            Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void PlayingAFloorWithNoChanceLeftIsRefused()
+        {
+            var popups = TestGame.Received<OpenMessagePopupEvent>();
+            ChooseFloor(0);
+            for (int i = 0; i < 5; i++)
+            {
+                TowerManager.Instance.DecreaseAttackChance(0);
+            }
+            TestGame.Find<ButtonClearUiManager>(Screen.TrimEnd('/')).OnButtonPlayClicked();
+            Assert.Equal("Out of chance", Assert.Single(popups).Message);
+            Assert.Equal(60, _player.GetValue(PlayerResourceType.Power));
+        }
+
+        [Fact]
+        public void SweepingAFloorSpendsPowerScrollsAndChancesThenShowsTheResult()
+        {
+            var popups = TestGame.Received<OpenMessagePopupEvent>();
+            var cleared = TestGame.Received<CleardFloorEvent>();
+            TowerManager.Instance.UserData.CurrentFloorCleared = 0;
+            ChooseFloor(0);
+            TestGame.Find<ButtonClearFloorMain>(Main.TrimEnd('/')).ShowClearButtons();
+            var sweep = TestGame.Find<ClearFloorButtonUiHanlder>(Main + "clearButtons1");
+            Assert.Equal("X3", Text(Main + "clearButtons1/clearValue"));
+            Assert.Equal("18", Text(Main + "clearButtons1/powerValueNeeded"));
+            Assert.Equal("3", Text(Main + "clearButtons1/scrollValueNeeded"));
+            Assert.False(TestGame.Find<Button>(Main + "clearButtons1/clickRect").interactable);
+            sweep.OnButtonClicked();
+            Assert.Equal("You need more Clear Scroll!", Assert.Single(popups).Message);
+
+            _inventory.AddItem(803, 5);
+            sweep.Refresh();
+            Assert.True(TestGame.Find<Button>(Main + "clearButtons1/clickRect").interactable);
+            sweep.OnButtonClicked();
+            Engine.Frame();
+            Assert.Equal(3, Assert.Single(cleared).ClearCount);
+            Assert.Equal(42, _player.GetValue(PlayerResourceType.Power));
+            Assert.Equal(2, _inventory.GetItem(803).ItemValue);
+            Assert.Equal(2, TowerManager.Instance.GetAtkChance(0));
+            Assert.Equal("X2", Text(Main + "clearButtons1/clearValue"));
+            Assert.True(TestGame.Find(Result.TrimEnd('/')).activeSelf);
+            Assert.Equal("God Tower 1F", Text(Result + "textDetail"));
+        }
+
+        [Fact]
+        public void TheClearResultShowsTheExpThenPicksARewardAndSellsTheRest()
+        {
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Lina, 1, 1));
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Lina);
+            var result = TestGame.Find<ClearFloorUiHandler>(Result.TrimEnd('/'));
+            result.FlId = 2;
+            result.ClearCount = 1;
+            result.gameObject.SetActive(true);
+            result.Refresh();
+            Assert.Equal("God Tower 3F", Text(Result + "textDetail"));
+            TestGame.Find<TextClearControler>(Result + "TextClearedObj").OnAnimationFinish();
+            Assert.Equal("+220 EXP", Text(Result + "gainExpForHeroPanel/heroSlots0/expText"));
+            Assert.False(TestGame.Find(Result + "gainExpForHeroPanel/heroSlots1").activeSelf);
+            Engine.Wait(3.5f);
+            var bar = Result + "rewardBarsControler/rewardBars0/";
+            Assert.True(TestGame.Find(bar.TrimEnd('/')).activeSelf);
+            Assert.False(TestGame.Find(Result + "rewardBarsControler/rewardBars1").activeSelf);
+            int gold = _player.GetValue(PlayerResourceType.Gold);
+            Engine.Wait(8f);
+            Assert.True(TestGame.Find(Result + "bottomPanel").activeSelf);
+            var slots = TestGame.Find(bar + "rewardContainer").GetComponentsInChildren<TowerRewardUiHandler>();
+            Assert.Single(System.Array.FindAll(slots, slot => slot.IsClaim));
+            Assert.Equal("50", Text(bar + "rerollDiamonValue"));
+            Assert.Equal("140", Text(bar + "getAllDiamonValue"));
+
+            _player.SetResourceValue(PlayerResourceType.Gem, 100);
+            TestGame.Find<ClearFloorRewardBarUiHandler>(bar.TrimEnd('/')).ClaimAll();
+            Assert.Equal(100, _player.GetValue(PlayerResourceType.Gem));
+            _player.SetResourceValue(PlayerResourceType.Gem, 200);
+            TestGame.Find<ClearFloorRewardBarUiHandler>(bar.TrimEnd('/')).ClaimAll();
+            // 140 gems for the four left; one of them may be the floor's 12 gems.
+            Assert.InRange(_player.GetValue(PlayerResourceType.Gem), 60, 72);
+            Assert.All(slots, slot => Assert.True(slot.IsClaim));
+            Assert.True(_player.GetValue(PlayerResourceType.Gold) >= gold);
+        }
+    }
+}
