@@ -116,12 +116,16 @@ namespace Game.Tests
             inventory.SendMessage("OnDisable");
             inventory.SendMessage("Awake");
             inventory.Init();
-            typeof(Hero.Manager.HeroManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(Singleton<Hero.Manager.HeroManager>.Instance, null);
-            typeof(CongThanhChien.TowerSystem.CTManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(Singleton<CongThanhChien.TowerSystem.CTManager>.Instance, null);
-            typeof(Tower.Logic.TowerManager).GetField("_userData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(Tower.Logic.TowerManager.Instance, null);
+            Forget(Singleton<Hero.Manager.HeroManager>.Instance, "_data");
+            Forget(Singleton<CongThanhChien.TowerSystem.CTManager>.Instance, "_data");
+            Forget(Tower.Logic.TowerManager.Instance, "_userData");
+        }
+
+        /// <summary>Drops a manager's loaded save, so it reads the save folder again.</summary>
+        private static void Forget(object manager, string field)
+        {
+            manager.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(manager, null);
         }
 
         /// <summary>Collects what is published on the message broker while the test runs.</summary>

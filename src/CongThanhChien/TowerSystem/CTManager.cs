@@ -351,7 +351,7 @@ namespace CongThanhChien.TowerSystem
             var player = Singleton<PlayerManager>.Instance;
             for (int i = 0; i < count && tower != null; i++)
             {
-                bool isStageEnd = (int)towerId >= 100 && tower.Level >= (tower.UpgradeLevel + 1) * Database.CapitalUpgradeData.CapitalUpgradeLevelStep - 1;
+                bool isStageEnd = (int)towerId >= 100 && tower.Level >= GetStageLastLevel(tower);
                 var cost = GetTowerUpgradeData(tower.Level);
                 if (tower.Level >= Database.TowerLevelMax - 1 || isStageEnd || cost == null || !player.IsValueVaild(cost.UpgradeCostList, 1, true))
                 {
@@ -370,43 +370,47 @@ namespace CongThanhChien.TowerSystem
         public void EvolveCapital(TowerId towerId)
         {
             var capital = GetTowerData(towerId);
-            var upgradeData = Database.CapitalUpgradeData;
             var player = Singleton<PlayerManager>.Instance;
-            if (capital == null || capital.Level < (capital.UpgradeLevel + 1) * upgradeData.CapitalUpgradeLevelStep - 1
-                || capital.Level >= Database.TowerLevelMax - 1
-                || !player.IsValueVaild(upgradeData.CapitalUpgradeResourceList[capital.UpgradeLevel], 1, true))
+            if (capital == null || capital.Level < GetStageLastLevel(capital) || capital.Level >= Database.TowerLevelMax - 1)
             {
                 return;
             }
-            var cost = upgradeData.CapitalUpgradeResourceList[capital.UpgradeLevel];
+            var cost = Database.CapitalUpgradeData.CapitalUpgradeResourceList[capital.UpgradeLevel];
+            if (!player.IsValueVaild(cost, 1, true))
+            {
+                return;
+            }
             player.ConsumeResourceValue(cost.ResourceType, -cost.Value);
             capital.UpgradeLevel++;
             SaveData();
             MessageBroker.Default.Publish(new CTEventTowerLevelUp());
         }
 
+        /// <summary>
+        /// The last level a capital reaches before it evolves to its next stage.
+        /// </summary>
+        private int GetStageLastLevel(CTTowerData capital)
+        {
+            return (capital.UpgradeLevel + 1) * Database.CapitalUpgradeData.CapitalUpgradeLevelStep - 1;
+        }
+
         #endregion
 
         #region Skills
 
-        private CTSkillData GetSkill(TowerSkillId skillId)
+        public CTSkillData GetSkillData(TowerSkillId skillId)
         {
             return Database.Skills.Find(skill => skill.Id == skillId);
         }
 
-        public CTSkillData GetSkillData(TowerSkillId skillId)
-        {
-            return GetSkill(skillId);
-        }
-
         public Sprite GetSkillIcon(TowerSkillId skillId)
         {
-            return GetSkill(skillId).Icon;
+            return GetSkillData(skillId).Icon;
         }
 
         public List<VisualSkillDataConfig> GetSkillDataConfig(TowerId towerId, int skillIndex, int skillLevel)
         {
-            return GetSkill(GetBaseTower(towerId).SkillIds[skillIndex]).Levels[skillLevel].Attributes;
+            return GetSkillData(GetBaseTower(towerId).SkillIds[skillIndex]).Levels[skillLevel].Attributes;
         }
 
         public CTUpgradeData GetResourceForUpgradeSkill(int skillLevel)
@@ -428,11 +432,11 @@ namespace CongThanhChien.TowerSystem
             }
             int level = tower.SkillsLevel[skillIndex];
             if (level >= Database.SkillLevelMax - 1 || level >= tower.Level
-                || !player.IsValueVaild(Database.SkillUpgradeData[level].UpgradeCostList, 1, true))
+                || !player.IsValueVaild(GetResourceForUpgradeSkill(level).UpgradeCostList, 1, true))
             {
                 return;
             }
-            player.ConsumeResourceValue(Database.SkillUpgradeData[level].UpgradeCostList, -1);
+            player.ConsumeResourceValue(GetResourceForUpgradeSkill(level).UpgradeCostList, -1);
             tower.SkillsLevel[skillIndex]++;
             SaveData();
             MessageBroker.Default.Publish(new CTEventSkillLevelUp());

@@ -169,15 +169,14 @@ namespace Hero.Manager
         /// </summary>
         public void SetHeroToBossTeam(TeamId teamId, HeroId heroId)
         {
-            var team = PlayerHeroData.GetTeam(teamId);
+            var team = GetTeam(teamId);
             int slot = team.IndexOf(HeroId.None);
             if (slot < 0 || team.Contains(heroId))
             {
                 return;
             }
             team[slot] = heroId;
-            SaveData();
-            Singleton<EventDispatcher>.Instance.Dispatch(new TeamDataChangedEvent(teamId));
+            SetTeam(team, teamId);
         }
 
         /// <summary>
@@ -210,7 +209,7 @@ namespace Hero.Manager
             var heroes = new List<MinimalHeroData>();
             foreach (var heroId in team)
             {
-                var hero = heroId == HeroId.None ? null : GetHeroOwn(heroId);
+                var hero = GetHeroOwn(heroId);
                 if (hero != null)
                 {
                     heroes.Add(new MinimalHeroData { id = hero.HeroId, star = hero.HeroStar, level = hero.HeroLevel });

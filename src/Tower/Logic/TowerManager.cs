@@ -48,10 +48,7 @@ namespace Tower.Logic
 
         private void OnFloorCleared(CleardFloorEvent @event)
         {
-            for (int i = 0; i < @event.ClearCount; i++)
-            {
-                DecreaseAttackChance(@event.FloorId);
-            }
+            UseAttackChances(@event.FloorId, @event.ClearCount);
             // Announced a frame later, once the sweep that sent the event has paid for itself.
             Observable.TimerFrame(1).Subscribe(frame => MessageBroker.Default.Publish(new FloorDataChanged { FloorId = @event.FloorId })).AddTo(this);
         }
@@ -68,12 +65,22 @@ namespace Tower.Logic
 
         public int GetAtkChance(int floor)
         {
-            return Database.AttackChancePerDay - (UserData.ChanceUsed.TryGetValue(floor, out var used) ? used : 0);
+            return Database.AttackChancePerDay - GetChanceUsed(floor);
         }
 
         public void DecreaseAttackChance(int floor)
         {
-            UserData.ChanceUsed[floor] = Database.AttackChancePerDay - GetAtkChance(floor) + 1;
+            UseAttackChances(floor, 1);
+        }
+
+        private int GetChanceUsed(int floor)
+        {
+            return UserData.ChanceUsed.TryGetValue(floor, out var used) ? used : 0;
+        }
+
+        private void UseAttackChances(int floor, int count)
+        {
+            UserData.ChanceUsed[floor] = GetChanceUsed(floor) + count;
             SaveData();
         }
 
