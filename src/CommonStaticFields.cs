@@ -16,6 +16,18 @@ public static class CommonStaticFields
         return value.ToString("N0");
     }
 
+    /// <summary>The hero skeleton's animation of a skill: "Skill1" for skill 1.</summary>
+    public static string GetSkillAnim(int skillNumber)
+    {
+        return "Skill" + skillNumber;
+    }
+
+    /// <summary>True with the given chance in percent.</summary>
+    public static bool IsGetRandomResult(int chance)
+    {
+        return Random.Range(0, 100) < chance;
+    }
+
     public static WaitForSeconds WaitForSeconds(float seconds)
     {
         return new WaitForSeconds(seconds);

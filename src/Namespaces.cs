@@ -242,3 +242,7 @@ namespace Enemy.UiComponent.QuestsPanel
 namespace MapSystem.Logic
 {
 }
+
+namespace Gameplay.Projectile
+{
+}

@@ -27,6 +27,8 @@ namespace Spine
         }
 
         public string Name { get; }
+        /// <summary>The runtime's field, read directly by the game.</summary>
+        public string name => Name;
     }
 
     public class Event
@@ -38,6 +40,8 @@ namespace Spine
         }
 
         public EventData Data { get; }
+        /// <summary>The runtime's field, read directly by the game.</summary>
+        public EventData data => Data;
         public float Time { get; }
         public int Int { get; set; }
         public float Float { get; set; }
@@ -153,6 +157,7 @@ namespace Spine
 
     public class Skeleton
     {
+        public Color Color { get; set; } = Color.white;
         public float ScaleX { get; set; } = 1;
         public float ScaleY { get; set; } = 1;
         public float A { get; set; } = 1;
@@ -181,8 +186,8 @@ namespace Spine.Unity
         public string initialSkinName = "";
         public bool initialFlipX;
         public bool initialFlipY;
-        private readonly Spine.AnimationState _state = new Spine.AnimationState();
-        private bool _initialized;
+        [NonSerialized] private readonly Spine.AnimationState _state = new Spine.AnimationState();
+        [NonSerialized] private bool _initialized;
 
         /// <summary>The animation state, started on its first use with the starting animation.</summary>
         public Spine.AnimationState AnimationState
@@ -197,10 +202,12 @@ namespace Spine.Unity
         protected virtual string StartingAnimation => "";
 
         protected virtual bool StartingLoop => false;
-        public Skeleton Skeleton { get; } = new Skeleton();
+        [field: NonSerialized] public Skeleton Skeleton { get; } = new Skeleton();
         public Skeleton skeleton => Skeleton;
         public bool valid => true;
         public float timeScale { get; set; } = 1;
+
+        public void ClearState() => _state.ClearTracks();
 
         public void Initialize(bool overwrite)
         {
@@ -235,6 +242,17 @@ namespace Spine.Unity
         protected override string StartingAnimation => startingAnimation;
 
         protected override bool StartingLoop => loop;
+    }
+
+    /// <summary>A skeleton driven by an Animator: the game reads only its skeleton.</summary>
+    public class SkeletonAnimator : MonoBehaviour
+    {
+        [field: NonSerialized] public Skeleton skeleton { get; } = new Skeleton();
+    }
+
+    public static class SkeletonExtensions
+    {
+        public static void SetColor(this Skeleton skeleton, Color32 color) => skeleton.Color = color;
     }
 
     public class SkeletonGraphic : SkeletonRendererBase

@@ -34,6 +34,13 @@ namespace UnityEngine
         }
     }
 
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public float characterSize { get; set; } = 1;
+    }
+
     public class LineRenderer : Renderer
     {
         public int positionCount { get; set; }

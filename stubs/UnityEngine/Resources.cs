@@ -47,6 +47,10 @@ namespace UnityEngine
         {
             string file = Path.Combine(Root, path);
             string name = Path.GetFileName(path);
+            if (File.Exists(file + ".json") && type == typeof(GameObject))
+            {
+                return SceneData.LoadPrefab(name, JObject.Parse(File.ReadAllText(file + ".json")));
+            }
             if (File.Exists(file + ".json") && (type == null || typeof(ScriptableObject).IsAssignableFrom(type)))
             {
                 var values = JObject.Parse(File.ReadAllText(file + ".json"));
@@ -116,6 +120,8 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
         /// <summary>A blank prefab: an object outside the scene that grants what is asked of it.</summary>
+        internal static bool IsPrefab(string path) => File.Exists(Path.Combine(Root, path) + ".json");
+
         internal static GameObject NewAsset(string name) => new GameObject(name, false) { placeholder = true, asset = true };
     }
 
@@ -219,7 +225,7 @@ namespace UnityEngine
             var fields = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
-                fields.AddRange(t.GetFields(InstanceFields).Where(f => !f.IsStatic && !f.IsLiteral));
+                fields.AddRange(t.GetFields(InstanceFields).Where(f => !f.IsStatic && !f.IsLiteral && !f.IsNotSerialized));
             }
             return fields;
         }

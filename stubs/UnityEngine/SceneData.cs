@@ -127,11 +127,20 @@ namespace UnityEngine
             {
                 return;
             }
+            var values = InspectorValues(type);
+            if (_prefabValues != null)
+            {
+                // A component of a prefab: the prefab's values over the inspector's, set before any blank is made.
+                var merged = values != null ? (JObject)values.DeepClone() : new JObject();
+                merged.Merge(_prefabValues, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+                values = merged;
+                _prefabValues = null;
+            }
             var frame = new KeyValuePair<Object, List<Action>>(obj, new List<Action>());
             Filling.Push(frame);
             try
             {
-                Fill(obj, obj as Component, InspectorValues(type), 0);
+                Fill(obj, obj as Component, values, 0);
             }
             finally
             {
@@ -153,12 +162,73 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>The values of the prefab component being added, and the references inside the prefab being loaded.</summary>
+        private static JObject _prefabValues;
+        private static List<Action> _prefabLinks;
+
+        /// <summary>A prefab held as JSON: a GameObject asset with "components" (type names, or "$type" and values)
+        /// and "children". A value "." or "./path" is the prefab's root or an object under it (the component of the
+        /// field's type there), set once the whole prefab is built, as a prefab's own references are.</summary>
+        internal static GameObject LoadPrefab(string name, JObject values)
+        {
+            var outer = _prefabLinks;
+            _prefabLinks = new List<Action>();
+            try
+            {
+                var go = Resources.NewAsset(name);
+                Apply(go, values);
+                _prefabLinks.ForEach(link => link());
+                return go;
+            }
+            finally
+            {
+                _prefabLinks = outer;
+            }
+        }
+
+        private static bool IsLink(JToken token) => token.Type == JTokenType.String && ((string)token).StartsWith(".");
+
+        /// <summary>A reference inside the prefab being loaded: set when the prefab is complete.</summary>
+        private static bool Link(JToken token, Type type, string name, Component owner, Action<object> set)
+        {
+            if (_prefabLinks == null || owner == null)
+            {
+                return false;
+            }
+            var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : type;
+            if (!typeof(Object).IsAssignableFrom(element) || !(IsLink(token) || token is JArray array && array.Any(IsLink)))
+            {
+                return false;
+            }
+            _prefabLinks.Add(() => set(FromJson(token, type, name, owner, 0)));
+            return true;
+        }
+
+        private static Object Resolve(Component owner, string path, Type type)
+        {
+            var root = owner.transform.root;
+            var target = path == "." ? root : root.Find(path.Substring(2));
+            if (type == typeof(GameObject))
+            {
+                return target.gameObject;
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return target;
+            }
+            return target.GetComponent(type) ?? target.gameObject.AddComponent(type);
+        }
+
         private static void Fill(object target, Component owner, JObject values, int depth)
         {
             foreach (var field in SerializedFields(target.GetType()))
             {
                 if (values != null && values.TryGetValue(field.Name, out var token))
                 {
+                    if (Link(token, field.FieldType, field.Name, owner, value => field.SetValue(target, value)))
+                    {
+                        continue;
+                    }
                     field.SetValue(target, FromJson(token, field.FieldType, field.Name, owner, depth));
                 }
                 else
@@ -280,6 +350,14 @@ namespace UnityEngine
             {
                 return Resources.Load((string)token, type);
             }
+            if (IsLink(token) && owner != null)
+            {
+                return Resolve(owner, (string)token, type);
+            }
+            if (token.Type == JTokenType.String && type == typeof(GameObject) && Resources.IsPrefab((string)token))
+            {
+                return Resources.Load<GameObject>((string)token);
+            }
             if (token.Type == JTokenType.String)
             {
                 name = (string)token;
@@ -324,6 +402,12 @@ namespace UnityEngine
                     obj.name = (string)property.Value;
                     continue;
                 }
+                if (property.Name == "transform" && go != null && !(obj is Transform))
+                {
+                    // Where the scene puts the object.
+                    Apply(go.transform, (JObject)property.Value);
+                    continue;
+                }
                 if (property.Name == "components" && go != null)
                 {
                     // Components the scene holds on this object: type names, or objects with "$type" and their values.
@@ -333,8 +417,16 @@ namespace UnityEngine
                         // The scene's values are in place before the component wakes: it is added while its object is off.
                         bool wasActive = go.activeSelf;
                         go.SetActive(false);
-                        var component = go.GetComponent(Engine.FindType(typeName)) ?? go.AddComponent(Engine.FindType(typeName));
-                        if (entry is JObject componentValues)
+                        var componentType = Engine.FindType(typeName);
+                        var component = go.components.FirstOrDefault(c => componentType.IsInstanceOfType(c) && !c.destroyed);
+                        bool inPrefab = component == null && _prefabLinks != null && !IsStubType(componentType);
+                        if (component == null)
+                        {
+                            _prefabValues = inPrefab ? entry as JObject : null;
+                            component = go.AddComponent(componentType);
+                            _prefabValues = null;
+                        }
+                        if (entry is JObject componentValues && !inPrefab)
                         {
                             Apply(component, componentValues);
                         }

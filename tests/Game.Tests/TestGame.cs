@@ -50,6 +50,7 @@ namespace Game.Tests
             if (!_booted)
             {
                 _booted = true;
+                UnityEngine.SceneManagement.SceneManager.SceneRoots["Gameplay"] = BattleRoots;
                 new GameObject("GameManager").AddComponent<GameManager>();
                 Engine.Frame();
                 return;
@@ -66,6 +67,10 @@ namespace Game.Tests
         /// <summary>The main menu scene as the player starts it, made anew over a fresh save folder.</summary>
         public static MainMenu.MainMenuManager Menu()
         {
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Gameplay")
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+            }
             Boot();
             MainMenu.MainMenuManager.currentScreen = ScreenMainMenu.Village;
             foreach (var type in MenuRoots)
@@ -79,6 +84,34 @@ namespace Game.Tests
             GameEvent.GameEventSystem.Enable = true;
             Engine.Wait(0.2f);
             return UnityEngine.Object.FindObjectOfType<MainMenu.MainMenuManager>();
+        }
+
+        private static readonly Type[] BattleRoots =
+        {
+            typeof(Gameplay.ColliderDictionary), typeof(Common.Pooling.ObjectPooler), typeof(Gameplay.GameplayEffector),
+            typeof(Gameplay.AllyManager), typeof(Gameplay.EnemyManager), typeof(Gameplay.GameplayManager)
+        };
+
+        /// <summary>The battle scene over a fresh save folder, as the screens that start a fight leave its data: each side's
+        /// heroes (stars and level 1, every skill at level 1).</summary>
+        public static Gameplay.GameplayManager Battle(Gameplay.GameMode mode, Hero.Data.HeroId[] allies, Hero.Data.HeroId[] enemies)
+        {
+            Boot();
+            var parameters = Resources.Load<Gameplay.GameplayParameters>("Data/Gameplay/Gameplay Parameters");
+            parameters.ClearData();
+            parameters.GameMode = mode;
+            foreach (var (path, heroes) in new[] { ("Data/Gameplay/Ally Party", allies), ("Data/Gameplay/Enemy Party", enemies) })
+            {
+                var party = Resources.Load<Gameplay.PartyDataGameplay>(path);
+                party.ClearData();
+                foreach (var hero in heroes)
+                {
+                    party.AddHeroUnit(new Hero.Data.HeroUnitData { HeroID = hero, Star = 1, Level = 1, SkillLevels = { 1, 1, 1, 1 } });
+                }
+            }
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Gameplay");
+            Engine.Frame();
+            return Gameplay.GameplayManager.Instance;
         }
 
         /// <summary>An object of the scene by its path from a root.</summary>

@@ -89,6 +89,16 @@ namespace CongThanhChien.TowerSystem
             return Data.LastMapUnlocked;
         }
 
+        /// <summary>A won map opens the next one.</summary>
+        public void OnMapWon(int mapId)
+        {
+            if (mapId == Data.LastMapUnlocked && mapId + 1 < Database.Maps.Count)
+            {
+                Data.LastMapUnlocked = mapId + 1;
+                SaveData();
+            }
+        }
+
         public CTTeamData GetTeamDataFromMap(CTMapData map)
         {
             return new CTTeamData { HeroList = map.HeroList, CapitalData = map.CapitalData, TowerData = map.TowerData };

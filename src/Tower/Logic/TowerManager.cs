@@ -68,6 +68,16 @@ namespace Tower.Logic
             return Database.AttackChancePerDay - GetChanceUsed(floor);
         }
 
+        /// <summary>A won floor is cleared, and with it every floor below.</summary>
+        public void OnFloorWon(int floor)
+        {
+            if (floor > UserData.CurrentFloorCleared)
+            {
+                UserData.CurrentFloorCleared = floor;
+                SaveData();
+            }
+        }
+
         public void DecreaseAttackChance(int floor)
         {
             UseAttackChances(floor, 1);

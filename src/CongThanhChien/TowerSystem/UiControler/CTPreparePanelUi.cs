@@ -193,7 +193,7 @@ namespace CongThanhChien.TowerSystem.UiControler
             // Heroes are marked as having entered battle before the scene loads, which is what
             // spends their daily plays.
             ctManager.OnHeroesEnterBattle(allyHeroList);
-            StackSceneManager.Instance.LoadScene("Gameplay");
+            StackSceneManager.Instance.LoadScene("Gameplay", true);
         }
     }
 }

@@ -178,7 +178,7 @@ namespace Assets.Scripts.Tower.UiControlder.ClearFloorUi
                 // The floor is recorded on TowerManager before the scene change for use after the
                 // battle.
                 TowerManager.Instance.currentFloorEnter = currentFloor;
-                CommonComponents.Managers.StackSceneManager.Instance.LoadScene("Gameplay");
+                CommonComponents.Managers.StackSceneManager.Instance.LoadScene("Gameplay", true);
             }
             else
             {
