@@ -323,7 +323,7 @@ namespace Gameplay {
 			Transform modelTransform = heroComponents.SkeletonAnimation.transform;
 			float v0 = knockStruct.v0;
 			// Chosen so the model is back at height 0 when duration ends. v0 4 over 1 s gives
-			// accel -8 and a peak of 2 at 0.5 s.
+			// accel -8 and a peak of 1 at 0.5 s.
 			float accel = -v0 * 2 / knockStruct.duration;
 			float knockTime = 0;
 			float y = 0;

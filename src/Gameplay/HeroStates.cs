@@ -162,6 +162,7 @@ namespace Gameplay
             components.HeroSkillManager.BreakCasting();
             Controller.StopMoving();
             Controller.ToDieState();
+            Controller.SetAnimation("Die");
         }
     }
 

@@ -94,9 +94,10 @@ namespace Game.Tests
 
         /// <summary>The battle scene over a fresh save folder, as the screens that start a fight leave its data: each side's
         /// heroes (stars and level 1, every skill at level 1).</summary>
-        public static Gameplay.GameplayManager Battle(Gameplay.GameMode mode, Hero.Data.HeroId[] allies, Hero.Data.HeroId[] enemies)
+        public static Gameplay.GameplayManager Battle(Gameplay.GameMode mode, Hero.Data.HeroId[] allies, Hero.Data.HeroId[] enemies,
+            Action<Gameplay.GameplayParameters, Gameplay.PartyDataGameplay, Gameplay.PartyDataGameplay> setUp = null)
         {
-            Boot();
+            Menu();
             var parameters = Resources.Load<Gameplay.GameplayParameters>("Data/Gameplay/Gameplay Parameters");
             parameters.ClearData();
             parameters.GameMode = mode;
@@ -109,7 +110,13 @@ namespace Game.Tests
                     party.AddHeroUnit(new Hero.Data.HeroUnitData { HeroID = hero, Star = 1, Level = 1, SkillLevels = { 1, 1, 1, 1 } });
                 }
             }
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Gameplay");
+            setUp?.Invoke(parameters, Resources.Load<Gameplay.PartyDataGameplay>("Data/Gameplay/Ally Party"),
+                Resources.Load<Gameplay.PartyDataGameplay>("Data/Gameplay/Enemy Party"));
+            CommonComponents.Managers.StackSceneManager.Instance.LoadScene("Gameplay", true);
+            for (int i = 0; i < 100 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Gameplay"; i++)
+            {
+                Engine.Frame();
+            }
             Engine.Frame();
             return Gameplay.GameplayManager.Instance;
         }
