@@ -246,3 +246,7 @@ namespace MapSystem.Logic
 namespace Gameplay.Projectile
 {
 }
+
+namespace TrashDash
+{
+}

@@ -3,6 +3,7 @@ using System.Collections;
 using Common.Utilities;
 using Database;
 using Firebase.Database;
+using Firebase.Extensions;
 using Gameplay;
 using Hero.Manager;
 using Services;
@@ -51,6 +52,8 @@ public class TestDataPvP : MonoBehaviour
 
     public void PushTeamData()
     {
+        string userID = GameSingleton.Instance.AuthenticationManager.CurrentAuth.CurrentUser.UserId;
+        FirebaseDatabase.DefaultInstance.RootReference.Child("users").Child(userID).Child("pvp").SetRawJsonValueAsync(JsonUtility.ToJson(team));
     }
 
     [ContextMenu("Find Opponent")]
@@ -65,15 +68,24 @@ public class TestDataPvP : MonoBehaviour
     {
         var www = new WWW(url);
         yield return www;
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             // The response body is taken as the opponent's user ID.
             GetOpponentTeamData(www.text);
+        }
+        else
+        {
+            Debug.Log(www.error);
         }
     }
 
     private void GetOpponentTeamData(string opponentUserID)
     {
+        FirebaseDatabase.DefaultInstance.RootReference.Child("users").Child(opponentUserID).Child("pvp").GetValueAsync().ContinueWithOnMainThread(task =>
+        {
+            teamGot = JsonUtility.FromJson<TeamPvP>(task.Result.GetRawJsonValue());
+            onOpponentDataLoaded?.Invoke(teamGot, opponentUserID);
+        });
     }
 
 	[ContextMenu("Push Team Data")]

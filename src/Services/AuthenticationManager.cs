@@ -1,25 +1,14 @@
-using System;
-using UnityEngine;
+using Firebase.Auth;
 
 namespace Services
 {
     /// <summary>
-    /// Sign-in. No sign-in service is reached: the player is a local user whose id is made once and kept.
+    /// Sign-in through Firebase Auth, whose stand-in signs in a local user whose id is made once and kept.
     /// </summary>
     public class AuthenticationManager
     {
-        private const string UserIdKey = "LocalUserId";
+        public FirebaseAuth CurrentAuth => FirebaseAuth.DefaultInstance;
 
-        public string FirebaseUserID
-        {
-            get
-            {
-                if (!PlayerPrefs.HasKey(UserIdKey))
-                {
-                    PlayerPrefs.SetString(UserIdKey, Guid.NewGuid().ToString("N"));
-                }
-                return PlayerPrefs.GetString(UserIdKey);
-            }
-        }
+        public string FirebaseUserID => CurrentAuth.CurrentUser.UserId;
     }
 }

@@ -1,9 +1,11 @@
 // Stand-in for the game's server: a small HTTP server on this machine (HttpListener on the loopback address
 // that GAME_SERVER_URL names). It answers the gift-code route: each code of GiftCodes.json gives its bonus once
-// per user. The console player and the tests start it; the game reaches it through WWW.
+// per user; and the PvP opponent route (getRandomUid): another user id of the database stand-in's tree. The
+// console player and the tests start it; the game reaches it through WWW.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -37,7 +39,9 @@ namespace GameServerStandIn
             while (_listener.IsListening)
             {
                 var context = await _listener.GetContextAsync();
-                string body = Answer(context.Request.Url.AbsolutePath, context.Request.QueryString["code"], context.Request.QueryString["user"]);
+                string path = context.Request.Url.AbsolutePath;
+                string body = path.EndsWith("/getRandomUid") ? RandomOpponent(context.Request.QueryString["uid"])
+                    : Answer(path, context.Request.QueryString["code"], context.Request.QueryString["user"]);
                 var bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = body == null ? 404 : 200;
                 context.Response.ContentType = "application/json";
@@ -65,6 +69,14 @@ namespace GameServerStandIn
                 }
             }
             return Message("The gift has been sent to you", 1, bonus.ToString(Formatting.None));
+        }
+
+        /// <summary>The id of a user of the database (its "users" node) other than the one asking; none: not found.</summary>
+        private static string RandomOpponent(string uid)
+        {
+            var users = Firebase.Database.FirebaseDatabase.ReadTree()["users"] as JObject;
+            var others = users?.Properties().Select(user => user.Name).Where(name => name != uid).ToList();
+            return others == null || others.Count == 0 ? null : others[new Random().Next(others.Count)];
         }
 
         private static string Message(string message, int status, string bonus)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the built-in components the scripts hold (nothing is drawn or played).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -34,11 +35,15 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
         public float characterSize { get; set; } = 1;
+        public TextAnchor anchor { get; set; }
+        public int fontSize { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 
     public class LineRenderer : Renderer
@@ -172,10 +177,29 @@ namespace UnityEngine
         Mouse0 = 323
     }
 
-    /// <summary>Keyboard and touch input: the console player types no keys, so nothing is ever pressed.</summary>
+    /// <summary>Keyboard and touch input: no touch screen; a key is down only in the frame after Press (the console
+    /// player's key command).</summary>
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) => false;
+        private static readonly HashSet<KeyCode> Pressed = new HashSet<KeyCode>();
+
+        /// <summary>The key goes down for the next frame's Updates, and up again after them.</summary>
+        public static void Press(KeyCode key)
+        {
+            if (Pressed.Count == 0)
+            {
+                Engine.FrameUpdate += Release;
+            }
+            Pressed.Add(key);
+        }
+
+        private static void Release()
+        {
+            Pressed.Clear();
+            Engine.FrameUpdate -= Release;
+        }
+
+        public static bool GetKeyDown(KeyCode key) => Pressed.Contains(key);
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetMouseButtonDown(int button) => false;

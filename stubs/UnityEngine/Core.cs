@@ -273,17 +273,52 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Remote config values: a settings file (remote-settings.json) in the save folder.</summary>
+    /// <summary>Remote config values: a settings file (remote-settings.json) in the save folder. While anyone listens
+    /// to Updated, each frame fetches the file, and a change of it raises Updated, as new settings from the server do.</summary>
     public static class RemoteSettings
     {
         public delegate void UpdatedEventHandler();
 
-        public static event UpdatedEventHandler Updated;
+        private static UpdatedEventHandler _updated;
+        private static string _fetched;
 
-        private static JObject Read()
+        public static event UpdatedEventHandler Updated
+        {
+            add
+            {
+                if (_updated == null)
+                {
+                    _fetched = ReadText();
+                    Engine.FrameUpdate += Fetch;
+                }
+                _updated += value;
+            }
+            remove
+            {
+                _updated -= value;
+                if (_updated == null)
+                {
+                    Engine.FrameUpdate -= Fetch;
+                }
+            }
+        }
+
+        private static string ReadText()
         {
             string path = Path.Combine(Application.persistentDataPath, "remote-settings.json");
-            return File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+            return File.Exists(path) ? File.ReadAllText(path) : "{}";
+        }
+
+        private static JObject Read() => JObject.Parse(ReadText());
+
+        private static void Fetch()
+        {
+            string text = ReadText();
+            if (text != _fetched)
+            {
+                _fetched = text;
+                _updated?.Invoke();
+            }
         }
 
         public static string GetString(string key, string defaultValue = "") => Read().TryGetValue(key, out var v) ? v.Value<string>() : defaultValue;
@@ -297,7 +332,11 @@ namespace UnityEngine
         public static bool HasKey(string key) => Read().ContainsKey(key);
 
         /// <summary>Reads the settings file again and tells the listeners, as a fetch from the server would.</summary>
-        public static void ForceUpdate() => Updated?.Invoke();
+        public static void ForceUpdate()
+        {
+            _fetched = ReadText();
+            _updated?.Invoke();
+        }
     }
 
     public sealed class SerializeField : Attribute
@@ -378,7 +417,10 @@ namespace UnityEngine
     {
         public RequireComponent(Type type)
         {
+            m_Type0 = type;
         }
+
+        public Type m_Type0;
     }
 
     [AttributeUsage(AttributeTargets.Class)]

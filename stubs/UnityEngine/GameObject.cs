@@ -80,6 +80,13 @@ namespace UnityEngine
             {
                 return _transform;
             }
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (GetComponent(required.m_Type0) == null)
+                {
+                    AddComponent(required.m_Type0);
+                }
+            }
             var component = (Component)Activator.CreateInstance(type, true);
             component.Attach(this);
             components.Add(component);

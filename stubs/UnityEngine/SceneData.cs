@@ -358,6 +358,11 @@ namespace UnityEngine
             {
                 return Resources.Load<GameObject>((string)token);
             }
+            if (token.Type == JTokenType.String && type == typeof(TextAsset) && Resources.Load<TextAsset>((string)token) is TextAsset text)
+            {
+                // A text asset of Resources named by its path.
+                return text;
+            }
             if (token.Type == JTokenType.String)
             {
                 name = (string)token;

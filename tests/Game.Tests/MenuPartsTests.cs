@@ -25,7 +25,7 @@ namespace Game.Tests
             TestGame.Menu();
         }
 
-        private static string FreeLoopbackUrl()
+        internal static string FreeLoopbackUrl()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

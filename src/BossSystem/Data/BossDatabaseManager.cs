@@ -37,6 +37,37 @@ namespace BossSystem.Data
         }
 
         /// <summary>
+        /// Today's daily bosses with their health, renewed first on a new day.
+        /// </summary>
+        public List<BossState> DailyBosses
+        {
+            get
+            {
+                CheckAndResetDailyBoss();
+                return PlayerData.DailyBosses;
+            }
+        }
+
+        /// <summary>
+        /// The boss at the position falls to no health. Only the daily bosses keep their health, so the type
+        /// names no other list.
+        /// </summary>
+        public void KillBoss(BossType bossType, int position)
+        {
+            SetDamageToBoss(bossType, position, DailyBosses[position].Hp);
+        }
+
+        /// <summary>
+        /// The boss at the position loses the damage from its health, down to none.
+        /// </summary>
+        public void SetDamageToBoss(BossType bossType, int position, int damage)
+        {
+            var boss = DailyBosses[position];
+            boss.Hp = Math.Max(0, boss.Hp - damage);
+            SaveData();
+        }
+
+        /// <summary>
         /// On a new day, the world boss's attack chances are full again.
         /// </summary>
         public void CheckWBossAtkChange()

@@ -243,8 +243,11 @@ namespace UnityEngine.UI
                 this.text = text;
             }
 
-            public string text { get; set; }
-            public Sprite image { get; set; }
+            [SerializeField] private string m_Text;
+            [SerializeField] private Sprite m_Image;
+
+            public string text { get => m_Text; set => m_Text = value; }
+            public Sprite image { get => m_Image; set => m_Image = value; }
         }
 
         [Serializable]
