@@ -28,7 +28,7 @@ namespace Game.Tests
 
         public ToolScriptTests()
         {
-            TestGame.Boot();
+            TestGame.Menu();
             Console.SetError(_log);
         }
 
