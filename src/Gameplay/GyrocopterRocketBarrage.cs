@@ -176,7 +176,7 @@ namespace Gameplay
             }
 
             // Casting ends when time runs out; stopping here also silences the looping sound.
-            OnFinishCastASkill(0);
+            controller.OnFinishCastingSkill(0);
             StopBarrage();
         }
         public void FireARocket()

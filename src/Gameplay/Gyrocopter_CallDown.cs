@@ -57,6 +57,8 @@ namespace Gameplay
             fxExplose.Play();
             bom.gameObject.SetActive(false);
             affector.SetActive(true);
+            // The blast hits what is under it for a few frames, then ends its damage.
+            Invoke("OnFinishCausingDamage", Time.deltaTime * 3f);
             // The object, and so the pooled bomb, stays busy for 5 s after impact; a new drop in
             // that window creates another pool entry.
             Invoke("DisableGameObject", 5);

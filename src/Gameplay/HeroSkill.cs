@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Gameplay
 {
     /// <summary>
-    /// A hero's skill: its level data, cooldown and first hitbox. HeroSkillManager hands it the hero's parts and
-    /// its level; the hitbox reports what it touches to AffectOnTarget and the end of its hits to
-    /// OnFinishCausingDamage.
+    /// A hero's skill: its level data, cooldown and hitboxes (the first one and any other it places). HeroSkillManager
+    /// hands it the hero's parts and its level; each hitbox reports what it touches to AffectOnTarget and the end of
+    /// its hits to OnFinishCausingDamage.
     /// </summary>
     public class HeroSkill : MonoBehaviour, ISkill
     {
@@ -36,9 +36,9 @@ namespace Gameplay
             statManager = heroComponents.HeroStatsManager;
             skillManager = heroComponents.HeroSkillManager;
             trans = heroComponents.HeroTransform;
-            if (firstAffecter)
+            foreach (var sender in gameObject.GetComponentsInChildren<SkillAffectSender>(true))
             {
-                firstAffecter.Init(this, null);
+                sender.Init(this, null);
             }
             InitSkill();
             GetSkillStatsOnLevel(level);
@@ -99,11 +99,12 @@ namespace Gameplay
         {
         }
 
+        /// <summary>Every hitbox of the skill (its first and the others it places) touches the given side's opponents.</summary>
         public virtual void SetAffacterLayer(bool isAlly)
         {
-            if (firstAffecter)
+            foreach (var sender in gameObject.GetComponentsInChildren<SkillAffectSender>(true))
             {
-                SkillAffectSender.SetGameObjectLayerBaseOnParty(firstAffecter.gameObject, isAlly);
+                SkillAffectSender.SetGameObjectLayerBaseOnParty(sender.gameObject, isAlly);
             }
         }
 

@@ -135,10 +135,10 @@ namespace Gameplay
 
 		public void DeactivateSlashAttack()
 		{
-			// The hero is flipped first, so the 4-unit offset places it past the strike point,
-			// facing back toward it.
-			trans.localScale = new Vector3(-trans.localScale.x, trans.localScale.y, trans.localScale.z);
+			// The hero is placed 4 units past the strike point on the side it faced, then flipped to
+			// face back toward it.
 			trans.position = omnislashPosition + new Vector3(Mathf.Sign(trans.localScale.x) * 4f, 0f, 0f);
+			trans.localScale = new Vector3(-trans.localScale.x, trans.localScale.y, trans.localScale.z);
 			modelRenderer.enabled = true;
 			spineOmniSlash.SetActive(false);
 			SetAnimationEnd();

@@ -1,11 +1,12 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace Gameplay
 {
     /// <summary>
-    /// A skill's hitbox: while it is on, each receiver whose collider enters it is handed to the skill, and after
-    /// its active time (none when 0) it tells the skill that its hits are over. Its layer decides which side it
-    /// touches.
+    /// A skill's hitbox: while it is on, each receiver whose collider enters it is handed to the skill (then to what
+    /// the scene wires to onAffect, e.g. a projectile's explosion), and after its active time (none when 0) it goes
+    /// off and tells the skill that its hits are over. Its layer decides which side it touches.
     /// </summary>
     public class SkillAffectSender : MonoBehaviour
     {
@@ -13,6 +14,7 @@ namespace Gameplay
         public const int EnemyAttackerLayer = 11;
 
         [SerializeField] float activeTime = 0.1f;
+        [SerializeField] UnityEvent onAffect = new UnityEvent();
         ISkill skill;
 
         public static void SetGameObjectLayerBaseOnParty(GameObject go, bool isAlly)
@@ -54,6 +56,7 @@ namespace Gameplay
 
         void FinishCausingDamage()
         {
+            gameObject.SetActive(false);
             skill.OnFinishCausingDamage();
         }
 
@@ -63,6 +66,7 @@ namespace Gameplay
             if (receiver != null && skill != null && receiver.IsTargetable)
             {
                 skill.AffectOnTarget(receiver);
+                onAffect.Invoke();
             }
         }
     }

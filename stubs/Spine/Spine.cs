@@ -1,9 +1,11 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): skeleton components hold an AnimationState whose
 // SetAnimation starts a track entry that advances with the engine's frames. With no animation files every
 // animation lasts one second and fires the events "1", "2" and "3" at a quarter, a half and three quarters
-// of it, then Complete (a looping one starts again).
+// of it, then Complete (a looping one starts again). A skeleton may name the events of some of its animations
+// (its "animationEvents", as its skeleton data would hold them): those fire evenly spread over the second.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Spine
@@ -101,6 +103,9 @@ namespace Spine
 
         public float TimeScale { get; set; } = 1;
 
+        /// <summary>The events of the animations that do not fire the plain "1", "2", "3".</summary>
+        internal readonly Dictionary<string, string[]> EventsOf = new Dictionary<string, string[]>();
+
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             if (_tracks.TryGetValue(trackIndex, out var previous))
@@ -133,11 +138,13 @@ namespace Spine
                 float before = entry.trackTime;
                 float after = before + delta * TimeScale * entry.TimeScale;
                 entry.trackTime = after;
-                foreach (var time in EventTimes)
+                EventsOf.TryGetValue(entry.Animation.Name, out var names);
+                for (int i = 0; i < (names?.Length ?? EventTimes.Length); i++)
                 {
+                    float time = names == null ? EventTimes[i] : (i + 1f) / (names.Length + 1);
                     if (before < time && after >= time)
                     {
-                        var e = new Event(time, new EventData(((int)(time * 4)).ToString()));
+                        var e = new Event(time, new EventData(names == null ? (i + 1).ToString() : names[i]));
                         Event?.Invoke(entry, e);
                         entry.OnEvent(e);
                     }
@@ -209,6 +216,9 @@ namespace Spine.Unity
 
         public void ClearState() => _state.ClearTracks();
 
+        /// <summary>The animations whose events differ from the plain ones: name, then its events in order.</summary>
+        public List<string[]> animationEvents = new List<string[]>();
+
         public void Initialize(bool overwrite)
         {
             if (_initialized && !overwrite)
@@ -216,6 +226,10 @@ namespace Spine.Unity
                 return;
             }
             _initialized = true;
+            foreach (var events in animationEvents)
+            {
+                _state.EventsOf[events[0]] = events.Skip(1).ToArray();
+            }
             if (!string.IsNullOrEmpty(StartingAnimation))
             {
                 _state.SetAnimation(0, StartingAnimation, StartingLoop);

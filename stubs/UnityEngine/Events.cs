@@ -1,6 +1,9 @@
-// Stand-in for the Unity engine: UnityEvent and UnityAction (listeners added at run time).
+// Stand-in for the Unity engine: UnityEvent and UnityAction (listeners added at run time, and the calls a scene or
+// prefab wires in the inspector: a component and its public method, with at most one fixed argument).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -13,7 +16,23 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public int GetPersistentEventCount() => 0;
+        [NonSerialized] internal List<(Object target, string method, string argument)> persistentCalls = new List<(Object, string, string)>();
+
+        public int GetPersistentEventCount() => persistentCalls.Count;
+
+        /// <summary>The inspector's calls, before the listeners added at run time.</summary>
+        protected void InvokePersistentCalls()
+        {
+            foreach (var (target, method, argument) in persistentCalls.ToArray())
+            {
+                Engine.Guard(() =>
+                {
+                    var info = target.GetType().GetMethods().First(m => m.Name == method && m.GetParameters().Length == (argument == null ? 0 : 1));
+                    var args = argument == null ? null : new[] { Convert.ChangeType(argument, info.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+                    info.Invoke(target, args);
+                });
+            }
+        }
     }
 
     [Serializable]
@@ -30,6 +49,7 @@ namespace UnityEngine.Events
         /// <summary>Calls each listener; an exception is logged and the next listener still runs, as in Unity.</summary>
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (var listener in _listeners.ToArray())
             {
                 Engine.Guard(() => listener());
@@ -50,6 +70,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistentCalls();
             foreach (var listener in _listeners.ToArray())
             {
                 Engine.Guard(() => listener(arg0));

@@ -128,16 +128,23 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The message goes to the collider's object and, as in Unity, to the object of the Rigidbody2D that the
+        /// collider belongs to (its own, else its nearest parent's).</summary>
         private static void Send((Collider2D, Collider2D) pair, string message)
         {
             var (a, b) = pair;
-            foreach (var c in a.gameObject.components.ToList())
+            foreach (var (from, other) in new[] { (a, b), (b, a) })
             {
-                Engine.CallMessage(c, message, b);
-            }
-            foreach (var c in b.gameObject.components.ToList())
-            {
-                Engine.CallMessage(c, message, a);
+                var body = from.GetComponentInParent<Rigidbody2D>();
+                var receivers = from.gameObject.components.ToList();
+                if (body != null && body.gameObject != from.gameObject)
+                {
+                    receivers.AddRange(body.gameObject.components);
+                }
+                foreach (var c in receivers)
+                {
+                    Engine.CallMessage(c, message, other);
+                }
             }
         }
     }

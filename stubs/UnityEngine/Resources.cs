@@ -252,8 +252,10 @@ namespace UnityEngine
                     return map.TryGetValue(obj, out var mapped) ? mapped : obj;
                 case string _:
                     return value;
-                case Events.UnityEventBase _:
-                    return Activator.CreateInstance(value.GetType());
+                case Events.UnityEventBase unityEvent:
+                    var clone = (Events.UnityEventBase)Activator.CreateInstance(value.GetType());
+                    clone.persistentCalls = unityEvent.persistentCalls.Select(call => ((Object)CloneValue(call.target, map, depth, true), call.method, call.argument)).ToList();
+                    return clone;
                 case Array array:
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (int i = 0; i < array.Length; i++)

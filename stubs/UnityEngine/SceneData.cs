@@ -225,6 +225,19 @@ namespace UnityEngine
             {
                 if (values != null && values.TryGetValue(field.Name, out var token))
                 {
+                    if (token is JArray calls && typeof(Events.UnityEventBase).IsAssignableFrom(field.FieldType) && _prefabLinks != null && owner != null)
+                    {
+                        // The inspector's calls of a prefab's event: "./path Component.Method [argument]".
+                        var unityEvent = (Events.UnityEventBase)Activator.CreateInstance(field.FieldType);
+                        foreach (string call in calls)
+                        {
+                            var parts = call.Split(' ');
+                            var method = parts[1].Split('.');
+                            _prefabLinks.Add(() => unityEvent.persistentCalls.Add((Resolve(owner, parts[0], Engine.FindType(method[0])), method[1], parts.Length > 2 ? parts[2] : null)));
+                        }
+                        field.SetValue(target, unityEvent);
+                        continue;
+                    }
                     if (Link(token, field.FieldType, field.Name, owner, value => field.SetValue(target, value)))
                     {
                         continue;

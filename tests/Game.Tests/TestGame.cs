@@ -89,7 +89,7 @@ namespace Game.Tests
         private static readonly Type[] BattleRoots =
         {
             typeof(Gameplay.ColliderDictionary), typeof(Common.Pooling.ObjectPooler), typeof(Gameplay.GameplayEffector),
-            typeof(Gameplay.AllyManager), typeof(Gameplay.EnemyManager), typeof(Gameplay.GameplayManager)
+            typeof(Gameplay.AllyManager), typeof(Gameplay.EnemyManager), typeof(Gameplay.BackgroundController), typeof(Gameplay.GameplayManager)
         };
 
         /// <summary>The battle scene over a fresh save folder, as the screens that start a fight leave its data: each side's
