@@ -2,7 +2,8 @@
 // SetAnimation starts a track entry that advances with the engine's frames. With no animation files every
 // animation lasts one second and fires the events "1", "2" and "3" at a quarter, a half and three quarters
 // of it, then Complete (a looping one starts again). A skeleton may name the events of some of its animations
-// (its "animationEvents", as its skeleton data would hold them): those fire evenly spread over the second.
+// (its "animationEvents", as its skeleton data would hold them): those fire evenly spread over the second, as
+// the plain three do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,7 +90,8 @@ namespace Spine
     public class AnimationState
     {
         public const float Duration = 1f;
-        private static readonly float[] EventTimes = { 0.25f, 0.5f, 0.75f };
+        /// <summary>The events of an animation that its skeleton does not name otherwise.</summary>
+        private static readonly string[] PlainEvents = { "1", "2", "3" };
         private readonly Dictionary<int, TrackEntry> _tracks = new Dictionary<int, TrackEntry>();
 
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
@@ -103,7 +105,7 @@ namespace Spine
 
         public float TimeScale { get; set; } = 1;
 
-        /// <summary>The events of the animations that do not fire the plain "1", "2", "3".</summary>
+        /// <summary>The events of the animations that do not fire the plain ones.</summary>
         internal readonly Dictionary<string, string[]> EventsOf = new Dictionary<string, string[]>();
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
@@ -138,13 +140,13 @@ namespace Spine
                 float before = entry.trackTime;
                 float after = before + delta * TimeScale * entry.TimeScale;
                 entry.trackTime = after;
-                EventsOf.TryGetValue(entry.Animation.Name, out var names);
-                for (int i = 0; i < (names?.Length ?? EventTimes.Length); i++)
+                var names = EventsOf.TryGetValue(entry.Animation.Name, out var named) ? named : PlainEvents;
+                for (int i = 0; i < names.Length; i++)
                 {
-                    float time = names == null ? EventTimes[i] : (i + 1f) / (names.Length + 1);
+                    float time = (i + 1f) / (names.Length + 1);
                     if (before < time && after >= time)
                     {
-                        var e = new Event(time, new EventData(names == null ? (i + 1).ToString() : names[i]));
+                        var e = new Event(time, new EventData(names[i]));
                         Event?.Invoke(entry, e);
                         entry.OnEvent(e);
                     }
