@@ -39,11 +39,6 @@ namespace Game.Tests
             throw new KeyNotFoundException(name);
         }
 
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(owner, value);
-        }
-
         private static HeroController Hero(HeroId id)
         {
             return Object.FindObjectsOfType<HeroController>().First(hero => hero.heroId == id);
@@ -314,7 +309,7 @@ namespace Game.Tests
             var tower = new GameObject("Tower");
             var box = tower.AddComponent<BoxCollider2D>();
             var controller = tower.AddComponent<NexusController>();
-            SetField(controller, "box2D", box);
+            TestGame.SetField(controller, "box2D", box);
             Engine.Frame();
             Assert.Same(controller, ColliderDictionary.GetReceiver(box));
             Assert.Equal(1, controller.GetHealthRate());
@@ -325,7 +320,7 @@ namespace Game.Tests
         {
             var hero = Summoned(HeroId.Jug);
             var stats = hero.GetComponent<HeroStatsManager>();
-            SetField(stats, "critRate", 0f);
+            TestGame.SetField(stats, "critRate", 0f);
             string Shown(System.Action hit)
             {
                 hit();
@@ -337,7 +332,7 @@ namespace Game.Tests
             Assert.Equal("!" + Taken(198) + " big", Shown(() => stats.GetDamaged(new SSkillDamages { value = 99, critRate = 1, critDamage = 2 })));
             Assert.Equal("-" + Taken(30), Shown(() => stats.GetDamaged(new SSkillDamages { value = 30, isOverTime = true })));
             Assert.Equal("+40", Shown(() => stats.GetBuffs(new SStatEffect { stat = ECharacterStat.Health, value = 40 })));
-            SetField(stats, "evasionRate", 1f);
+            TestGame.SetField(stats, "evasionRate", 1f);
             int health = hero.CurrentHealth;
             Assert.Equal("Miss", Shown(() => stats.GetDamaged(new SSkillDamages { value = 99 })));
             Assert.Equal(health, hero.CurrentHealth);
@@ -369,13 +364,13 @@ namespace Game.Tests
             sprite.SetActive(false);
             sprite.transform.position = new Vector3(0, 1.5f, 0);
             var updater = sprite.AddComponent<SpriteLayerUpdater>();
-            SetField(updater, "offsetLayer", 5);
+            TestGame.SetField(updater, "offsetLayer", 5);
             sprite.SetActive(true);
             Assert.Equal(-145, sprite.GetComponentInChildren<SpriteRenderer>().sortingOrder);
 
             var trail = new GameObject("Trail").AddComponent<TrailRendererLayerSetter>();
-            SetField(trail, "layerName", "Effect");
-            SetField(trail, "orderInLayer", 7);
+            TestGame.SetField(trail, "layerName", "Effect");
+            TestGame.SetField(trail, "orderInLayer", 7);
             Engine.Frame();
             var renderer = Field<TrailRenderer>(trail, "trailRenderer");
             Assert.Equal("Effect", renderer.sortingLayerName);

@@ -164,8 +164,14 @@ namespace Game.Tests
         /// <summary>Drops a manager's loaded save, so it reads the save folder again.</summary>
         private static void Forget(object manager, string field)
         {
-            manager.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(manager, null);
+            SetField(manager, field, null);
+        }
+
+        /// <summary>Sets a field of the object's own type, public or not, as the inspector would.</summary>
+        public static void SetField(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+                .SetValue(owner, value);
         }
 
         /// <summary>Collects what is published on the message broker while the test runs.</summary>
