@@ -139,8 +139,7 @@ namespace Gameplay
                 return;
             }
             bool isCritical = UnityEngine.Random.value < structDamages.critRate;
-            float damage = structDamages.value * (isCritical ? structDamages.critDamage : 1) * 100f / (100f + Mathf.Max(0, Armor));
-            int taken = Mathf.Max(1, (int)damage);
+            int taken = structDamages.TakenThrough(Armor, isCritical ? structDamages.critDamage : 1);
             if (structDamages.isOverTime)
             {
                 ShowText(text => text.ShowTextDamageOverTime(taken, position, textHeightOffset));

@@ -19,6 +19,12 @@ namespace Gameplay
         {
             return (SSkillDamages)MemberwiseClone();
         }
+
+        /// <summary>The health the hit takes through the armour given (at least 1), its value times the multiplier.</summary>
+        public int TakenThrough(float armor, float multiplier = 1)
+        {
+            return Mathf.Max(1, (int)(value * multiplier * 100f / (100f + Mathf.Max(0, armor))));
+        }
     }
 
     /// <summary>A change of one stat by value for duration seconds; a Health buff heals value at once.</summary>

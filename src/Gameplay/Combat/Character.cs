@@ -82,7 +82,7 @@ namespace Gameplay.Combat
             {
                 return;
             }
-            int taken = Mathf.Max(1, (int)(structDamages.value * 100f / (100f + Mathf.Max(0, baseStats.Armor))));
+            int taken = structDamages.TakenThrough(baseStats.Armor);
             LoseHealth(taken);
             if (structDamages.skillSource)
             {
