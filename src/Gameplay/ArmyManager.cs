@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.Utilities;
-using Database;
 using Hero.Data;
 using UnityEngine;
 
@@ -29,7 +27,7 @@ namespace Gameplay
         public void SpawnHero(HeroId heroId)
         {
             var heroData = heroesData.Find(data => data.HeroID == heroId);
-            var prefab = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHeroVisual(heroId).heroPrefabPath;
+            var prefab = Resources.Load<GameObject>("Prefabs/Heroes/" + heroId);
             var hero = Instantiate(prefab, spawnPoint.position, Quaternion.identity).GetComponent<HeroController>();
             hero.heroId = heroId;
             var heroTransform = hero.GetTransform();

@@ -102,6 +102,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABossNodeShowsItsDisplayModelWithoutErrors()
+        {
+            int exceptions = Engine.ExceptionCount;
+            _maps.PlayerData.MapStars[3] = 1;
+            _map.ResetCurrentStage();
+            Engine.Wait(0.4f);
+            Assert.Equal("hero_model_Axe", TestGame.Find(Map + "stageContent/Stage1/mapItems4/_goBossVisualContainer").transform.GetChild(0).name);
+            Assert.Equal(exceptions, Engine.ExceptionCount);
+        }
+
+        [Fact]
         public void BossModeOpensAfterMapFiveAndTheLocksFallInTurn()
         {
             string toast() => TestGame.Find<Text>("ScreenCoverManager/toastObject/textMessage").text;
