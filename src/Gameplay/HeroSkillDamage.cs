@@ -30,6 +30,7 @@ namespace Gameplay
 
         protected override void InitStructDamages()
         {
+            skillDamages.skillSource = this;
             HandleOnStatsChanged(ECharacterStat.PhysicDamages);
         }
 
@@ -43,7 +44,6 @@ namespace Gameplay
                 case ECharacterStat.CritDamage:
                     skillDamages.value = damageData.GetIndexValue(skillLevel);
                     skillDamages = statManager.GetSkillDamageStruct(skillDamages);
-                    skillDamages.skillSource = this;
                     break;
             }
         }

@@ -140,6 +140,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BladeFuryTicksHealJuggernautByHisLifeSteal()
+        {
+            Meet(HeroId.Jug, HeroId.DragonKnight, 1);
+            Stats(me).GetDamaged(new SSkillDamages { value = 400 });
+            int health = me.CurrentHealth;
+            Hold(3);
+            Cast<JuggerBladeFury>();
+            Engine.Wait(1);
+            Assert.True(me.CurrentHealth > health);
+        }
+
+        [Fact]
+        public void GyrocopterHealsByHisHitsAndEnigmaEvadesSome()
+        {
+            Meet(HeroId.Gyro, HeroId.Jug, 5);
+            Stats(me).GetDamaged(new SSkillDamages { value = 400 });
+            int health = me.CurrentHealth;
+            Cast<GyrocopterHomingMissible>();
+            Engine.Wait(0.5f);
+            Assert.True(me.CurrentHealth > health);
+
+            Meet(HeroId.Enigma, HeroId.Jug, 5);
+            int misses = Enumerable.Range(0, 40).Count(i =>
+            {
+                int before = me.CurrentHealth;
+                Stats(me).GetDamaged(new SSkillDamages { value = 1 });
+                return me.CurrentHealth == before;
+            });
+            Assert.InRange(misses, 1, 39);
+        }
+
+        [Fact]
         public void GyrocopterFiresAMissileRocketsAndBombs()
         {
             int exceptions = Engine.ExceptionCount;
