@@ -13,6 +13,7 @@ namespace Gameplay
         [SerializeField] List<HeroSkill> activeSkills = new List<HeroSkill>();
         [SerializeField] List<HeroSkill> passiveSkills = new List<HeroSkill>();
         private bool isSilent;
+        private HeroController controller;
 
         public HeroSkill TheNextCastingSkill { get; set; }
         public HeroSkill CurrentCastingSkill { get; set; }
@@ -37,6 +38,7 @@ namespace Gameplay
         /// <summary>A skill numbered n takes the level at n - 1 of the hero's skill levels; the normal attack 0.</summary>
         public void Init(HeroComponents components, List<int> skillLevels)
         {
+            controller = components.HeroController;
             foreach (var skill in AllSkills)
             {
                 int index = skill.SkillNumber - 1;
@@ -49,8 +51,13 @@ namespace Gameplay
             return !isSkillLocked && !isSilent && activeSkills.Exists(skill => skill.IsAvailable());
         }
 
+        /// <summary>A hero on its own picks its next skill; a manual ally casts only what the player selects.</summary>
         public bool SelectSkillToCast(bool isSkillLocked)
         {
+            if (controller.isAlly && !controller.isAutoMode)
+            {
+                return false;
+            }
             TheNextCastingSkill = null;
             if (!isSkillLocked && !isSilent)
             {

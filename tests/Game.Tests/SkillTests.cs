@@ -172,6 +172,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AManualHeroCastsOnlyWhatThePlayerSelects()
+        {
+            Meet(HeroId.DragonKnight, HeroId.Jug, 1.5f);
+            Stats(me).IsSkillLocked = false;
+            Hold(5);
+            var cataclysm = me.GetComponentInChildren<JarvanCataclysm>(true);
+            me.OnPointerDownSkill(0);
+            me.OnEnemyChangeCallback();
+            Engine.Wait(1.5f);
+            Assert.True(cataclysm.IsAvailable());
+            me.OnPointerDownSkill(3);
+            Assert.False(cataclysm.IsAvailable());
+        }
+
+        [Fact]
         public void GyrocopterFiresAMissileRocketsAndBombs()
         {
             int exceptions = Engine.ExceptionCount;
