@@ -127,6 +127,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LeavingTheMapWhileAStageLoadsLeavesInputAndBackOn()
+        {
+            var menu = TestGame.Menu();
+            menu.LoadScreenMap();
+            Engine.Frame();
+            menu.BackToLastScreen();
+            Engine.Wait(0.5f);
+
+            Assert.True(ApplicationHandler.IsAllowBack);
+            TestGame.Click("MainMenuManager/canvasUIVillage/btnFlashSale");
+        }
+
+        [Fact]
         public void OpeningTheMapRenewsTheDailyBossesAndAttackChances()
         {
             var bosses = Singleton<DatabaseManager>.Instance.BossDatabaseManager.PlayerData;

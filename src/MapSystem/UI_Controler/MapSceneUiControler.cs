@@ -214,6 +214,14 @@ public class MapSceneUiControler : MonoBehaviour
 		ApplicationHandler.IsAllowBack = true;
 		_mapScrollHandler.IsActive = true;
 	}
+
+	// Leaving the map stops DisableMapCanvas, so what it blocked is turned back on here.
+	private void OnDisable()
+	{
+		GameEventSystem.Enable = true;
+		ApplicationHandler.IsAllowBack = true;
+		_mapScrollHandler.IsActive = true;
+	}
 		
 	public void GotoStage(int stage)
 	{
