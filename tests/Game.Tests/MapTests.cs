@@ -51,6 +51,7 @@ namespace Game.Tests
             Engine.Wait(0.5f);
             Assert.Equal("Stage1", Stage());
 
+            _maps.PlayerData.MapStars[9] = 1;
             TestGame.Click(Map + "indicators/indicator2/button");
             Engine.Wait(0.5f);
             Assert.Equal("Stage3", Stage());
@@ -61,6 +62,16 @@ namespace Game.Tests
             Singleton<EventDispatcher>.Instance.Dispatch(new ReInitDataEvent());
             Assert.Equal("Stage1", Stage());
             Assert.Equal(0, _maps.PlayerData.CurrentMapStage);
+        }
+
+        [Fact]
+        public void AStageDotDoesNothingForAStageThatNextStageWouldNotOpen()
+        {
+            _maps.PlayerData.MapStars[4] = 1;
+            TestGame.Click(Map + "indicators/indicator2/button");
+            Engine.Wait(0.5f);
+
+            Assert.Equal("Stage1", Stage());
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using Common.Utilities;
+using Database;
 using GameEvent;
 using GameEvent.Events.Map;
 using UnityEngine;
@@ -7,7 +8,8 @@ using UnityEngine.UI;
 namespace MapSystem.UI_Controler
 {
     /// <summary>
-    /// One dot of the map's stage indicator: clicking it asks the map for its stage.
+    /// One dot of the map's stage indicator: clicking it asks the map for its stage, when that stage is open as
+    /// NextStage opens it (the first stage, or one whose previous stage has a star on its last map).
     /// </summary>
     public class StageIndicator : MonoBehaviour
     {
@@ -16,7 +18,13 @@ namespace MapSystem.UI_Controler
 
         private void Awake()
         {
-            button.onClick.AddListener(() => Singleton<EventDispatcher>.Instance.Dispatch(new MapIndicatorClickEvent(stageId)));
+            button.onClick.AddListener(() =>
+            {
+                if (stageId == 0 || Singleton<DatabaseManager>.Instance.MapDatabaseManager.GetStarOfLastMap(stageId - 1) > 0)
+                {
+                    Singleton<EventDispatcher>.Instance.Dispatch(new MapIndicatorClickEvent(stageId));
+                }
+            });
         }
     }
 }
