@@ -56,9 +56,23 @@ namespace Tutorial
             return _current != TutorialType.None;
         }
 
+        /// <summary>
+        /// Starts a tutorial: the pointer goes to the panel that registers its anchor under the tutorial's number,
+        /// and closing that panel completes the tutorial, so it runs once.
+        /// </summary>
         public void SelectTut(TutorialType type)
         {
             _current = type;
+            PointAtAnchor((int)type, false, 0, 0);
+        }
+
+        private void Update()
+        {
+            if (IsDoingTutorial() && _lastAnchor != null && !_lastAnchor.gameObject.activeInHierarchy)
+            {
+                HidePointer();
+                CompleteATutorial(_current);
+            }
         }
 
         public void CompleteATutorial(TutorialType type)

@@ -151,6 +151,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBossModeTutorialIsCompletedWhenItsPanelCloses()
+        {
+            var tutorial = GameSingleton.Instance.TutorialManager;
+            _maps.PlayerData.MapStars[5] = 1;
+            _map.ShowBossSelectPanel();
+            Assert.True(tutorial.IsDoingTutorial());
+
+            _map.CloseBossSelectPanel();
+            Engine.Frame();
+            Assert.False(tutorial.IsDoingTutorial());
+            _map.ShowBossSelectPanel();
+            Assert.False(tutorial.IsDoingTutorial());
+        }
+
+        [Fact]
         public void OpeningTheMapRenewsTheDailyBossesAndAttackChances()
         {
             var bosses = Singleton<DatabaseManager>.Instance.BossDatabaseManager.PlayerData;
