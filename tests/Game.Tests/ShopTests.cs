@@ -88,6 +88,19 @@ namespace Game.Tests
             _store.BuyConsumable(exp.packId, null, exp);
             Deliver(exp.packId);
             Assert.Equal(5, Singleton<InventoryManager>.Instance.GetItem(500).ItemValue);
+            Assert.Equal(0, _player.GetDatabase().PlayerResources.GetPackageBuyCount(SpecialPackage.PackExp));
+        }
+
+        [Fact]
+        public void ASpecialPackIsCountedOnceWhenItsPopupsOrderSucceeds()
+        {
+            var exp = ((SpecialItemData)SceneData.SharedAsset(typeof(SpecialItemData))).PackList[0];
+            MessageBroker.Default.Publish(new ShowPanelDetailItemSpecialEvent(exp));
+            Engine.Frame();
+            // As the store's ProcessPurchase does with a valid receipt: the pack is delivered, then its order succeeds.
+            exp.OnPurchaseCompleted();
+            TestGame.Find<Scene_Main_Menu.Special_Shop.Special.SpecialItemDetailPanelUiHandler>("PopupManager/specialItemDetail").ReceiveResult(PURCHASE_RESULT.SUCCESS);
+
             Assert.Equal(1, _player.GetDatabase().PlayerResources.GetPackageBuyCount(SpecialPackage.PackExp));
         }
 

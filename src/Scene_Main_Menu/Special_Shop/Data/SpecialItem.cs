@@ -31,12 +31,11 @@ namespace Scene_Main_Menu.Special_Shop.Data
         }
 
         /// <summary>
-        /// The pack is bought: its items go to the player and the buy is counted.
+        /// The pack is bought: its items go to the player (the pack's popup counts the buy).
         /// </summary>
         public void OnPurchaseCompleted()
         {
             Singleton<InventoryManager>.Instance.AddItemList(itemList, true);
-            Singleton<DatabaseManager>.Instance.PlayerDatabaseManager.PlayerResources.BuyOneMoreSpecialPack(packId);
             Singleton<DatabaseManager>.Instance.PlayerDatabaseManager.SaveData();
         }
     }
