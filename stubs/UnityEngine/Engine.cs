@@ -23,7 +23,7 @@ namespace UnityEngine
         /// <summary>Exceptions logged from messages and callbacks; the frame goes on after each.</summary>
         public static int ExceptionCount { get; internal set; }
 
-        /// <summary>Per-frame work of the plug-in stand-ins (timers, tweens, animations), run after Update.</summary>
+        /// <summary>Per-frame work of the plug-in stand-ins (timers, tweens, animations), run after Update; an exception in one is logged and the frame goes on.</summary>
         public static event Action FrameUpdate;
 
         /// <summary>Runs after LateUpdate: the 2D trigger checks.</summary>
@@ -579,7 +579,10 @@ namespace UnityEngine
                     CallMessage(mb, "Update");
                 }
             }
-            FrameUpdate?.Invoke();
+            foreach (Action tick in FrameUpdate?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                Guard(tick);
+            }
             RunInvokes();
             RunCoroutines(false);
             foreach (var c in _components.ToList())
