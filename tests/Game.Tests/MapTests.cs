@@ -51,6 +51,7 @@ namespace Game.Tests
             Engine.Wait(0.5f);
             Assert.Equal("Stage1", Stage());
 
+            _maps.PlayerData.MapStars[9] = 1;
             TestGame.Click(Map + "indicators/indicator2/button");
             Engine.Wait(0.5f);
             Assert.Equal("Stage3", Stage());
@@ -61,6 +62,16 @@ namespace Game.Tests
             Singleton<EventDispatcher>.Instance.Dispatch(new ReInitDataEvent());
             Assert.Equal("Stage1", Stage());
             Assert.Equal(0, _maps.PlayerData.CurrentMapStage);
+        }
+
+        [Fact]
+        public void AStageDotDoesNothingForAStageThatNextStageWouldNotOpen()
+        {
+            _maps.PlayerData.MapStars[4] = 1;
+            TestGame.Click(Map + "indicators/indicator2/button");
+            Engine.Wait(0.5f);
+
+            Assert.Equal("Stage1", Stage());
         }
 
         [Fact]
@@ -135,6 +146,34 @@ namespace Game.Tests
             _map.ShowBossSelectPanel();
             Assert.True(TestGame.Find(Map + "_bossSelectPanel").activeSelf);
             Assert.True(GameSingleton.Instance.TutorialManager.IsDoingTutorial());
+        }
+
+        [Fact]
+        public void LeavingTheMapWhileAStageLoadsLeavesInputAndBackOn()
+        {
+            var menu = TestGame.Menu();
+            menu.LoadScreenMap();
+            Engine.Frame();
+            menu.BackToLastScreen();
+            Engine.Wait(0.5f);
+
+            Assert.True(ApplicationHandler.IsAllowBack);
+            TestGame.Click("MainMenuManager/canvasUIVillage/btnFlashSale");
+        }
+
+        [Fact]
+        public void TheBossModeTutorialIsCompletedWhenItsPanelCloses()
+        {
+            var tutorial = GameSingleton.Instance.TutorialManager;
+            _maps.PlayerData.MapStars[5] = 1;
+            _map.ShowBossSelectPanel();
+            Assert.True(tutorial.IsDoingTutorial());
+
+            _map.CloseBossSelectPanel();
+            Engine.Frame();
+            Assert.False(tutorial.IsDoingTutorial());
+            _map.ShowBossSelectPanel();
+            Assert.False(tutorial.IsDoingTutorial());
         }
 
         [Fact]
