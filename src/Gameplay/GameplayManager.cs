@@ -2,6 +2,7 @@ using System;
 using CommonComponents.Managers;
 using CongThanhChien.TowerSystem;
 using Common.Utilities;
+using Database;
 using Gameplay.Combat;
 using Managers.Inventory;
 using Tower.Logic;
@@ -93,6 +94,10 @@ namespace Gameplay
                 {
                     case GameMode.DarkTower:
                         TowerManager.Instance.OnFloorWon(parameters.FloorId);
+                        break;
+                    case GameMode.ARAM_Campaign when StackSceneManager.Instance.MapScreenInfo.MapId >= 0:
+                        // A map's battle: a star per third of the ally nexus's health left, at least one.
+                        Singleton<DatabaseManager>.Instance.MapDatabaseManager.RecordStars(parameters.MapID, Mathf.Max(1, (int)(allyNexus.GetHealthRate() * 3)));
                         break;
                     case GameMode.ARAM_Campaign:
                         Singleton<CTManager>.Instance.OnMapWon(parameters.MapID);

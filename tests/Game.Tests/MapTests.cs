@@ -5,10 +5,15 @@ using Database;
 using GameEvent;
 using GameEvent.Events;
 using GameEvent.Events.Popup;
+using Gameplay;
+using Hero.Data;
+using Hero.Manager;
+using Managers.Inventory;
 using MapSystem.LogicManager;
 using MapSystem.UI_Controler;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -30,6 +35,38 @@ namespace Game.Tests
         }
 
         private static string Stage() => TestGame.Find(Map + "stageContent").transform.GetChild(0).name;
+
+        [Fact]
+        public void AMapBattleWonKeepsItsStarsOpensTheNextMapAndMapFiveUnlocksTheTower()
+        {
+            var inventory = Singleton<InventoryManager>.Instance;
+            Singleton<HeroManager>.Instance.AddHero(Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(HeroId.Jug));
+            _maps.PlayerData.MapStars[4] = 1;
+            _map.GotoStage(1);
+            Engine.Wait(0.6f);
+            TestGame.Click(Map + "stageContent/Stage2/mapItems0/_rectClickable");
+            inventory.AddItem(101, 60, true, false);
+            TestGame.Click(Map + "prepareRect/btnPlay");
+            Assert.True(TestGame.Find(Map + "prepareRect/popupFullInventory").activeSelf);
+            inventory.ChangeItemValue(101, -60);
+            TestGame.Click(Map + "prepareRect/btnPlay");
+            Engine.Wait(1);
+            Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+            Assert.Equal(HeroId.Lina, Assert.Single(Resources.Load<PartyDataGameplay>("Data/Gameplay/Enemy Party").listHeroes).HeroID);
+
+            AllyManager.Instance.Nexus.GetDamageOnHealthRate(0.5f);
+            EnemyManager.Instance.Nexus.GetDamageOnHealthRate(1);
+            Engine.Wait(4);
+            var menu = new GameObject("MainMenuManager").AddComponent<MainMenu.MainMenuManager>();
+            Engine.Wait(0.2f);
+            Assert.Equal(1, _maps.GetStar(5));
+            Assert.True(TestGame.Find(Map + "stageContent/Stage2/mapItems1/_goStarsContainer").activeSelf);
+            Assert.Equal("Die", TestGame.Find<SkeletonGraphic>(Map + "lockBossStage").AnimationState.GetCurrent(0).Animation.Name);
+            Engine.Wait(3.5f);
+            Assert.False(TestGame.Find(Map + "lockDarkTower").activeSelf);
+            menu.LoadScreenTower();
+            Assert.Equal(ScreenMainMenu.Tower, MainMenu.MainMenuManager.currentScreen);
+        }
 
         [Fact]
         public void StagesMoveForwardOnlyPastAStarredLastMapAndBackThroughTheLoadingScreen()

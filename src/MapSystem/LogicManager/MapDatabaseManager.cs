@@ -67,6 +67,16 @@ namespace MapSystem.LogicManager
             return GetStar(maps[maps.Count - 1].MapId);
         }
 
+        /// <summary>A won map keeps the best stars it has had.</summary>
+        public void RecordStars(int mapId, int stars)
+        {
+            if (stars > GetStar(mapId))
+            {
+                PlayerData.MapStars[mapId] = stars;
+                SaveData();
+            }
+        }
+
         public GameObject GetStagePrefab(string stageName)
         {
             return Resources.Load<GameObject>("Prefabs/Map/" + stageName);

@@ -121,6 +121,8 @@ public class MapSceneUiControler : MonoBehaviour
 
 	private void Start()
 	{
+		// Before the stage loads, as the prepare panel that a stage load may open holds the unlock back.
+		CheckUnlockBossMode();
 		if (_mapDatabaseManager.IsDataReady) {
 			GameObject.DestroyImmediate(currentLoadedStage);
 			// A stored stage id above zero wins over the player's current stage; zero falls back
