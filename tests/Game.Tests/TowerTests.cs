@@ -47,6 +47,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OpeningTheScreenWithAnEmptyTeamPutsTheOwnedHeroesInIt()
+        {
+            var screen = TestGame.Find("MainMenuManager/canvasTower");
+            screen.SetActive(false);
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Jug));
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Lina));
+            screen.SetActive(true);
+            Assert.Equal(new[] { HeroId.Jug, HeroId.Lina }, _heroes.GetTeam(TeamId.Tower).FindAll(id => id != HeroId.None));
+
+            _heroes.RemoveHeroFromBossTeam(TeamId.Tower, HeroId.Lina, true, true);
+            screen.SetActive(false);
+            screen.SetActive(true);
+            Assert.Equal(new[] { HeroId.Jug }, _heroes.GetTeam(TeamId.Tower).FindAll(id => id != HeroId.None));
+        }
+
+        [Fact]
         public void PlayingAFloorChecksChancesPowerAndTeamThenLoadsTheBattle()
         {
             var popups = TestGame.Received<OpenMessagePopupEvent>();

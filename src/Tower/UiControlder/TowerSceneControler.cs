@@ -1,4 +1,7 @@
+using Common.Utilities;
+using Database;
 using GameEvent;
+using Hero.Manager;
 using Tower.UiControlder.ClearFloorUi;
 using UniRx;
 using UnityEngine;
@@ -17,6 +20,12 @@ namespace Tower.UiControlder
         private void OnEnable()
         {
             MessageBroker.Default.Receive<CleardFloorEvent>().Subscribe(OnFloorCleared).AddTo(disposable);
+            // An empty team takes the owned heroes, as the siege screen fills its own.
+            var heroes = Singleton<DatabaseManager>.Instance.HeroDatabaseManager;
+            if (heroes.IsEmptyTeam(heroes.GetTeam(TeamId.Tower)))
+            {
+                heroes.GetAllHerOwn().ForEach(hero => heroes.SetHeroToBossTeam(TeamId.Tower, hero.HeroId));
+            }
         }
 
         private void OnDisable()
