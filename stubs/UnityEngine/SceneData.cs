@@ -219,23 +219,30 @@ namespace UnityEngine
             return target.GetComponent(type) ?? target.gameObject.AddComponent(type);
         }
 
+        /// <summary>The inspector's calls of an event: "./path Component.Method [argument]", the path from the root of the
+        /// prefab or scene object, set once the prefab or the component being filled is complete.</summary>
+        private static Events.UnityEventBase Calls(JArray calls, Type type, Component owner)
+        {
+            var unityEvent = (Events.UnityEventBase)Activator.CreateInstance(type);
+            var later = _prefabLinks ?? Filling.Peek().Value;
+            foreach (string call in calls)
+            {
+                var parts = call.Split(' ');
+                var method = parts[1].Split('.');
+                later.Add(() => unityEvent.persistentCalls.Add((Resolve(owner, parts[0], Engine.FindType(method[0])), method[1], parts.Length > 2 ? parts[2] : null)));
+            }
+            return unityEvent;
+        }
+
         private static void Fill(object target, Component owner, JObject values, int depth)
         {
             foreach (var field in SerializedFields(target.GetType()))
             {
                 if (values != null && values.TryGetValue(field.Name, out var token))
                 {
-                    if (token is JArray calls && typeof(Events.UnityEventBase).IsAssignableFrom(field.FieldType) && _prefabLinks != null && owner != null)
+                    if (token is JArray calls && typeof(Events.UnityEventBase).IsAssignableFrom(field.FieldType) && owner != null)
                     {
-                        // The inspector's calls of a prefab's event: "./path Component.Method [argument]".
-                        var unityEvent = (Events.UnityEventBase)Activator.CreateInstance(field.FieldType);
-                        foreach (string call in calls)
-                        {
-                            var parts = call.Split(' ');
-                            var method = parts[1].Split('.');
-                            _prefabLinks.Add(() => unityEvent.persistentCalls.Add((Resolve(owner, parts[0], Engine.FindType(method[0])), method[1], parts.Length > 2 ? parts[2] : null)));
-                        }
-                        field.SetValue(target, unityEvent);
+                        field.SetValue(target, Calls(calls, field.FieldType, owner));
                         continue;
                     }
                     if (Link(token, field.FieldType, field.Name, owner, value => field.SetValue(target, value)))
@@ -467,7 +474,12 @@ namespace UnityEngine
                 }
                 var member = (MemberInfo)obj.GetType().GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Public)
                     ?? obj.GetType().GetField(property.Name, BindingFlags.Instance | BindingFlags.Public);
-                if (member is PropertyInfo p && p.CanWrite)
+                if (member is PropertyInfo events && property.Value is JArray calls && typeof(Events.UnityEventBase).IsAssignableFrom(events.PropertyType))
+                {
+                    // A built-in component's event, such as a button's onClick, with the calls the scene wires.
+                    events.SetValue(obj, Calls(calls, events.PropertyType, (Component)obj));
+                }
+                else if (member is PropertyInfo p && p.CanWrite)
                 {
                     if (!Refers(property.Value, p.PropertyType, value => p.SetValue(obj, value)))
                     {

@@ -67,13 +67,13 @@ namespace Game.Tests
         {
             var popups = TestGame.Received<OpenMessagePopupEvent>();
             var shortages = TestGame.Received<OpenPopupOutOfResource>();
-            ChooseFloor(1);
+            TestGame.Click(Screen + "floors/floor1");
             Assert.True(TestGame.Find(Main.TrimEnd('/')).activeSelf);
             Assert.Equal("5", Text(Main + "chanceText"));
             Assert.Equal("6", Text(Screen + "powerValueToPlay"));
             var play = TestGame.Find<ButtonClearUiManager>(Screen.TrimEnd('/'));
 
-            play.OnButtonPlayClicked();
+            TestGame.Click(Screen + "btnPlay");
             Assert.Equal("Your team is empty, setup your team before enter tower!", Assert.Single(popups).Message);
             _player.SetResourceValue(PlayerResourceType.Power, 3);
             play.OnButtonPlayClicked();
@@ -119,7 +119,7 @@ namespace Game.Tests
             var cleared = TestGame.Received<CleardFloorEvent>();
             TowerManager.Instance.UserData.CurrentFloorCleared = 0;
             ChooseFloor(0);
-            TestGame.Find<ButtonClearFloorMain>(Main.TrimEnd('/')).ShowClearButtons();
+            TestGame.Click(Main.TrimEnd('/'));
             var sweep = TestGame.Find<ClearFloorButtonUiHanlder>(Main + "clearButtons1");
             Assert.Equal("X3", Text(Main + "clearButtons1/clearValue"));
             Assert.Equal("18", Text(Main + "clearButtons1/powerValueNeeded"));
@@ -130,14 +130,13 @@ namespace Game.Tests
 
             _inventory.AddItem(803, 5);
             sweep.Refresh();
-            Assert.True(TestGame.Find<Button>(Main + "clearButtons1/clickRect").interactable);
-            sweep.OnButtonClicked();
-            Engine.Frame();
+            TestGame.Click(Main + "clearButtons1/clickRect");
             Assert.Equal(3, Assert.Single(cleared).ClearCount);
             Assert.Equal(42, _player.GetValue(PlayerResourceType.Power));
             Assert.Equal(2, _inventory.GetItem(803).ItemValue);
             Assert.Equal(2, TowerManager.Instance.GetAtkChance(0));
             Assert.Equal("X2", Text(Main + "clearButtons1/clearValue"));
+            Assert.Equal("2", Text(Main + "chanceText"));
             Assert.True(TestGame.Find(Result.TrimEnd('/')).activeSelf);
             Assert.Equal("God Tower 1F", Text(Result + "textDetail"));
         }

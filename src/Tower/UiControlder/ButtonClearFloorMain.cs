@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.Tower.UiControlder.ClearFloorUi;
 using Tower.Logic;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,6 +16,19 @@ namespace Tower.UiControlder
         [SerializeField] private List<ClearFloorButtonUiHanlder> clearButtons;
 
         public int currentFloor;
+
+        private void Awake()
+        {
+            MessageBroker.Default.Receive<FloorDataChanged>().Subscribe(OnFloorDataChanged).AddTo(this);
+        }
+
+        private void OnFloorDataChanged(FloorDataChanged @event)
+        {
+            if (@event.FloorId == currentFloor)
+            {
+                Refresh();
+            }
+        }
 
         public void Refresh()
         {
