@@ -165,6 +165,50 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The legacy animation component: each time it is enabled it plays the clip that the scene or prefab data
+    /// names from its start, calling the clip's events (a method of the object's components) at their times.</summary>
+    public sealed class Animation : Behaviour
+    {
+        private float _time;
+
+        public AnimationClip clip { get; set; }
+
+        private void OnEnable()
+        {
+            _time = 0;
+            Engine.FrameUpdate += Advance;
+        }
+
+        private void OnDisable()
+        {
+            Engine.FrameUpdate -= Advance;
+        }
+
+        private void Advance()
+        {
+            float from = _time;
+            _time += Time.deltaTime;
+            foreach (var animationEvent in clip.events)
+            {
+                if (animationEvent.time >= from && animationEvent.time < _time)
+                {
+                    gameObject.SendMessage(animationEvent.functionName);
+                }
+            }
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
     public enum KeyCode
     {
         None = 0,

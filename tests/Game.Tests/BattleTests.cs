@@ -336,6 +336,8 @@ namespace Game.Tests
             int health = hero.CurrentHealth;
             Assert.Equal("Miss", Shown(() => stats.GetDamaged(new SSkillDamages { value = 99 })));
             Assert.Equal(health, hero.CurrentHealth);
+            Engine.Wait(1.1f);
+            Assert.Empty(Object.FindObjectsOfType<TextMeshEffect>());
         }
 
         [Fact]

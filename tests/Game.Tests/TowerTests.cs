@@ -152,7 +152,8 @@ namespace Game.Tests
             result.gameObject.SetActive(true);
             result.Refresh();
             Assert.Equal("God Tower 3F", Text(Result + "textDetail"));
-            TestGame.Find<TextClearControler>(Result + "TextClearedObj").OnAnimationFinish();
+            Engine.Wait(1.1f);
+            Assert.False(TestGame.Find(Result + "TextClearedObj").activeSelf);
             Assert.Equal("+220 EXP", Text(Result + "gainExpForHeroPanel/heroSlots0/expText"));
             Assert.False(TestGame.Find(Result + "gainExpForHeroPanel/heroSlots1").activeSelf);
             Engine.Wait(3.5f);
