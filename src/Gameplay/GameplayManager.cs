@@ -93,7 +93,7 @@ namespace Gameplay
                 switch (GameMode)
                 {
                     case GameMode.DarkTower:
-                        TowerManager.Instance.OnFloorWon(parameters.FloorId);
+                        TowerManager.Instance.OnFloorWon(parameters.FloorId, parameters.ExpCampainBonus);
                         break;
                     case GameMode.ARAM_Campaign when StackSceneManager.Instance.MapScreenInfo.MapId >= 0:
                         // A map's battle: a star per third of the ally nexus's health left, at least one.

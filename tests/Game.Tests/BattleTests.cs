@@ -3,9 +3,11 @@ using System.Linq;
 using System.Reflection;
 using Common.Pooling;
 using Common.Utilities;
+using Database;
 using Gameplay;
 using Gameplay.Combat;
 using Hero.Data;
+using Hero.Manager;
 using Managers.Inventory;
 using Spine.Unity;
 using UnityEngine;
@@ -103,10 +105,14 @@ namespace Game.Tests
             TestGame.Battle(GameMode.DarkTower, new[] { HeroId.Gyro }, new HeroId[0], (parameters, ally, enemy) =>
             {
                 parameters.FloorId = floor;
+                parameters.ExpCampainBonus = 120;
                 parameters.AddWinReward(new RewardAndGiftStruct { rewardID = 101, rewardValue = 2 });
                 enemy.nexusData.BaseStats = new CharacterBaseStats { Health = 100, Armor = 0 };
             });
             GameplayManager.Instance.gameEvent += events.Add;
+            var heroes = Singleton<HeroManager>.Instance;
+            heroes.AddHero(Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(HeroId.Gyro));
+            Singleton<DatabaseManager>.Instance.HeroDatabaseManager.SetHeroToBossTeam(TeamId.Tower, HeroId.Gyro);
             TestGame.Click(Spawner + "/heroButtons0/button");
             Hero(HeroId.Gyro).ChangeControlMode();
             for (int i = 0; i < 120 && !GameplayManager.isGameOver; i++)
@@ -117,6 +123,7 @@ namespace Game.Tests
             Assert.Same(Hero(HeroId.Gyro).victoryState, Hero(HeroId.Gyro).currentState);
             Assert.Equal(2, Singleton<InventoryManager>.Instance.GetItem(101).ItemValue);
             Assert.Equal(floor, Tower.Logic.TowerManager.Instance.UserData.CurrentFloorCleared);
+            Assert.Equal(120, heroes.GetHero(HeroId.Gyro).HeroExp);
             Engine.Wait(4);
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
         }

@@ -142,6 +142,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASweepGivesTheTeamItsExpAndEachLevelReachedUpToTheMax()
+        {
+            var heroes = Singleton<HeroManager>.Instance;
+            heroes.AddHero(_heroes.GetHero(HeroId.Jug));
+            var lina = _heroes.GetHero(HeroId.Lina, 1, 29);
+            lina.HeroExp = 1500;
+            heroes.AddHero(lina);
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Jug);
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Lina);
+            TowerManager.Instance.UserData.CurrentFloorCleared = 2;
+            _inventory.AddItem(803, 3);
+            ChooseFloor(2);
+            TestGame.Click(Main.TrimEnd('/'));
+            TestGame.Click(Main + "clearButtons1/clickRect");
+
+            // 3 x 220 exp: 150, 200 and 250 take Jug to level 4; Lina reaches the max level 30 and keeps the rest.
+            Assert.Equal((4, 60), (heroes.GetHero(HeroId.Jug).HeroLevel, heroes.GetHero(HeroId.Jug).HeroExp));
+            Assert.Equal((30, 610), (heroes.GetHero(HeroId.Lina).HeroLevel, heroes.GetHero(HeroId.Lina).HeroExp));
+        }
+
+        [Fact]
         public void TheClearResultShowsTheExpThenPicksARewardAndSellsTheRest()
         {
             Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Lina, 1, 1));

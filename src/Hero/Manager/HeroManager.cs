@@ -4,6 +4,7 @@ using System.Linq;
 using Common.Utilities;
 using CreepSystem.Models;
 using Database;
+using GameConfigs;
 using GameEvent;
 using GameEvent.Events;
 using GameEvent.Events.Hero;
@@ -114,6 +115,26 @@ namespace Hero.Manager
             hero.HeroStar++;
             hero.HeroLevel = 1;
             hero.HeroExp = 0;
+            SaveData();
+        }
+
+        /// <summary>
+        /// Gives each owned hero of the team the exp, the exp within its level: the level rises while the exp reaches the
+        /// next level's, up to the max level.
+        /// </summary>
+        public void GainExp(List<HeroId> team, int exp)
+        {
+            var formula = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.LevelFormula;
+            int maxLevel = Singleton<GameConfigManager>.Instance.GetValue().HERO_LEVEL_MAX;
+            foreach (var hero in Data.Heroes.FindAll(hero => team.Contains(hero.HeroId)))
+            {
+                hero.HeroExp += exp;
+                while (hero.HeroLevel < maxLevel && hero.HeroExp >= formula.GetExpForLevel(hero.HeroStar, hero.HeroLevel + 1))
+                {
+                    hero.HeroExp -= formula.GetExpForLevel(hero.HeroStar, hero.HeroLevel + 1);
+                    hero.HeroLevel++;
+                }
+            }
             SaveData();
         }
 

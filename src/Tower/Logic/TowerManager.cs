@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Common.Utilities;
 using CreepSystem.Models;
+using Hero.Manager;
 using Tower.UiControlder;
 using UniRx;
 using UnityEngine;
@@ -10,7 +11,8 @@ namespace Tower.Logic
 {
     /// <summary>
     /// The God Tower: its floors from the game data, and the player's attack chances per floor (full again each
-    /// day) and highest floor cleared, kept in the save folder. A sweep of a floor spends its chances.
+    /// day) and highest floor cleared, kept in the save folder. A sweep of a floor spends its chances and gives the team
+    /// its exp.
     /// </summary>
     public class TowerManager : Singleton<TowerManager>
     {
@@ -49,6 +51,7 @@ namespace Tower.Logic
         private void OnFloorCleared(CleardFloorEvent @event)
         {
             UseAttackChances(@event.FloorId, @event.ClearCount);
+            GiveTeamExp(@event.ClearCount * GetExpWinFoor(@event.FloorId));
             // Announced a frame later, once the sweep that sent the event has paid for itself.
             Observable.TimerFrame(1).Subscribe(frame => MessageBroker.Default.Publish(new FloorDataChanged { FloorId = @event.FloorId })).AddTo(this);
         }
@@ -68,14 +71,20 @@ namespace Tower.Logic
             return Database.AttackChancePerDay - GetChanceUsed(floor);
         }
 
-        /// <summary>A won floor is cleared, and with it every floor below.</summary>
-        public void OnFloorWon(int floor)
+        /// <summary>A won floor is cleared, and with it every floor below; the team gains the battle's exp.</summary>
+        public void OnFloorWon(int floor, int exp)
         {
+            GiveTeamExp(exp);
             if (floor > UserData.CurrentFloorCleared)
             {
                 UserData.CurrentFloorCleared = floor;
                 SaveData();
             }
+        }
+
+        private static void GiveTeamExp(int exp)
+        {
+            Singleton<HeroManager>.Instance.GainExp(Singleton<Database.DatabaseManager>.Instance.HeroDatabaseManager.GetTeam(TeamId.Tower), exp);
         }
 
         public void DecreaseAttackChance(int floor)
