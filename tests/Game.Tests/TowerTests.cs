@@ -47,17 +47,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OpeningTheScreenWithAnEmptyTeamPutsTheOwnedHeroesInIt()
+        {
+            var screen = TestGame.Find("MainMenuManager/canvasTower");
+            screen.SetActive(false);
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Jug));
+            Singleton<HeroManager>.Instance.AddHero(_heroes.GetHero(HeroId.Lina));
+            screen.SetActive(true);
+            Assert.Equal(new[] { HeroId.Jug, HeroId.Lina }, _heroes.GetTeam(TeamId.Tower).FindAll(id => id != HeroId.None));
+
+            _heroes.RemoveHeroFromBossTeam(TeamId.Tower, HeroId.Lina, true, true);
+            screen.SetActive(false);
+            screen.SetActive(true);
+            Assert.Equal(new[] { HeroId.Jug }, _heroes.GetTeam(TeamId.Tower).FindAll(id => id != HeroId.None));
+        }
+
+        [Fact]
         public void PlayingAFloorChecksChancesPowerAndTeamThenLoadsTheBattle()
         {
             var popups = TestGame.Received<OpenMessagePopupEvent>();
             var shortages = TestGame.Received<OpenPopupOutOfResource>();
-            ChooseFloor(1);
+            TestGame.Click(Screen + "floors/floor1");
             Assert.True(TestGame.Find(Main.TrimEnd('/')).activeSelf);
             Assert.Equal("5", Text(Main + "chanceText"));
             Assert.Equal("6", Text(Screen + "powerValueToPlay"));
             var play = TestGame.Find<ButtonClearUiManager>(Screen.TrimEnd('/'));
 
-            play.OnButtonPlayClicked();
+            TestGame.Click(Screen + "btnPlay");
             Assert.Equal("Your team is empty, setup your team before enter tower!", Assert.Single(popups).Message);
             _player.SetResourceValue(PlayerResourceType.Power, 3);
             play.OnButtonPlayClicked();
@@ -103,7 +119,7 @@ namespace Game.Tests
             var cleared = TestGame.Received<CleardFloorEvent>();
             TowerManager.Instance.UserData.CurrentFloorCleared = 0;
             ChooseFloor(0);
-            TestGame.Find<ButtonClearFloorMain>(Main.TrimEnd('/')).ShowClearButtons();
+            TestGame.Click(Main.TrimEnd('/'));
             var sweep = TestGame.Find<ClearFloorButtonUiHanlder>(Main + "clearButtons1");
             Assert.Equal("X3", Text(Main + "clearButtons1/clearValue"));
             Assert.Equal("18", Text(Main + "clearButtons1/powerValueNeeded"));
@@ -114,16 +130,36 @@ namespace Game.Tests
 
             _inventory.AddItem(803, 5);
             sweep.Refresh();
-            Assert.True(TestGame.Find<Button>(Main + "clearButtons1/clickRect").interactable);
-            sweep.OnButtonClicked();
-            Engine.Frame();
+            TestGame.Click(Main + "clearButtons1/clickRect");
             Assert.Equal(3, Assert.Single(cleared).ClearCount);
             Assert.Equal(42, _player.GetValue(PlayerResourceType.Power));
             Assert.Equal(2, _inventory.GetItem(803).ItemValue);
             Assert.Equal(2, TowerManager.Instance.GetAtkChance(0));
             Assert.Equal("X2", Text(Main + "clearButtons1/clearValue"));
+            Assert.Equal("2", Text(Main + "chanceText"));
             Assert.True(TestGame.Find(Result.TrimEnd('/')).activeSelf);
             Assert.Equal("God Tower 1F", Text(Result + "textDetail"));
+        }
+
+        [Fact]
+        public void ASweepGivesTheTeamItsExpAndEachLevelReachedUpToTheMax()
+        {
+            var heroes = Singleton<HeroManager>.Instance;
+            heroes.AddHero(_heroes.GetHero(HeroId.Jug));
+            var lina = _heroes.GetHero(HeroId.Lina, 1, 29);
+            lina.HeroExp = 1500;
+            heroes.AddHero(lina);
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Jug);
+            _heroes.SetHeroToBossTeam(TeamId.Tower, HeroId.Lina);
+            TowerManager.Instance.UserData.CurrentFloorCleared = 2;
+            _inventory.AddItem(803, 3);
+            ChooseFloor(2);
+            TestGame.Click(Main.TrimEnd('/'));
+            TestGame.Click(Main + "clearButtons1/clickRect");
+
+            // 3 x 220 exp: 150, 200 and 250 take Jug to level 4; Lina reaches the max level 30 and keeps the rest.
+            Assert.Equal((4, 60), (heroes.GetHero(HeroId.Jug).HeroLevel, heroes.GetHero(HeroId.Jug).HeroExp));
+            Assert.Equal((30, 610), (heroes.GetHero(HeroId.Lina).HeroLevel, heroes.GetHero(HeroId.Lina).HeroExp));
         }
 
         [Fact]
@@ -137,7 +173,8 @@ namespace Game.Tests
             result.gameObject.SetActive(true);
             result.Refresh();
             Assert.Equal("God Tower 3F", Text(Result + "textDetail"));
-            TestGame.Find<TextClearControler>(Result + "TextClearedObj").OnAnimationFinish();
+            Engine.Wait(1.1f);
+            Assert.False(TestGame.Find(Result + "TextClearedObj").activeSelf);
             Assert.Equal("+220 EXP", Text(Result + "gainExpForHeroPanel/heroSlots0/expText"));
             Assert.False(TestGame.Find(Result + "gainExpForHeroPanel/heroSlots1").activeSelf);
             Engine.Wait(3.5f);
