@@ -46,6 +46,19 @@ namespace Managers
             Singleton<Subscription.Logic.SubscriptionManager>.Instance.WarmUp();
         }
 
+        private void OnApplicationPause(bool pause)
+        {
+            if (pause)
+            {
+                Singleton<Database.DatabaseManager>.Instance.SaveData();
+            }
+        }
+
+        private void OnApplicationQuit()
+        {
+            Singleton<Database.DatabaseManager>.Instance.SaveData();
+        }
+
         private void OnDestroy()
         {
             if (_instance == this)

@@ -37,6 +37,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStackAddedToAndTheMapStageAreSavedWhenTheAppPauses()
+        {
+            Singleton<InventoryManager>.Instance.AddItem(101, 3);
+            Singleton<InventoryManager>.Instance.AddItem(101, 4);
+            Singleton<DatabaseManager>.Instance.MapDatabaseManager.PlayerData.CurrentMapStage = 2;
+
+            Managers.GameManager.Instance.SendMessage("OnApplicationPause", true);
+            TestGame.Reload();
+
+            Assert.Equal(7, Singleton<InventoryManager>.Instance.GetItem(101).ItemValue);
+            Assert.Equal(2, Singleton<DatabaseManager>.Instance.MapDatabaseManager.GetCurrentStage());
+        }
+
+        [Fact]
         public void JsonExportImportsBackAndReInitEmptiesTheInventory()
         {
             var items = Singleton<DatabaseManager>.Instance.ItemDatabaseManager;
