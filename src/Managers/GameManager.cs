@@ -46,6 +46,14 @@ namespace Managers
             Singleton<Subscription.Logic.SubscriptionManager>.Instance.WarmUp();
         }
 
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                ApplicationHandler.OnBackPressed();
+            }
+        }
+
         private void OnApplicationPause(bool pause)
         {
             if (pause)

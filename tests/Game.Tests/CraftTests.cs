@@ -113,8 +113,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ItemClicksOpenTheMaterialAndDetailPopupsAndBackClosesThem()
+        public void ItemClicksOpenTheMaterialAndDetailPopupsAndTheBackKeyClosesThem()
         {
+            _ = Managers.GameManager.Instance;
             _inventory.AddItem(6011, 12);
             var item = Singleton<DatabaseManager>.Instance.ItemDatabaseManager.GetItemById(103);
             MessageBroker.Default.Publish(new Assets.Scripts.Inventory.UIControler.RefreshPageEvent());
@@ -124,7 +125,8 @@ namespace Game.Tests
             Engine.Frame();
             Assert.True(Shown("popupMaterialDetail"));
             Assert.Equal("Map 3", Text("popupItem/textDropFrom"));
-            ApplicationHandler.OnBackPressed();
+            Input.Press(KeyCode.Escape);
+            Engine.Frame();
             Assert.False(Shown("popupMaterialDetail"));
 
             MessageBroker.Default.Publish(new ItemClickEvent(ActionType.ShowPopupItemDetail, item));
