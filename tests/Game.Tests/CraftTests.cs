@@ -82,6 +82,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACraftWithoutGoldOpensTheOutOfResourcePopup()
+        {
+            _inventory.AddItem(101, 3);
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(1);
+            Engine.Wait(0.1f);
+            _player.SetResourceValue(PlayerResourceType.Gold, 0);
+
+            TestGame.Click(Screen + "btnCraft");
+
+            Assert.True(TestGame.Find("PopupManager/popupOutOfResource").activeSelf);
+            Assert.Equal("Not enough Gold", TestGame.Find<Text>("PopupManager/popupOutOfResource/textContent").text);
+            Assert.Equal(3, _inventory.GetItem(101).ItemValue);
+        }
+
+        [Fact]
         public void AHeroIsSummonedFromItsRecipeOnceAndTheExchangePopupOpens()
         {
             var messages = TestGame.Received<OpenMessagePopupEvent>();

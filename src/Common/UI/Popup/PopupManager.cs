@@ -6,6 +6,7 @@ using GameEvent.Events.LuckySummonBox;
 using GameEvent.Events.Popup;
 using GameEvent.Events.Reward;
 using GameEvent.Events.Hero;
+using GameEvent.Events.Inventory;
 using Database;
 using LuckySummon.Ui;
 using Popup;
@@ -38,6 +39,7 @@ namespace Common.UI.Popup
         {
             _eventDispatcher = Singleton<EventDispatcher>.Instance;
             _eventDispatcher.AddListener<OpenPopupOutOfResource>(OnOutOfResource);
+            _eventDispatcher.AddListener<OutOfPlayerResourceValueEvent>(OnOutOfResourceValue);
             _eventDispatcher.AddListener<OpenMessagePopupEvent>(OnMessage);
             _eventDispatcher.AddListener<ShowMessagePopup>(OnShowMessage);
             _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
@@ -60,6 +62,7 @@ namespace Common.UI.Popup
             if (_eventDispatcher != null)
             {
                 _eventDispatcher.RemoveListener<OpenPopupOutOfResource>(OnOutOfResource);
+                _eventDispatcher.RemoveListener<OutOfPlayerResourceValueEvent>(OnOutOfResourceValue);
                 _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
                 _eventDispatcher.RemoveListener<ShowMessagePopup>(OnShowMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
@@ -86,6 +89,11 @@ namespace Common.UI.Popup
                     break;
             }
             EventDispatcherPortal.ShowUIWithCoverEvent(popupOutOfResource.transform.rectTransform(), true);
+        }
+
+        private void OnOutOfResourceValue(OutOfPlayerResourceValueEvent @event)
+        {
+            OnOutOfResource(new OpenPopupOutOfResource(@event.ResourceType));
         }
 
         private void OnMessage(OpenMessagePopupEvent @event)
