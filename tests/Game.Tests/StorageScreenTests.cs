@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Common.Utilities;
 using CreepSystem.Models;
 using GameEvent.Events;
@@ -36,6 +37,19 @@ namespace Game.Tests
         }
 
         private const string Screen = "MainMenuManager/inventoryScene/";
+
+        [Fact]
+        public void EachSlotDrawsItsItemsStarsInItsOwnStarBar()
+        {
+            int Stars(int slot)
+            {
+                var bar = TestGame.Find(Screen + "itemContainer/slot" + slot + "/starbarManager").transform;
+                return Enumerable.Range(0, bar.childCount).Count(i => bar.GetChild(i).gameObject.activeSelf);
+            }
+
+            Assert.Equal(3, Stars(1));
+            Assert.Equal(1, Stars(2));
+        }
 
         [Fact]
         public void PickedItemsShowTheirGoldAndAreSoldAfterConfirmation()
