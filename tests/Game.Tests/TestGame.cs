@@ -60,7 +60,7 @@ namespace Game.Tests
 
         private static readonly Type[] MenuRoots =
         {
-            typeof(MainMenu.MainMenuManager), typeof(ScreenCoverManager), typeof(Common.UI.LoadingScreen),
+            typeof(ScreenCoverManager), typeof(MainMenu.MainMenuManager), typeof(Common.UI.LoadingScreen),
             typeof(Common.UI.Popup.PopupManager), typeof(QuestSystem.DailyQuestManager)
         };
 
