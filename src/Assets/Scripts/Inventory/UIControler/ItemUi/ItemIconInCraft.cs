@@ -64,7 +64,7 @@ namespace Assets.Scripts.Inventory.UIControler.ItemUi
             ShowIcon(heroid, star, level);
 
             InventoryManager inventoryManager = Singleton<InventoryManager>.Instance;
-            int fragmentAvailable = inventoryManager.GetHeroFragmentValue(heroid);
+            int fragmentAvailable = inventoryManager.GetHeroFragementValue();
 
             // Shows owned over needed fragments; the default of 9999 is used when no need is
             // given.
