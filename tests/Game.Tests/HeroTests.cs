@@ -125,22 +125,21 @@ namespace Game.Tests
             var messages = TestGame.Received<OpenMessagePopupEvent>();
             _player.SetResourceValue(PlayerResourceType.Gold, 5000);
             _player.SetResourceValue(PlayerResourceType.Gem, 100);
-            var popup = new GameObject("PowerUp").AddComponent<PopupHeroPowerUp>();
+            var popups = TestGame.Find<PopupManager>("PopupManager");
 
-            popup.Refresh(HeroId.Lina);
-            Assert.Equal("<color=black>3,000</color>", TestGame.Find<Text>("PowerUp/goldValue/resourceText").text);
-            Assert.Equal("<color=black>50</color>", TestGame.Find<Text>("PowerUp/gemValue/resourceText").text);
-            Assert.Equal("<color=red>30</color>", TestGame.Find<Text>("PowerUp/heroFragmentValue/resourceText").text);
-            Assert.Equal("hero_bg_star4", TestGame.Find<Image>("PowerUp/nextStarHeroIcon/iconBg").sprite.name);
+            popups.ShowHeroPowerUp(HeroId.Lina);
+            Assert.Equal("<color=black>3,000</color>", TestGame.Find<Text>("PopupManager/popupHeroPowerUp/goldValue/resourceText").text);
+            Assert.Equal("<color=black>50</color>", TestGame.Find<Text>("PopupManager/popupHeroPowerUp/gemValue/resourceText").text);
+            Assert.Equal("<color=red>30</color>", TestGame.Find<Text>("PopupManager/popupHeroPowerUp/heroFragmentValue/resourceText").text);
+            Assert.Equal("hero_bg_star4", TestGame.Find<Image>("PopupManager/popupHeroPowerUp/nextStarHeroIcon/iconBg").sprite.name);
 
-            TestGame.Click("PowerUp/btnPowerUp");
+            TestGame.Click("PopupManager/popupHeroPowerUp/btnPowerUp");
             Assert.Contains(messages, m => m.Message == "Need more Hero Fragment");
             Assert.Equal(3, hero.HeroStar);
 
             Singleton<InventoryManager>.Instance.AddItem(6011, 30);
-            popup.gameObject.SetActive(true);
-            popup.Refresh(HeroId.Lina);
-            TestGame.Click("PowerUp/btnPowerUp");
+            popups.ShowHeroPowerUp(HeroId.Lina);
+            TestGame.Click("PopupManager/popupHeroPowerUp/btnPowerUp");
             Assert.Equal(4, hero.HeroStar);
             Assert.Equal(1, hero.HeroLevel);
             Assert.Equal(2000, _player.GetValue(PlayerResourceType.Gold));

@@ -31,6 +31,8 @@ namespace Common.UI.Popup
         [SerializeField] private HeroSkillPopUp heroSkillPopup;
         [SerializeField] private Subscription.Ui.SubscriptionPanelManager subscriptionPanel;
         [SerializeField] private Scene_Main_Menu.Special_Shop.Special.SpecialItemDetailPanelUiHandler specialItemDetail;
+        [SerializeField] private PopupUnlockSpell popupUnlockSpell;
+        [SerializeField] private PopupHeroPowerUp popupHeroPowerUp;
 
         private EventDispatcher _eventDispatcher;
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
@@ -136,6 +138,24 @@ namespace Common.UI.Popup
             EventDispatcherPortal.ShowUIWithCoverEvent(heroSkillPopup.transform.rectTransform(), true);
             heroSkillPopup.Interactable = true;
             heroSkillPopup.RefreshUi(heroId, skillId, hero == null ? 0 : hero.SkillLevels[skillId]);
+        }
+
+        /// <summary>
+        /// Shows the cost of unlocking a spell, which the popup's button then spends.
+        /// </summary>
+        public void ShowUnlockSpell(Gameplay.SpellType spellType)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupUnlockSpell.transform.rectTransform(), true);
+            popupUnlockSpell.Refresh(spellType);
+        }
+
+        /// <summary>
+        /// Shows the star power-up of one of the player's heroes.
+        /// </summary>
+        public void ShowHeroPowerUp(Hero.Data.HeroId heroId)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupHeroPowerUp.transform.rectTransform(), true);
+            popupHeroPowerUp.Refresh(heroId);
         }
 
         private void OnSkillUpgrade(SkillUpgradeEvent @event)
