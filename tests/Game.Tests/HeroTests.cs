@@ -147,6 +147,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EveryHeroOfTheChestsAndRecipesOpensItsSkillPopup()
+        {
+            var heroes = new HashSet<HeroId>(Singleton<DatabaseManager>.Instance.CraftSystemDbManager.HeroReceipts.Keys);
+            foreach (var box in TestGame.Find("MainMenuManager/summonCanvas").GetComponentsInChildren<LuckySummon.SummonBox>(true))
+            {
+                foreach (var list in new[] { box.SummonBoxData.NormalList, box.SummonBoxData.RareList, box.SummonBoxData.LegendList })
+                {
+                    list.ItemList.FindAll(item => item.ItemId == -1).ForEach(item => heroes.Add(item.HeroId));
+                }
+            }
+
+            Assert.Equal(3, heroes.Count);
+            foreach (var hero in heroes)
+            {
+                TestGame.Find<PopupManager>("PopupManager").ShowHeroSkill(hero, 3);
+                Assert.Equal("skill_" + hero + "_3", TestGame.Find<Image>("PopupManager/heroSkillPopup/_iconSkill").sprite.name);
+                Assert.NotEqual("", Text("_skillAttributeContainer/prefabSkillRow/_textAttributeCurrentLevel"));
+            }
+        }
+
+        [Fact]
         public void SkillDataGivesEachSkillByLevelWithItsText()
         {
             var skills = new SkillSetDatabase();
