@@ -46,6 +46,27 @@ namespace Managers
             Singleton<Subscription.Logic.SubscriptionManager>.Instance.WarmUp();
         }
 
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                ApplicationHandler.OnBackPressed();
+            }
+        }
+
+        private void OnApplicationPause(bool pause)
+        {
+            if (pause)
+            {
+                Singleton<Database.DatabaseManager>.Instance.SaveData();
+            }
+        }
+
+        private void OnApplicationQuit()
+        {
+            Singleton<Database.DatabaseManager>.Instance.SaveData();
+        }
+
         private void OnDestroy()
         {
             if (_instance == this)

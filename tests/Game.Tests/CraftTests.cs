@@ -82,6 +82,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACraftWithoutGoldOpensTheOutOfResourcePopup()
+        {
+            _inventory.AddItem(101, 3);
+            TestGame.Find<Common.UI.TabManager>(Screen + "heroNItemTab").SetTabActive(1);
+            Engine.Wait(0.1f);
+            _player.SetResourceValue(PlayerResourceType.Gold, 0);
+
+            TestGame.Click(Screen + "btnCraft");
+
+            Assert.True(TestGame.Find("PopupManager/popupOutOfResource").activeSelf);
+            Assert.Equal("Not enough Gold", TestGame.Find<Text>("PopupManager/popupOutOfResource/textContent").text);
+            Assert.Equal(3, _inventory.GetItem(101).ItemValue);
+        }
+
+        [Fact]
         public void AHeroIsSummonedFromItsRecipeOnceAndTheExchangePopupOpens()
         {
             var messages = TestGame.Received<OpenMessagePopupEvent>();
@@ -113,8 +128,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ItemClicksOpenTheMaterialAndDetailPopupsAndBackClosesThem()
+        public void ItemClicksOpenTheMaterialAndDetailPopupsAndTheBackKeyClosesThem()
         {
+            _ = Managers.GameManager.Instance;
             _inventory.AddItem(6011, 12);
             var item = Singleton<DatabaseManager>.Instance.ItemDatabaseManager.GetItemById(103);
             MessageBroker.Default.Publish(new Assets.Scripts.Inventory.UIControler.RefreshPageEvent());
@@ -124,7 +140,8 @@ namespace Game.Tests
             Engine.Frame();
             Assert.True(Shown("popupMaterialDetail"));
             Assert.Equal("Map 3", Text("popupItem/textDropFrom"));
-            ApplicationHandler.OnBackPressed();
+            Input.Press(KeyCode.Escape);
+            Engine.Frame();
             Assert.False(Shown("popupMaterialDetail"));
 
             MessageBroker.Default.Publish(new ItemClickEvent(ActionType.ShowPopupItemDetail, item));

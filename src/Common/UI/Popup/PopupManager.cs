@@ -6,6 +6,7 @@ using GameEvent.Events.LuckySummonBox;
 using GameEvent.Events.Popup;
 using GameEvent.Events.Reward;
 using GameEvent.Events.Hero;
+using GameEvent.Events.Inventory;
 using Database;
 using LuckySummon.Ui;
 using Popup;
@@ -30,6 +31,8 @@ namespace Common.UI.Popup
         [SerializeField] private HeroSkillPopUp heroSkillPopup;
         [SerializeField] private Subscription.Ui.SubscriptionPanelManager subscriptionPanel;
         [SerializeField] private Scene_Main_Menu.Special_Shop.Special.SpecialItemDetailPanelUiHandler specialItemDetail;
+        [SerializeField] private PopupUnlockSpell popupUnlockSpell;
+        [SerializeField] private PopupHeroPowerUp popupHeroPowerUp;
 
         private EventDispatcher _eventDispatcher;
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
@@ -38,6 +41,7 @@ namespace Common.UI.Popup
         {
             _eventDispatcher = Singleton<EventDispatcher>.Instance;
             _eventDispatcher.AddListener<OpenPopupOutOfResource>(OnOutOfResource);
+            _eventDispatcher.AddListener<OutOfPlayerResourceValueEvent>(OnOutOfResourceValue);
             _eventDispatcher.AddListener<OpenMessagePopupEvent>(OnMessage);
             _eventDispatcher.AddListener<ShowMessagePopup>(OnShowMessage);
             _eventDispatcher.AddListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
@@ -60,6 +64,7 @@ namespace Common.UI.Popup
             if (_eventDispatcher != null)
             {
                 _eventDispatcher.RemoveListener<OpenPopupOutOfResource>(OnOutOfResource);
+                _eventDispatcher.RemoveListener<OutOfPlayerResourceValueEvent>(OnOutOfResourceValue);
                 _eventDispatcher.RemoveListener<OpenMessagePopupEvent>(OnMessage);
                 _eventDispatcher.RemoveListener<ShowMessagePopup>(OnShowMessage);
                 _eventDispatcher.RemoveListener<OpenPopupExpandSlotEvent>(OnExpandSlot);
@@ -86,6 +91,11 @@ namespace Common.UI.Popup
                     break;
             }
             EventDispatcherPortal.ShowUIWithCoverEvent(popupOutOfResource.transform.rectTransform(), true);
+        }
+
+        private void OnOutOfResourceValue(OutOfPlayerResourceValueEvent @event)
+        {
+            OnOutOfResource(new OpenPopupOutOfResource(@event.ResourceType));
         }
 
         private void OnMessage(OpenMessagePopupEvent @event)
@@ -128,6 +138,24 @@ namespace Common.UI.Popup
             EventDispatcherPortal.ShowUIWithCoverEvent(heroSkillPopup.transform.rectTransform(), true);
             heroSkillPopup.Interactable = true;
             heroSkillPopup.RefreshUi(heroId, skillId, hero == null ? 0 : hero.SkillLevels[skillId]);
+        }
+
+        /// <summary>
+        /// Shows the cost of unlocking a spell, which the popup's button then spends.
+        /// </summary>
+        public void ShowUnlockSpell(Gameplay.SpellType spellType)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupUnlockSpell.transform.rectTransform(), true);
+            popupUnlockSpell.Refresh(spellType);
+        }
+
+        /// <summary>
+        /// Shows the star power-up of one of the player's heroes.
+        /// </summary>
+        public void ShowHeroPowerUp(Hero.Data.HeroId heroId)
+        {
+            EventDispatcherPortal.ShowUIWithCoverEvent(popupHeroPowerUp.transform.rectTransform(), true);
+            popupHeroPowerUp.Refresh(heroId);
         }
 
         private void OnSkillUpgrade(SkillUpgradeEvent @event)
