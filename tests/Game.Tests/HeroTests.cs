@@ -144,6 +144,9 @@ namespace Game.Tests
             Assert.Equal(1, hero.HeroLevel);
             Assert.Equal(2000, _player.GetValue(PlayerResourceType.Gold));
             Assert.Equal(HeroId.Lina, Assert.Single(upgraded).HeroId);
+
+            popups.ShowHeroPowerUp(HeroId.Lina);
+            Assert.False(TestGame.Find<Button>("PopupManager/popupHeroPowerUp/btnPowerUp").interactable);
         }
 
         [Fact]

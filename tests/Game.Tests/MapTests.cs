@@ -183,6 +183,8 @@ namespace Game.Tests
             _map.ShowBossSelectPanel();
             Assert.True(TestGame.Find(Map + "_bossSelectPanel").activeSelf);
             Assert.True(GameSingleton.Instance.TutorialManager.IsDoingTutorial());
+            _map.CloseBossSelectPanel();
+            Engine.Frame();
         }
 
         [Fact]

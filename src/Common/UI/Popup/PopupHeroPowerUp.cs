@@ -91,7 +91,8 @@ namespace Common.UI.Popup
                 heroDatabaseManager = Singleton<DatabaseManager>.Instance.HeroDatabaseManager;
 
             // The panel is filled only for a hero at max level and below max star; otherwise it
-            // keeps its previous contents.
+            // keeps its previous contents and the power-up button stays off.
+            btnPowerUp.interactable = false;
             if (heroInfo.HeroLevel == Singleton<GameConfigManager>.Instance.GetValue().HERO_LEVEL_MAX &&
                 heroInfo.HeroStar < Singleton<GameConfigManager>.Instance.GetValue().HERO_STAR_MAX)
             {
