@@ -204,10 +204,10 @@ namespace UnityEngine
             return true;
         }
 
-        private static Object Resolve(Component owner, string path, Type type)
+        private static Object Resolve(Component owner, string path, Type type, Component self = null)
         {
             var root = owner.transform.root;
-            var target = path == "." ? root : root.Find(path.Substring(2));
+            var target = path == "@" ? self.transform : path == "." ? root : root.Find(path.Substring(2));
             if (type == typeof(GameObject))
             {
                 return target.gameObject;
@@ -220,16 +220,18 @@ namespace UnityEngine
         }
 
         /// <summary>The inspector's calls of an event: "./path Component.Method [argument]", the path from the root of the
-        /// prefab or scene object, set once the prefab or the component being filled is complete.</summary>
+        /// prefab or scene object ("@" for the object of the component whose data is being filled, as each of several
+        /// alike components wires its own), set once the prefab or the component being filled is complete.</summary>
         private static Events.UnityEventBase Calls(JArray calls, Type type, Component owner)
         {
             var unityEvent = (Events.UnityEventBase)Activator.CreateInstance(type);
             var later = _prefabLinks ?? Filling.Peek().Value;
+            var self = Filling.Count > 0 ? Filling.Peek().Key as Component : null;
             foreach (string call in calls)
             {
                 var parts = call.Split(' ');
                 var method = parts[1].Split('.');
-                later.Add(() => unityEvent.persistentCalls.Add((Resolve(owner, parts[0], Engine.FindType(method[0])), method[1], parts.Length > 2 ? parts[2] : null)));
+                later.Add(() => unityEvent.persistentCalls.Add((Resolve(owner, parts[0], Engine.FindType(method[0]), self), method[1], parts.Length > 2 ? parts[2] : null)));
             }
             return unityEvent;
         }

@@ -150,6 +150,9 @@ namespace Game.Tests
             Assert.Equal("Iron Sword ", Text("popupItemDetail/textTitle"));
             ApplicationHandler.OnBackPressed();
             Assert.False(Shown("popupItemDetail"));
+            ApplicationHandler.OnBackPressed();
+            Engine.Wait(1f);
+            Assert.False(TestGame.Find(Screen.TrimEnd('/')).activeSelf);
         }
     }
 }

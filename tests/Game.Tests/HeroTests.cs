@@ -208,12 +208,12 @@ namespace Game.Tests
         {
             var heard = new List<int>();
             HeroChanger.OnHeroChange += heard.Add;
-            var changer = new GameObject("Changer").AddComponent<HeroChanger>();
+            new GameObject("Changer").AddComponent<HeroChanger>();
             Engine.Frame();
-            changer.PrevHero();
+            TestGame.Click("Changer/BtnPreHero");
             for (int i = 0; i < 12; i++)
             {
-                changer.NextHero();
+                TestGame.Click("Changer/BtnNextHero");
             }
             HeroChanger.OnHeroChange -= heard.Add;
 

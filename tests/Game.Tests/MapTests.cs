@@ -188,6 +188,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OpeningTheMapOnTheUnlockKeepsInputOffUntilTheTowerLockFalls()
+        {
+            _maps.PlayerData.MapStars[5] = 1;
+            Object.DestroyImmediate(TestGame.Find("MainMenuManager"));
+            // The menu opens again on the map, as it does after a battle.
+            new GameObject("MainMenuManager").AddComponent<MainMenu.MainMenuManager>();
+            Engine.Wait(0.6f);
+            Assert.False(GameEventSystem.Enable);
+            Assert.False(ApplicationHandler.IsAllowBack);
+            Engine.Wait(3f);
+            Assert.False(TestGame.Find(Map + "lockDarkTower").activeSelf);
+            Assert.True(GameEventSystem.Enable);
+        }
+
+        [Fact]
         public void LeavingTheMapWhileAStageLoadsLeavesInputAndBackOn()
         {
             var menu = TestGame.Menu();

@@ -108,23 +108,21 @@ namespace Game.Tests
         public void TheSubscriptionPanelPagesClaimsOnceADayAndResetsWhenFinished()
         {
             var shown = TestGame.Received<OpenPopupShowRewardV1Event>();
-            MessageBroker.Default.Publish(new ShowSubscriptionPanelEvent());
-            Engine.Frame();
+            TestGame.Click("MainMenuManager/canvasUIVillage/btnSubscription");
             string panel = "PopupManager/subscriptionPanel/";
-            var manager = TestGame.Find<Subscription.Ui.SubscriptionPanelManager>("PopupManager/subscriptionPanel");
             Assert.Equal("Gem week", TestGame.Find<Text>(panel + "packageNameText").text);
             Assert.Equal("Benefit 300 %", TestGame.Find<Text>(panel + "bonusBenefitText").text);
-            manager.NextPackage();
+            TestGame.Click(panel + "btnNext");
             Assert.Equal("Gem month", TestGame.Find<Text>(panel + "packageNameText").text);
             Assert.Equal(30, TestGame.Find(panel + "itemContainer").GetComponentsInChildren<Subscription.Ui.SubscriptionItemUi>().Length);
-            manager.PrevPackage();
+            TestGame.Click(panel + "btnPrev");
 
             var subscriptions = Singleton<SubscriptionManager>.Instance;
             subscriptions.OnPurchaseSubScription(SubscriptionType.GemSubscription7);
             var day1 = TestGame.Find(panel + "itemContainer").transform.GetChild(0);
             Assert.True(day1.Find("btnClaim").GetComponent<Button>().interactable);
             int gems = _player.GetValue(PlayerResourceType.Gem);
-            day1.GetComponent<Subscription.Ui.SubscriptionItemUi>().ClaimReward();
+            TestGame.Click(panel + "itemContainer/itemUiPrefab/btnClaim");
             Assert.Equal(gems + 50, _player.GetValue(PlayerResourceType.Gem));
             Assert.Equal(1, subscriptions.GetProgress(SubscriptionType.GemSubscription7));
             Assert.Equal(DateTime.Today.Ticks, subscriptions.GetLastTimeClaimReward(SubscriptionType.GemSubscription7));
@@ -135,6 +133,9 @@ namespace Game.Tests
             subscriptions.SetProgress(SubscriptionType.GemSubscription7, 6);
             Assert.False(subscriptions.IsPurchaseSubscription(SubscriptionType.GemSubscription7));
             Assert.Equal(0, subscriptions.GetProgress(SubscriptionType.GemSubscription7));
+            TestGame.Click(panel + "btnClose");
+            Engine.Wait(1f);
+            Assert.False(TestGame.Find(panel.TrimEnd('/')).activeSelf);
         }
 
         [Fact]
@@ -197,6 +198,9 @@ namespace Game.Tests
             _player.SetResourceValue(PlayerResourceType.InventorySlot, 0);
             TestGame.Click("PopupManager/specialItemDetail/buyButton");
             Assert.Equal("The inventory is full", Assert.Single(messages).Message);
+            TestGame.Click(shop + "btnClose");
+            Engine.Wait(1f);
+            Assert.False(TestGame.Find("MainMenuManager/canvasShop").activeSelf);
         }
 
         [Fact]

@@ -89,6 +89,10 @@ namespace Game.Tests
             Assert.Equal("Lv.0", Text(Prepare + "enemyTeamPreview/towerUi/levelText"));
             Assert.Equal("enemy_stone_capital_1", TestGame.Find<Image>(Prepare + "enemyTeamPreview/capitalUi/visual").sprite.name);
             Assert.Equal("hero_icon_Jug", TestGame.Find<Image>(Prepare + "enemyTeamPreview/teamPreview/heroIcons1/heroIcon").sprite.name);
+
+            TestGame.Click(Prepare + "closeButton");
+            Engine.Wait(1f);
+            Assert.False(TestGame.Find(Prepare.TrimEnd('/')).activeSelf);
         }
 
         [Fact]
@@ -183,7 +187,7 @@ namespace Game.Tests
             Assert.True(TestGame.Find(shop + "shopItemContainer/shopItemPrefab/soldMasrk").activeSelf);
 
             _player.SetResourceValue(PlayerResourceType.Gem, 100);
-            TestGame.Find<CTShopPanel>(shop.TrimEnd('/')).OnButtonForceRefreshClicked();
+            TestGame.Click(shop + "btnForceRefreshShop");
             Engine.Frame();
             Assert.Equal(90, _player.GetValue(PlayerResourceType.Gem));
             Assert.Equal("2/3", Text(shop + "refreshTimeLeftText"));
@@ -218,7 +222,7 @@ namespace Game.Tests
             Assert.Equal("Lv.1", Text(card + "skillLevelText"));
             Assert.Equal("0.5s", Text(card + "currentLevelSkillDes/attributeShowerItems0/valueText"));
             Assert.Equal("0.8s", Text(card + "nextLevelLevelSkillDes/attributeShowerItems0/valueText"));
-            TestGame.Find<SkillCardUi>(card.TrimEnd('/')).UpgradeSkill();
+            TestGame.Click(card + "btnUpgrade");
             Assert.Equal("Lv.2", Text(card + "skillLevelText"));
             Assert.Equal("Tank Lv.3 required", Text(card + "towerLevelRequireMessage"));
 

@@ -68,7 +68,7 @@ namespace Game.Tests
 
             picker.isOn = true;
             TestGame.Click(Screen + "itemContainer/slot1/button");
-            TestGame.Find<PickMultiItem>(Screen + "pickMultiItem").OnBtnSellClicked();
+            TestGame.Click(Screen + "pickMultiItem/_goBtnSell");
             Assert.Equal("+ 200", TestGame.Find<Text>(Screen + "sellItemPopup/_textGold").text);
             Assert.Equal("3★ Steel Shield", TestGame.Find<Text>(Screen + "sellItemPopup/_textItemName").text);
             TestGame.Click(Screen + "sellItemPopup/btnConfirm");

@@ -199,5 +199,32 @@ namespace Game.Tests
             Assert.All(slots, slot => Assert.True(slot.IsClaim));
             Assert.True(_player.GetValue(PlayerResourceType.Gold) >= gold);
         }
+
+        [Fact]
+        public void TheClearResultsButtonsPickOneMoreClaimTheRestAndClose()
+        {
+            _player.SetResourceValue(PlayerResourceType.Gem, 1000);
+            var result = TestGame.Find<ClearFloorUiHandler>(Result.TrimEnd('/'));
+            result.ClearCount = 1;
+            result.gameObject.SetActive(true);
+            result.Refresh();
+            Engine.Wait(12.6f);
+            var bar = Result + "rewardBarsControler/rewardBars0/";
+            var slots = TestGame.Find(bar + "rewardContainer").GetComponentsInChildren<TowerRewardUiHandler>();
+
+            TestGame.Click(bar + "rerollBtn");
+            Assert.Equal(950, _player.GetValue(PlayerResourceType.Gem));
+            Engine.Wait(8f);
+            Assert.Equal(2, System.Array.FindAll(slots, slot => slot.IsClaim).Length);
+            int gems = _player.GetValue(PlayerResourceType.Gem);
+            TestGame.Click(bar + "getAllBtn");
+            // 90 gems for the three left; one of them may be the floor's gems.
+            Assert.InRange(_player.GetValue(PlayerResourceType.Gem), gems - 90, gems - 78);
+            Assert.All(slots, slot => Assert.True(slot.IsClaim));
+
+            TestGame.Click(Result + "bottomPanel/btnClose");
+            Engine.Wait(1f);
+            Assert.False(result.gameObject.activeSelf);
+        }
     }
 }

@@ -212,8 +212,10 @@ public class MapSceneUiControler : MonoBehaviour
 		ApplicationHandler.IsAllowBack = false;
 
 		yield return CommonStaticFields.WaitForSeconds (0.3f);
-		GameEventSystem.Enable = true;
-		ApplicationHandler.IsAllowBack = true;
+		// An unlock that plays (its boss step cleared, the tower lock still shown) keeps them off until its dark tower step ends.
+		bool isUnlocking = lockDarkTower.activeSelf && gameSingleton.TutorialManager.IsClearStepATutorial(TutorialType.UnlockBossMode);
+		GameEventSystem.Enable = !isUnlocking;
+		ApplicationHandler.IsAllowBack = !isUnlocking;
 		_mapScrollHandler.IsActive = true;
 	}
 
