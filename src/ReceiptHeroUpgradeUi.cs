@@ -104,6 +104,11 @@ public class ReceiptHeroUpgradeUi : MonoBehaviour
             _craftSystemDbManager = Singleton<DatabaseManager>.Instance.CraftSystemDbManager;
         }
 
+        if (_heroIcons == null)
+        {
+            _heroIcons = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.VisualCategory.HeroIconList;
+        }
+
         if (itemDatabaseManager == null)
         {
             itemDatabaseManager = Singleton<DatabaseManager>.Instance.ItemDatabaseManager;

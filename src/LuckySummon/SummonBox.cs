@@ -66,8 +66,8 @@ namespace LuckySummon
         public LuckySummonItem GetRandomItem()
         {
             LuckySummonItem summonItem = null;
-            // Integer range is 0..99 inclusive. With the <= tests below, normal wins on
-            // 0..normalRate, so a normalRate of 60 covers 61 of the 100 values.
+            // Integer range is 0..99 inclusive. Normal wins on 0..normalRate - 1, so a normalRate
+            // of 60 covers 60 of the 100 values.
             var random = UnityEngine.Random.Range(0, 100);
             List<LuckySummonItem> targetList;
             var normalRate = SummonBoxData.NormalList.Rate;
@@ -76,11 +76,11 @@ namespace LuckySummon
 
             // Bands are cumulative: normal, then normal+rare, everything above goes to legend.
             // LegendList.Rate is read but never used; legend gets whatever the first two leave.
-            if (random <= normalRate)
+            if (random < normalRate)
             {
                 targetList = SummonBoxData.NormalList.ItemList;
             }
-            else if (random <= normalRate + rareRate)
+            else if (random < normalRate + rareRate)
             {
                 targetList = SummonBoxData.RareList.ItemList;
             }
@@ -166,12 +166,12 @@ namespace LuckySummon
             }
             else
             {
-                // A hero the player already owns, or an empty hero slot, becomes fragments. The
-                // entry is rewritten in place, so the next draw of the same shared entry sees an
-                // item instead of a hero.
+                // A hero the player already owns, or an empty hero slot, becomes fragments, in a
+                // new entry, so the shared loot table keeps its hero.
                 if (item.HeroId == Hero.Data.HeroId.None || heroManager.IsContainHero(item.HeroId))
                 {
                     int fragId = itemDatabaseManager.GetHeroFragmentId(item.HeroId);
+                    item = new LuckySummonItem();
                     item.HeroId = Hero.Data.HeroId.None;
                     item.ItemId = fragId;
                     // Fragment id 0 gives a single unit; any other fragment id gives the

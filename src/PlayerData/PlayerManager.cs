@@ -259,7 +259,7 @@ namespace PlayerData
 			int resourceValue = _playerDatabaseManager.PlayerResources.GetValue(type);
 
 			if (value < 0 && resourceValue + value < 0) {
-                eventDispatcher.Dispatch (new OpenPopupOutOfResource (type));
+                if (fireEvent) eventDispatcher.Dispatch (new OpenPopupOutOfResource (type));
 				return;
 			}
             if (value > 0)

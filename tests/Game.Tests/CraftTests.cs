@@ -59,6 +59,10 @@ namespace Game.Tests
             Assert.Equal("0/2", Text("materialContainer/slot0/itemValueText"));
             Assert.Equal(Color.red, TestGame.Find<Text>(Screen + "materialContainer/slot0/itemValueText").color);
             Assert.Equal("300", Text("goldText"));
+
+            TestGame.Find<Common.UI.TabManager>(Screen + "starTab").SetTabActive(4);
+            Engine.Wait(0.1f);
+            Assert.False(Shown("receiptContaier/slot0"));
         }
 
         [Fact]
@@ -79,6 +83,18 @@ namespace Game.Tests
             Engine.Wait(2.1f);
             Assert.True(TestGame.Find("PopupManager/popupShowItem").activeSelf);
             Assert.Equal("1/2", Text("materialContainer/slot0/itemValueText"));
+
+            _inventory.AddItem(104, 1);
+            MessageBroker.Default.Publish(new Assets.Scripts.Inventory.UIControler.RefreshPageEvent());
+            Engine.Wait(0.1f);
+            TestGame.Click(Screen + "btnCraft");
+            Assert.False(GameEvent.GameEventSystem.Enable);
+            ApplicationHandler.OnBackPressed();
+            ApplicationHandler.OnBackPressed();
+            Engine.Wait(2.1f);
+            Assert.False(TestGame.Find(Screen.TrimEnd('/')).activeSelf);
+            Assert.True(GameEvent.GameEventSystem.Enable);
+            Assert.False(TestGame.Find(Screen + "effectObj").activeSelf);
         }
 
         [Fact]
@@ -114,7 +130,9 @@ namespace Game.Tests
             Assert.Equal("Juggernaut", TestGame.Find<Text>("PopupManager/popupShowHero/heroVisualUiManager/textHeroName").text);
 
             var receipt = Singleton<DatabaseManager>.Instance.CraftSystemDbManager.HeroReceipts[HeroId.Jug];
-            var upgrade = new GameObject("HeroUpgrade").AddComponent<ReceiptHeroUpgradeUi>();
+            var panel = new GameObject("HeroUpgrade");
+            panel.SetActive(false);
+            var upgrade = panel.AddComponent<ReceiptHeroUpgradeUi>();
             upgrade.Hero = Singleton<DatabaseManager>.Instance.HeroDatabaseManager.GetHero(HeroId.Jug);
             upgrade.Receipt = receipt;
             upgrade.RefreshUi();

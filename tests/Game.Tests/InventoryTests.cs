@@ -87,6 +87,11 @@ namespace Game.Tests
             _inventory.RemoveAllHeroItems(HeroId.Jug);
             Assert.Equal(2, Count(101));
             Assert.Empty(_inventory.GetHeroItems(HeroId.Jug));
+
+            _inventory.EquipItem(HeroId.Jug, 101);
+            _player.SetResourceValue(PlayerResourceType.InventorySlot, 1);
+            _inventory.SetItemsForHero(HeroId.Jug, new List<int> { 103 });
+            Assert.Equal(new List<int> { 101 }, _inventory.GetHeroItemIdList(HeroId.Jug));
         }
 
         [Fact]
@@ -103,6 +108,10 @@ namespace Game.Tests
             Assert.Null(_inventory.GetItem(101));
             Assert.Null(_inventory.GetItem(104));
             Assert.Equal(2, Count(500));
+
+            _inventory.AddItem(102, 1);
+            _inventory.DeleteItemFromStorage(_inventory.GetItem(102));
+            Assert.Null(_inventory.GetItem(102));
         }
 
         [Fact]
@@ -144,6 +153,14 @@ namespace Game.Tests
             _player.SetResourceValue(PlayerResourceType.Gold, 10);
             _inventory.CraftItem(recipe);
             Assert.Equal(300, Assert.Single(failed).RequiredValue);
+
+            recipe.MaterialList.Add(new ItemMaterial { MaterialId = 192, MaterialValue = 5 });
+            _player.SetResourceValue(PlayerResourceType.Gold, 1000);
+            _player.SetResourceValue(PlayerResourceType.CTCoin, 8);
+            _inventory.AddItem(104, 2);
+            Assert.True(_inventory.IsReceiptVail(recipe));
+            _inventory.CraftItem(recipe);
+            Assert.Equal(3, _player.GetValue(PlayerResourceType.CTCoin));
         }
 
         [Fact]

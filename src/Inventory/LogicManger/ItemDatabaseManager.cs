@@ -204,8 +204,6 @@ namespace Inventory.LogicManger
         /// </summary>
         void ConvertHeroFragment()
         {
-            // This filter includes 7000, but the zeroing loop below uses < 7000, so a 7000 entry
-            // is added to 6011 without being zeroed and is added again on every later load.
             List<SerializableItem> heroFrags = this._inventoryPlayerData.StoreageItem.FindAll(item => item.ItemId >= 6000 && item.ItemId <= 7000 && item.ItemId != 6011);
             int sum = heroFrags.Sum(item => item.ItemValue);
             SerializableItem heroItem = this._inventoryPlayerData.StoreageItem.Find(item => item.ItemId == 6011);
@@ -224,7 +222,7 @@ namespace Inventory.LogicManger
             foreach (var frag in this._inventoryPlayerData.StoreageItem)
             {
                 var itemId = frag.ItemId;
-                if (itemId >= 6000 && itemId < 7000 && itemId != 6011)
+                if (itemId >= 6000 && itemId <= 7000 && itemId != 6011)
                 {
                     frag.ItemValue = 0;
                 }

@@ -160,6 +160,7 @@ namespace Inventory.UIControler
             {
                 case Models.ItemType.Fragment:
                     iconFragment.sprite = itemDatabaseManager.GetFragmentBg(item.ItemStar);
+                    iconFragment.enabled = true;
                     break;
                 case Models.ItemType.HeroExpItem:
                     // Casts to ExpItem, so any item typed HeroExpItem must be an ExpItem instance

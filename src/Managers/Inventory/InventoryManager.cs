@@ -376,9 +376,9 @@ namespace Managers.Inventory
                 if (_storage[i].ItemId == itemId)
                 {
                     _storage[i].ItemValue--;
-                    if (_storage[i].ItemValue < 0)
+                    if (_storage[i].ItemValue <= 0)
                     {
-                        _storage.Remove(item);
+                        _storage.RemoveAt(i);
                     }
                 }
             }
@@ -605,7 +605,9 @@ namespace Managers.Inventory
                 {
                     // Per-material events are suppressed here; the single RefreshInventoryEvent
                     // below covers them.
-                    ChangeItemValue(material.MaterialId, -material.MaterialValue,false);
+                    if (IsPlayerResource(material.MaterialId))
+                        _playerManager.ConsumeResourceValue(GetPlayerResourceType(material.MaterialId), -material.MaterialValue);
+                    else ChangeItemValue(material.MaterialId, -material.MaterialValue,false);
                 }
                 AddItem(itemReceipt.ItemId, 1);
                 _eventDispatcher.Dispatch(new RefreshInventoryEvent());
@@ -651,6 +653,8 @@ namespace Managers.Inventory
             {
                 case 191:
                     return PlayerResourceType.ArenaMedal;
+                case 192:
+                    return PlayerResourceType.CTCoin;
                 case 195:
                     return PlayerResourceType.Gold;
                 case 196:
@@ -661,7 +665,7 @@ namespace Managers.Inventory
                     return PlayerResourceType.Power;
             }
 
-            // IDs without a mapping, including 192, return None.
+            // IDs without a mapping return None.
             return PlayerResourceType.None;
         }
 
@@ -787,9 +791,12 @@ namespace Managers.Inventory
             {
                 // Old equipment is returned to storage before being replaced, so it is not lost.
                 // If storage cannot hold it, RemoveAllHeroItems leaves the old entries in place,
-                // and they are then overwritten.
+                // and the hero keeps them.
                 RemoveAllHeroItems(id);
-                _heroInventory[id] = dict;
+                if (_heroInventory[id].Count == 0)
+                {
+                    _heroInventory[id] = dict;
+                }
             }
 
             itemDatabaseManager.SaveDataFile();

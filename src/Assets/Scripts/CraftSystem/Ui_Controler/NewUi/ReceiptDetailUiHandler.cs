@@ -171,7 +171,7 @@ namespace Assets.Scripts.CraftSystem.Ui_Controler.NewUi
 
         /// <summary>
         /// Shared game events stay disabled for the two seconds the craft effect plays and are
-        /// re-enabled by the timer below.
+        /// re-enabled by the timer below, which runs on even if the panel is closed meanwhile.
         /// </summary>
         private void BtnCraftClick()
         {
@@ -221,7 +221,7 @@ namespace Assets.Scripts.CraftSystem.Ui_Controler.NewUi
                     effectObj.SetActive(false);
                     effectObj.GetComponent<ParticleSystem>().Stop();
                     GameEventSystem.Enable = true;
-                }).AddTo(disposable);
+                }).AddTo(this);
             // Redraws the material counts immediately so they reflect what was just spent.
             RefreshReceipt(receipt);
         }

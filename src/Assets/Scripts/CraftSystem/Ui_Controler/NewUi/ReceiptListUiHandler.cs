@@ -223,6 +223,10 @@ namespace Assets.Scripts.CraftSystem.Ui_Controler.NewUi
                         .Subscribe(l => { receiptUiList[currentSlotSelected].OnItemClick(); })
                         .AddTo(disposable);
                 }
+                else
+                {
+                    receiptUiList.ForEach(slot => slot.SetActive(false));
+                }
             }
             else
             {
