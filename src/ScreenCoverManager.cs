@@ -100,14 +100,14 @@ public class ScreenCoverManager : MonoBehaviour
             if (stackLayer.Contains(popupTransform))
             {
                 stackLayer.Remove(popupTransform);
-                if (stackLayer.Count > 0)
-                {
-                    ShowUIWithCoverHandler(new ShowUIWithCoverEvent(stackLayer[stackLayer.Count - 1]));
-                }
-                else
-                {
-                    coverCanvas.enabled = false;
-                }
+            }
+            if (stackLayer.Count > 0)
+            {
+                ShowUIWithCoverHandler(new ShowUIWithCoverEvent(stackLayer[stackLayer.Count - 1]));
+            }
+            else
+            {
+                coverCanvas.enabled = false;
             }
         }
     }

@@ -23,6 +23,11 @@ public class UpdateGridSize : MonoBehaviour
     [ContextMenu("Update Grid Width")]
     private void UpdateWidth()
     {
+        // The editor's menu can run this outside play mode, before Awake has cached the references.
+        if (_gridLayout == null)
+        {
+            Awake();
+        }
         float width = _parentRectTransform.rect.width;
         _gridLayout.cellSize = new Vector2(width - (2 * _paddingX), _gridLayout.cellSize.y);
     }

@@ -44,8 +44,7 @@ namespace MainMenu
             Vector2 standardVector = new Vector2(0,0);
             handledPanel.SetParent(GameMainCanvas.Instance.transform);
             handledPanel.localPosition = standardVector;
-            // Sets the scale to zero.
-            handledPanel.localScale = standardVector;
+            handledPanel.localScale = Vector3.one;
             handledPanel.sizeDelta = standardVector;
         }
     }

@@ -19,6 +19,22 @@ namespace Game.Tests
             Assert.False(TimeHelper.isNewMonth(DateTime.Now.Ticks));
         }
 
+        public class ScenePanel : Singleton<ScenePanel>
+        {
+        }
+
+        [Fact]
+        public void ASingletonPlacedInTheNextSceneIsFoundAfterTheLastOneWasDestroyed()
+        {
+            var first = new GameObject("Panel").AddComponent<ScenePanel>();
+            Assert.Same(first, Singleton<ScenePanel>.Instance);
+            UnityEngine.Object.DestroyImmediate(first.gameObject);
+
+            var next = new GameObject("Panel").AddComponent<ScenePanel>();
+            Assert.Same(next, Singleton<ScenePanel>.Instance);
+            UnityEngine.Object.DestroyImmediate(next.gameObject);
+        }
+
         [Fact]
         public void TimeRangeIncludesBothEnds()
         {

@@ -150,6 +150,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APowerUpPopupRefreshedBeforeItsAwakeStillShowsTheCost()
+        {
+            OwnedHero(HeroId.Lina, 3, 30);
+            _player.SetResourceValue(PlayerResourceType.Gold, 5000);
+            _player.SetResourceValue(PlayerResourceType.Gem, 100);
+            var holder = new GameObject("PowerUp");
+            holder.SetActive(false);
+
+            holder.AddComponent<PopupHeroPowerUp>().Refresh(HeroId.Lina);
+            Assert.True(TestGame.Find<Button>("PowerUp/btnPowerUp").interactable);
+        }
+
+        [Fact]
         public void EveryHeroOfTheChestsAndRecipesOpensItsSkillPopup()
         {
             var heroes = new HashSet<HeroId>(Singleton<DatabaseManager>.Instance.CraftSystemDbManager.HeroReceipts.Keys);

@@ -96,6 +96,7 @@ namespace Game.Tests
 
             var panel = GameMainCanvas.Instance.GetChild(GameMainCanvas.Instance.childCount - 1);
             Assert.Equal("SettingPanel(Clone)", panel.name);
+            Assert.Equal(Vector3.one, panel.localScale);
             Assert.True(panel.gameObject.activeInHierarchy);
             Assert.True(panel.GetComponent<Canvas>().overrideSorting);
         }
@@ -137,6 +138,11 @@ namespace Game.Tests
             tabs.SetTabActive(9);
             Assert.Equal(1, opened);
             Assert.True(TestGame.Find<Toggle>("Tabs/_tabContainer/tab2").isOn);
+            int added = 0;
+            tabs.AddCallBack(3, () => added++);
+            tabs.SetTabActive(3);
+            tabs.SetTabActive(2);
+            Assert.Equal(1, added);
 
             Singleton<PlayerManager>.Instance.SetResourceValue(PlayerResourceType.Gold, 500);
             var cost = new GameObject("Cost").AddComponent<ShowResourceValue>();
@@ -153,6 +159,12 @@ namespace Game.Tests
             grid.AddComponent<UpdateGridSize>();
             Engine.Frame();
             Assert.Equal(300, grid.GetComponent<GridLayoutGroup>().cellSize.x);
+            var unplayed = new GameObject("Unplayed", typeof(GridLayoutGroup));
+            unplayed.SetActive(false);
+            unplayed.transform.SetParent(parent);
+            var sizer = unplayed.AddComponent<UpdateGridSize>();
+            typeof(UpdateGridSize).GetMethod("UpdateWidth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(sizer, null);
+            Assert.Equal(300, unplayed.GetComponent<GridLayoutGroup>().cellSize.x);
 
             var text = new GameObject("Scroll").AddComponent<UpdateSizeTextScroll>();
             var content = TestGame.Find<Text>("Scroll/_textContent");

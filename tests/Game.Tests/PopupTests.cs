@@ -59,6 +59,17 @@ namespace Game.Tests
             EventDispatcherPortal.ShowUIWithCoverEvent(first, false);
             Assert.False(first.gameObject.activeSelf);
 
+            var loose = NewPopup("Loose");
+            EventDispatcherPortal.ShowUIWithCoverEvent(first, true);
+            EventDispatcherPortal.ShowUIWithCoverEvent(loose, true, false);
+            Assert.Equal(99, cover.sortingOrder);
+            EventDispatcherPortal.ShowUIWithCoverEvent(loose, false, false);
+            Assert.Equal(firstOrder - 1, cover.sortingOrder);
+            EventDispatcherPortal.ShowUIWithCoverEvent(first, false);
+            EventDispatcherPortal.ShowUIWithCoverEvent(loose, true, false);
+            EventDispatcherPortal.ShowUIWithCoverEvent(loose, false, false);
+            Assert.False(cover.enabled);
+
             Singleton<EventDispatcher>.Instance.Dispatch(new ShowProcessCoverEvent(true));
             Assert.True(TestGame.Find("ScreenCoverManager/coverInProcess").activeSelf);
             Assert.False(GameEventSystem.Enable);

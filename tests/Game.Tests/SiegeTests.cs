@@ -155,10 +155,44 @@ namespace Game.Tests
             Assert.Equal("This hero needs a break, try again tomorrow!", Assert.Single(popups).Message);
 
             TestGame.Find<CTPickHeroHandler>(Prepare + "pickTeamPanel").AutoSetupBossTeam();
-            Assert.Equal(new List<HeroId> { HeroId.Axe, HeroId.Lina, HeroId.None, HeroId.None, HeroId.None }, _heroes.GetTeam(TeamId.CongThanhChien));
+            Assert.Equal(new List<HeroId> { HeroId.Axe, HeroId.None, HeroId.None, HeroId.None, HeroId.None }, _heroes.GetTeam(TeamId.CongThanhChien));
             tired.OnIconClicked();
             Assert.True(TestGame.Find("PopupManager/popupShowHero").activeSelf);
             Assert.Equal("Lina", Text("PopupManager/popupShowHero/heroVisualUiManager/textHeroName"));
+        }
+
+        [Fact]
+        public void TheSiegeHighlightMarksTheSelectedHeroAndFollowsItWhenTheTeamChanges()
+        {
+            Own(HeroId.Axe, HeroId.Lina);
+            _ct.CheckTimeAndResetHeroPlayCount();
+            OpenMap(0);
+            TestGame.Find<CTPreparePanelUi>(Prepare.TrimEnd('/')).OpenPickTeamPanel();
+            Engine.Frame();
+            var icons = TestGame.Find(Prepare + "pickTeamPanel/heroIconContainer").GetComponentsInChildren<CTHeroIcon>();
+            var selected = icons[0].heroId;
+            var highlight = (RectTransform)typeof(CTPickHeroHandler).GetField("iconHightlight", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(TestGame.Find<CTPickHeroHandler>(Prepare + "pickTeamPanel"));
+            Func<CTHeroIcon> marked = () => Array.Find(icons, icon => highlight.parent == icon.heroSelectedMark);
+            Assert.Same(icons[0], marked());
+            Assert.True(highlight.gameObject.activeSelf);
+
+            icons[0].GetComponentInChildren<QuickTap>().Tap();
+            Assert.NotEqual(selected, icons[0].heroId);
+            Assert.Equal(selected, marked().heroId);
+        }
+
+        [Fact]
+        public void TheSiegeShopCountsHoursInItsCountdown()
+        {
+            _menu.LoadScreenCongThanh();
+            Engine.Wait(0.2f);
+            TestGame.Find<CTSceneContronler>(Screen.TrimEnd('/')).ShowShop();
+            Engine.Wait(0.2f);
+            var data = typeof(CTManager).GetField("_data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_ct);
+            TestGame.SetField(data, "NextShopReset", DateTime.Now.AddHours(2).Ticks);
+            Engine.Wait(1.1f);
+            Assert.Matches("^(119m : 5[89]s|120m : 00s)$", Text(Screen + "shopRectTransform/timeLeftText"));
         }
 
         [Fact]

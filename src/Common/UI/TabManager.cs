@@ -43,7 +43,7 @@ namespace Common.UI
         {
             if (pos < _listTab.Count)
             {
-                _listTab[pos].onValueChanged.AddListener((arg0) => unityAction());
+                _listTab[pos].onValueChanged.AddListener((arg0) => { if (arg0) unityAction(); });
             }
         }
 

@@ -12,7 +12,9 @@ namespace Common.Utilities
         {
             get
             {
-                if (applicationIsQuitting)
+                // After a destroy, a live instance (a scene's own, or the one a duplicate left) is
+                // still found; only none at all gives null, so no new one is made while quitting.
+                if (applicationIsQuitting && _instance == null && FindObjectOfType(typeof(T)) == null)
                 {
                     return null;
                 }

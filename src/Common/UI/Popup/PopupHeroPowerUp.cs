@@ -82,6 +82,8 @@ namespace Common.UI.Popup
 
         public void Refresh(HeroId heroId)
         {
+            if (heroManager == null)
+                heroManager = Singleton<HeroManager>.Instance;
             var heroTemp = heroManager.GetHero(heroId);
             var heroInfo = heroTemp.GetCopy();
             this.heroId = heroInfo.HeroId;

@@ -59,7 +59,7 @@ namespace CongThanhChien.TowerSystem.UiControler
             _eventDispatcher.AddListener<TeamDataChangedEvent>(OnTeamChange);
             MessageBroker.Default.Receive<CTEventIconHeroClicked>().Subscribe(OnHeroIconClicked).AddTo(disposable);
             // Subscriptions are made before Refresh because Refresh may publish a click event for
-            // the first hero, which this handler must receive to place the highlight.
+            // the first hero, which this handler receives to select it.
             Refresh();
         }
 
@@ -155,6 +155,8 @@ namespace CongThanhChien.TowerSystem.UiControler
                     heroIconList[i].Refresh();
                 }
             }
+            // Placed once the icons hold their heroes, so it follows the selected hero to its icon.
+            SelectHero(currentHeroSelected);
             updateScrollSize.UpdateHorizontalLayout();
         }
 
@@ -211,7 +213,8 @@ namespace CongThanhChien.TowerSystem.UiControler
         }
 
         /// <summary>
-        /// Fills the team slots in order from the sorted list and sets leftover slots to None.
+        /// Fills the team slots in order from the sorted list's heroes with plays left and sets
+        /// leftover slots to None.
         /// Relies on Refresh having set listHero; the team keeps its own length.
         /// </summary>
         public void AutoSetupBossTeam()
@@ -222,7 +225,7 @@ namespace CongThanhChien.TowerSystem.UiControler
 
             for (int i = 0; i < team.Count; i++)
             {
-                if (i < lengthListHero)
+                if (i < lengthListHero && ctManager.IsHeroPlayCountVail(listHero[i].HeroId))
                 {
                     team[i] = listHero[i].HeroId;
                 }

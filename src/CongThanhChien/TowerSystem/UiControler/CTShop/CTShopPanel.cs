@@ -195,9 +195,9 @@ namespace CongThanhChien.TowerSystem.UiControler.CTShop
                 if(diff > 0)
                 {
                     var tsp         = TimeSpan.FromTicks(diff);
-                    // Only minutes and seconds are shown, so a remaining time of 1h 05m 09s is
-                    // displayed as "05m : 09s".
-                    var displayStr = string.Format("{0:D2}m : {1:D2}s", tsp.Minutes, tsp.Seconds);
+                    // Hours are counted in the minutes, so a remaining time of 1h 05m 09s is
+                    // displayed as "65m : 09s".
+                    var displayStr = string.Format("{0:D2}m : {1:D2}s", (int)tsp.TotalMinutes, tsp.Seconds);
                     timeLeftText.text = ($"{displayStr}");
                 }
                 else
