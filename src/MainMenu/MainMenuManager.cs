@@ -121,10 +121,11 @@ namespace MainMenu
 
         private void OnOpenHeroShop(OpenHeroShopEvent openHeroShopEvent)
         {
-            // Kept after use, so a later plain LoadScreenShop, LoadScreenHeroShop or
-            // LoadScreenCraft also runs it and reopens this tab.
+            // Cleared when it runs, so a later plain LoadScreenShop, LoadScreenHeroShop or
+            // LoadScreenCraft does not reopen this tab.
             actionOnLoadComplete = () =>
             {
+                actionOnLoadComplete = null;
                 // Waits one frame so the shop canvas is active and listening before the tab event
                 // is sent.
                 Observable.TimerFrame(1).Subscribe(l =>

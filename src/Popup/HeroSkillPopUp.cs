@@ -263,6 +263,7 @@ namespace Popup
                 _btnUpgrade.interactable = false;
                 _textNextLevel.text = string.Empty;
                 textSkillLevelMax.text = string.Empty;
+                textGoldValueForMaxUpgrade.text = string.Empty;
 
                 btnUpgradeMax.interactable = false;
 

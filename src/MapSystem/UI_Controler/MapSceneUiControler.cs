@@ -351,10 +351,9 @@ public class MapSceneUiControler : MonoBehaviour
                 tutorialManager.SelectTut (TutorialType.UnlockBossMode);
 			} 
 
-			// The back key closes the boss panel but leaves isShowingBossSelectPanel set; only
-			// CloseBossSelectPanel clears it.
+			// The back key closes the boss panel as its close does, clearing isShowingBossSelectPanel.
 			ApplicationHandler.AddBackPressListenner (delegate {
-				_bossSelectPanel.gameObject.SetActive (false);
+				CloseBossSelectPanel ();
 			}, _bossSelectPanel.gameObject);
 		}
 	}

@@ -245,8 +245,8 @@ namespace Subscription.Ui
                 // SaleValue, for example 4.99 with SaleValue 2 shows 9.98.
                 var saleValue = price * currentPackage.SaleValue;
                 // InvariantCulture keeps the decimal point the same on every device locale.
-                var text = string.Format(CultureInfo.InvariantCulture, "{0} {1:#,#.##}", localize, price);
-                var oldText = string.Format(CultureInfo.InvariantCulture, "{0} {1:#,#.##}", localize,
+                var text = string.Format(CultureInfo.InvariantCulture, "{0} {1:#,0.##}", localize, price);
+                var oldText = string.Format(CultureInfo.InvariantCulture, "{0} {1:#,0.##}", localize,
                     saleValue);
                 oldPriceText.text = oldText;
                 newPriceText.text = text;

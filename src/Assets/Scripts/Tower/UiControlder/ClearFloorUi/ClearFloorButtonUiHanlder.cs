@@ -152,7 +152,7 @@ namespace Assets.Scripts.Tower.UiControlder.ClearFloorUi
                 );
 
             }
-            else
+            else if (power < powerNeeded)
             {
                 MessageBroker.Default.Publish(new OpenPopupOutOfResource(PlayerResourceType.Power));
             }
