@@ -35,11 +35,10 @@ namespace Gameplay {
 		}
 
 		public void AddSkillItem(SSkillItem skillItem) {
-			// Instantiate is called on the loaded asset before the null check, so a missing
-			// resource name fails at that call and never reaches the check.
-			var skill = Instantiate(Resources.Load<ItemSkill>("SkillItem/" + skillItem.skillName));
+			// A missing resource name loads null and is skipped.
+			var skill = Resources.Load<ItemSkill>("SkillItem/" + skillItem.skillName);
 			if (skill != null) {
-				skill.InitSkill(this, skillItem.skillLevel);
+				Instantiate(skill).InitSkill(this, skillItem.skillLevel);
 			}
 		}
 	}
