@@ -313,9 +313,8 @@ namespace Gameplay {
 				yield return null;
 				pushingTime += Time.deltaTime;
 				accel = pushStruct.speed + maxAccelation * pushingTime;
-				// This goes through DirectionSpeed, so it is scaled by MoveSpeed, unlike the
-				// unscaled starting speed set above.
-				DirectionSpeed = pushSign * accel;
+				// Unscaled by MoveSpeed, as the starting speed set above.
+				DirectionAbsSpeed = pushSign * accel;
 			}
 			StopMoving();
 		}

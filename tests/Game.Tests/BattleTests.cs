@@ -207,6 +207,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APushCoversItsOwnDistanceWhateverTheHerosMoveSpeed()
+        {
+            var hero = Summoned(HeroId.Jug);
+            float start = hero.GetXPosition();
+            hero.GetComponent<HeroStatsManager>().GetPushed(new SPushEffect { pushPoint = new Vector3(start + 10, 0, 0), speed = 10, pushTime = 0.5f });
+            Engine.Wait(1);
+            // Speed 10 slowing to 0 over 0.5 s: 2.5 units, give or take a frame.
+            Assert.InRange(start - hero.GetXPosition(), 2.2f, 2.9f);
+        }
+
+        [Fact]
         public void AManualHeroFollowsTheJoystickAndAnAutoHeroFindsItsTarget()
         {
             var hero = Summoned(HeroId.Jug);
