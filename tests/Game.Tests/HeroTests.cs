@@ -184,6 +184,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GyrocoptersFirstSkillReadsItsDataFromTheHerosFolder()
+        {
+            Assert.Equal("20", new SkillSetDatabase().GetSkillData(HeroId.Gyro, 0, 0).SkillData["Damage per rocket"]);
+        }
+
+        [Fact]
         public void TheTeamUpCardShowsAHeroInItsStarColour()
         {
             var card = new GameObject("Card").AddComponent<TeamupHeroVisual>();

@@ -104,7 +104,7 @@ namespace SkillSystem.Data
 
         private readonly string[] _pathSkillGyo =
         {
-            "Gyrocopter Fire",
+            "Gyrocopter/Breathe Fire",
             "Gyrocopter/Dragon Tail",
             "Gyrocopter/Dragon Blood",
             "Gyrocopter/Elder Dragon Form",
