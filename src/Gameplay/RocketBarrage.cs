@@ -20,6 +20,8 @@ namespace Gameplay
             if (visualTransform.position.y <= targetPosition.y)
             {
                 gameObject.SetActive(false);
+                // The visual may have been moved out from under this object, so it is hidden too.
+                visualTransform.gameObject.SetActive(false);
                 skillRocketBarrage.ExploseAtPosition(targetPosition, signX);
             }
         }
@@ -30,6 +32,7 @@ namespace Gameplay
             signX = Mathf.Sign(endPoint.x - startPoint.x);
 
             visualTransform.position = startPoint;
+            visualTransform.gameObject.SetActive(true);
             gameObject.SetActive(true);
             // Constant speed along the straight line to the target; speed is the same for every
             // distance.

@@ -232,6 +232,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RocketVisualsHideOnReachingTheirTarget()
+        {
+            Meet(HeroId.Gyro, HeroId.Jug, 12);
+            Cast<GyrocopterRocketBarrage>();
+            Engine.Wait(4);
+            Assert.DoesNotContain(Object.FindObjectsOfType<Rigidbody2D>(), body => body.name == "Visual");
+        }
+
+        [Fact]
         public void RocketBarrageStopsOnAStunAndAtTheFightsEnd()
         {
             Meet(HeroId.Gyro, HeroId.Jug, 12);
