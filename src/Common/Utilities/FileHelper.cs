@@ -19,15 +19,21 @@ namespace Common.Utilities
             BinaryFormatter bf = new BinaryFormatter();
             if (File.Exists(Application.persistentDataPath + storageFile))
             {
-                file = File.Open(Application.persistentDataPath + storageFile, FileMode.Open);
+                file = File.Open(Application.persistentDataPath + storageFile, FileMode.Create);
             }
             else
             {
                 file = File.Open(Application.persistentDataPath + storageFile, FileMode.OpenOrCreate);
             }
 
-            bf.Serialize(file, saveClassData);
-            file.Close();
+            try
+            {
+                bf.Serialize(file, saveClassData);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         public static T LoadPlayerResourceFromFile<T>(string storageFile) where T : SaveableClass
@@ -37,8 +43,14 @@ namespace Common.Utilities
                 T data;
                 BinaryFormatter bf = new BinaryFormatter();
                 FileStream file = File.Open(Application.persistentDataPath + storageFile, FileMode.Open);
-                data = bf.Deserialize(file) as T;
-                file.Close();
+                try
+                {
+                    data = bf.Deserialize(file) as T;
+                }
+                finally
+                {
+                    file.Close();
+                }
 
                 return data;
             }
