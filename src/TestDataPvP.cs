@@ -77,6 +77,7 @@ public class TestDataPvP : MonoBehaviour
         {
             Debug.Log(www.error);
         }
+        www.Dispose();
     }
 
     private void GetOpponentTeamData(string opponentUserID)
@@ -97,7 +98,7 @@ public class TestDataPvP : MonoBehaviour
         // SetRawJsonValue replaces the whole node with the serialized team.
         pvpTeamReference.SetRawJsonValueAsync(JsonUtility.ToJson(team)).ContinueWith(task =>
         {
-            if (task.IsCompleted)
+            if (!task.IsFaulted && !task.IsCanceled)
             {
                 Debug.Log("Success");
             }
