@@ -240,7 +240,11 @@ namespace Gameplay
 
 		public override void GameplayEventCallback (EGameplayEvents receivedEvent)
 		{
-			StopFury();
+			// Only a running fury, whose stop is still scheduled, is finished here.
+			if (IsInvoking("StopFury"))
+			{
+				StopFury();
+			}
 
 			base.GameplayEventCallback (receivedEvent);
 		}
