@@ -203,6 +203,8 @@ namespace Game.Tests
         [Fact]
         public void TheClearResultsButtonsPickOneMoreClaimTheRestAndClose()
         {
+            // The picks are random: a seed of its own keeps them the same whatever ran before.
+            UnityEngine.Random.InitState(1);
             _player.SetResourceValue(PlayerResourceType.Gem, 1000);
             var result = TestGame.Find<ClearFloorUiHandler>(Result.TrimEnd('/'));
             result.ClearCount = 1;
